@@ -1,0 +1,10 @@
+namespace TVShow
+{
+    public enum NeedAnimation
+    {
+        NONE,
+        FROMMOVE,
+        TVSHOW,
+        PREVIOUS
+    }
+}
