@@ -1,4 +1,3 @@
-using GalaSoft.MvvmLight.Helpers;
 using Hammock;
 using DalvatiaCal;
 using Microsoft.Advertising.Mobile.UI;
@@ -17,7 +16,6 @@ using System.Text;
 using System.Threading;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
@@ -364,7 +362,7 @@ namespace TVShow {
                         Dalvatia.ToastPrompt toast = new Dalvatia.ToastPrompt {
                             Title = "TVShow",
                             Message = AppResources.MessagePosted,
-                            TextOrientation = Orientation.Vertical,
+                            TextOrientation = System.Windows.Controls.Orientation.Vertical,
                             ImageSource = new BitmapImage(new Uri("ApplicationIcon.png", UriKind.RelativeOrAbsolute))
                         };
                         toast.Show(false);
@@ -402,7 +400,7 @@ namespace TVShow {
                 Dalvatia.ToastPrompt toast = new Dalvatia.ToastPrompt {
                     Title = "TVShow",
                     Message = AppResources.MessagePosted,
-                    TextOrientation = Orientation.Vertical,
+                    TextOrientation = System.Windows.Controls.Orientation.Vertical,
                     ImageSource = new BitmapImage(new Uri("ApplicationIcon.png", UriKind.RelativeOrAbsolute))
                 };
                 toast.Show(false);

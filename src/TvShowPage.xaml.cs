@@ -12,7 +12,6 @@ using System.Linq;
 using System.Windows.Input;
 
 using System.Windows.Media.Imaging;
-using System.Windows.Resources;
 using Microsoft.Phone.Controls;
 using System.Windows.Media.Animation;
 using System.Windows.Threading;

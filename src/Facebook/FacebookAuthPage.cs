@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Resources;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Media.Animation;
 using System.Windows.Navigation;
 

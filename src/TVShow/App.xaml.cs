@@ -11,7 +11,6 @@ using TVShow.Resources;
 using TVShow.ViewModels;
 using TVShow.Models;
 using System.IO.IsolatedStorage;
-using Microsoft.Phone.Scheduler;
 
 namespace TVShow {
   public partial class App : Application {

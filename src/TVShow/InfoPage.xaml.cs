@@ -4,7 +4,6 @@ using Microsoft.Phone.Tasks;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.Windows.Navigation;
@@ -55,7 +54,7 @@ namespace TVShow {
           Dalvatia.ToastPrompt toast = new Dalvatia.ToastPrompt();
           toast.Title = "TVShow";
           toast.Message = AppResources.MessagePosted;
-          toast.TextOrientation = Orientation.Horizontal;
+          toast.TextOrientation = System.Windows.Controls.Orientation.Horizontal;
           toast.ImageSource = new BitmapImage(new Uri("ApplicationIcon.png", UriKind.RelativeOrAbsolute));
           toast.Show(false);
 

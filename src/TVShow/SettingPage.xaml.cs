@@ -32,7 +32,6 @@ using Microsoft.Phone.Tasks;
 using System.Security.Cryptography;
 using System.Net;
 using System.Net.NetworkInformation;
-using System.Windows.Resources;
 using System.Text;
 using System.Security.Cryptography.X509Certificates;
 using System.IO;

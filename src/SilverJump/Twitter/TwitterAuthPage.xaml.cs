@@ -4,7 +4,6 @@ using System.Windows;
 using Hammock;
 using Hammock.Authentication.OAuth;
 using GalaSoft.MvvmLight.Messaging;
-using TVShow.Messages;
 using TVShow.ViewModels;
 using System.Windows.Threading;
 using TVShow.Resources;

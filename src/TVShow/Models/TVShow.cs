@@ -11,21 +11,17 @@ using System.Windows.Media.Imaging;
 using System.IO.IsolatedStorage;
 using System.IO;
 using System.Globalization;
-using Microsoft.Phone.Reactive;
 using RSSManager;
 using TVShow.Resources;
 using System.Xml.Serialization;
 using System.Xml;
-using TVShow.Utilities;
 using System.Collections;
 using GalaSoft.MvvmLight.Messaging;
 using System.Text.RegularExpressions;
 using TVShow.ViewModels;
 using System.Net.NetworkInformation;
-using System.Windows.Resources;
 using System.Text;
 using WPImageCaching;
-using SubTitle;
 
 namespace TVShow.Models
 {
@@ -729,9 +725,9 @@ namespace TVShow.Models
             {
                 byte[] res = Convert.FromBase64String(diffusion);
                 BitArray ba = new BitArray(res);
-                if (episodes.Count < ba.Count)
+                if (episodes.Count < ba.Count - 7)
                     return -1;
-                for (int i = 0; i < ba.Count; i++)
+                for (int i = 0; i < ba.Count && i < episodes.Count; i++)
                 {
                     episodes[episodes.Count - 1 - i].Seen = ba[i];
                 }

@@ -1,0 +1,347 @@
+// Stand-in of Silverlight for Windows Phone: the controls (System.Windows.Controls). They keep their values and raise their events.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Windows.Controls.Primitives;
+using System.Windows.Media;
+
+namespace System.Windows.Controls
+{
+    public class UIElementCollection : Collection<UIElement>
+    {
+    }
+
+    public class Panel : FrameworkElement
+    {
+        private readonly UIElementCollection children = new UIElementCollection();
+        public UIElementCollection Children { get { return children; } }
+
+        internal override List<UIElement> VisualChildren()
+        {
+            var list = base.VisualChildren();
+            list.AddRange(children);
+            return list;
+        }
+        public Brush Background { get { return Get<Brush>(); } set { Set(value); } }
+    }
+
+    public class RowDefinition : DependencyObject { }
+    public class ColumnDefinition : DependencyObject { }
+
+    public class Grid : Panel
+    {
+        private readonly List<RowDefinition> rowDefinitions = new List<RowDefinition>();
+        private readonly List<ColumnDefinition> columnDefinitions = new List<ColumnDefinition>();
+        public List<RowDefinition> RowDefinitions { get { return rowDefinitions; } }
+        public List<ColumnDefinition> ColumnDefinitions { get { return columnDefinitions; } }
+        public static void SetRowSpan(FrameworkElement element, int value) { element.Set(value, "Grid.RowSpan"); }
+        public static void SetColumnSpan(FrameworkElement element, int value) { element.Set(value, "Grid.ColumnSpan"); }
+        public static void SetRow(FrameworkElement element, int value) { element.Set(value, "Grid.Row"); }
+        public static int GetRow(FrameworkElement element) { return element.Get(0, "Grid.Row"); }
+        public static void SetColumn(FrameworkElement element, int value) { element.Set(value, "Grid.Column"); }
+    }
+
+    public class StackPanel : Panel { }
+
+    public class Canvas : Panel
+    {
+        public static void SetZIndex(UIElement element, int value) { element.Set(value, "Canvas.ZIndex"); }
+        public static int GetZIndex(UIElement element) { return element.Get(0, "Canvas.ZIndex"); }
+    }
+
+    public class Control : FrameworkElement
+    {
+        public Brush Background { get { return Get<Brush>(); } set { Set(value); } }
+        public Brush Foreground { get { return Get<Brush>(); } set { Set(value); } }
+        public double FontSize { get { return Get(20.0); } set { Set(value); } }
+        public FontFamily FontFamily { get { return Get<FontFamily>(); } set { Set(value); } }
+        public bool IsEnabled { get { return Get(true); } set { Set(value); } }
+        public ControlTemplate Template { get { return Get<ControlTemplate>(); } set { Set(value); } }
+
+        public bool Focus()
+        {
+            FocusManager.Focused = this;
+            return true;
+        }
+        public virtual void OnApplyTemplate() { }
+        protected DependencyObject GetTemplateChild(string childName) { return null; }
+    }
+
+    public static class FocusManager
+    {
+        internal static object Focused;
+
+        public static object GetFocusedElement() { return Focused; }
+    }
+
+    public class ContentControl : Control
+    {
+        public object Content { get { return Get<object>(); } set { Set(value); } }
+        public DataTemplate ContentTemplate { get { return Get<DataTemplate>(); } set { Set(value); } }
+
+        internal override List<UIElement> VisualChildren()
+        {
+            var list = base.VisualChildren();
+            if (TemplateRoot == null && Content is UIElement)
+                list.Add((UIElement)Content);
+            return list;
+        }
+    }
+
+    public class UserControl : Control
+    {
+        public UIElement Content { get { return Get<UIElement>(); } set { Set(value); } }
+
+        internal override List<UIElement> VisualChildren()
+        {
+            var list = base.VisualChildren();
+            if (Content != null)
+                list.Add(Content);
+            return list;
+        }
+    }
+
+    public class Border : FrameworkElement
+    {
+        public UIElement Child { get { return Get<UIElement>(); } set { Set(value); } }
+        public Brush Background { get { return Get<Brush>(); } set { Set(value); } }
+
+        internal override List<UIElement> VisualChildren()
+        {
+            var list = base.VisualChildren();
+            if (Child != null)
+                list.Add(Child);
+            return list;
+        }
+    }
+
+    public class TextBlock : FrameworkElement
+    {
+        public string Text { get { return Get(""); } set { Set(value ?? ""); } }
+        public double FontSize { get { return Get(20.0); } set { Set(value); } }
+        public Brush Foreground { get { return Get<Brush>(); } set { Set(value); } }
+        public TextWrapping TextWrapping { get { return Get(TextWrapping.NoWrap); } set { Set(value); } }
+    }
+
+    public delegate void TextChangedEventHandler(object sender, TextChangedEventArgs e);
+
+    public class TextChangedEventArgs : RoutedEventArgs { }
+
+    public class TextBox : Control
+    {
+        public string Text
+        {
+            get { return Get(""); }
+            set
+            {
+                if (Set(value ?? "") && TextChanged != null)
+                    TextChanged(this, new TextChangedEventArgs());
+            }
+        }
+        public int MaxLength { get { return Get(0); } set { Set(value); } }
+        public int SelectionStart { get { return Get(0); } set { Set(value); } }
+        public event TextChangedEventHandler TextChanged;
+        public void SelectAll() { }
+        public void Select(int start, int length) { }
+    }
+
+    public class Image : FrameworkElement
+    {
+        public ImageSource Source { get { return Get<ImageSource>(); } set { Set(value); } }
+        public Stretch Stretch { get { return Get(Stretch.Uniform); } set { Set(value); } }
+    }
+
+    public class Button : ButtonBase { }
+
+    public class HyperlinkButton : ButtonBase
+    {
+        public Uri NavigateUri { get { return Get<Uri>(); } set { Set(value); } }
+    }
+
+    public class CheckBox : ToggleButton { }
+
+    public class ScrollViewer : ContentControl
+    {
+        public double VerticalOffset { get { return Get(0.0); } private set { Set(value); } }
+        public double ScrollableHeight { get { return Get(0.0); } private set { Set(value); } }
+        public void ScrollToVerticalOffset(double offset) { VerticalOffset = offset; }
+    }
+
+    public class ProgressBar : RangeBase
+    {
+        public bool IsIndeterminate { get { return Get(false); } set { Set(value); } }
+    }
+
+    public class Slider : RangeBase { }
+
+    public class ItemCollection : ObservableCollection<object> { }
+
+    public class ItemContainerGenerator
+    {
+        internal readonly Dictionary<object, DependencyObject> Containers = new Dictionary<object, DependencyObject>();
+
+        public DependencyObject ContainerFromItem(object item)
+        {
+            DependencyObject container;
+            return item != null && Containers.TryGetValue(item, out container) ? container : null;
+        }
+    }
+
+    public class ItemsControl : Control
+    {
+        private readonly ItemCollection items = new ItemCollection();
+        private readonly ItemContainerGenerator generator = new ItemContainerGenerator();
+
+        public IEnumerable ItemsSource { get { return Get<IEnumerable>(); } set { Set(value); } }
+        public ItemCollection Items { get { return items; } }
+        public DataTemplate ItemTemplate { get { return Get<DataTemplate>(); } set { Set(value); } }
+        public ItemContainerGenerator ItemContainerGenerator { get { return generator; } }
+
+        protected virtual void PrepareContainerForItemOverride(DependencyObject element, object item) { }
+    }
+
+    public class ItemsPresenter : FrameworkElement { }
+
+    public class ListBoxItem : ContentControl
+    {
+        public bool IsSelected { get { return Get(false); } set { Set(value); } }
+    }
+
+    public class ListBox : Selector
+    {
+        private readonly List<object> selectedItems = new List<object>();
+        public IList SelectedItems { get { return selectedItems; } }
+
+        public void ScrollIntoView(object item) { }
+    }
+
+    public class SelectionChangedEventArgs : RoutedEventArgs
+    {
+        public SelectionChangedEventArgs(IList removedItems, IList addedItems)
+        {
+            RemovedItems = removedItems;
+            AddedItems = addedItems;
+        }
+        public IList AddedItems { get; private set; }
+        public IList RemovedItems { get; private set; }
+    }
+
+    public delegate void SelectionChangedEventHandler(object sender, SelectionChangedEventArgs e);
+
+    public class Page : UserControl
+    {
+        public System.Windows.Navigation.NavigationService NavigationService { get; internal set; }
+        public System.Windows.Navigation.NavigationContext NavigationContext { get; internal set; }
+
+        protected virtual void OnNavigatedTo(System.Windows.Navigation.NavigationEventArgs e) { }
+        protected virtual void OnNavigatedFrom(System.Windows.Navigation.NavigationEventArgs e) { }
+        protected virtual void OnNavigatingFrom(System.Windows.Navigation.NavigatingCancelEventArgs e) { }
+    }
+}
+
+namespace System.Windows.Controls.Primitives
+{
+    public class ButtonBase : ContentControl
+    {
+        public event RoutedEventHandler Click;
+
+        protected internal void RaiseClick()
+        {
+            if (Click != null)
+                Click(this, new RoutedEventArgs { OriginalSource = this });
+        }
+    }
+
+    public class ToggleButton : ButtonBase
+    {
+        public bool? IsChecked
+        {
+            get { return Get<bool?>(false); }
+            set
+            {
+                if (Set(value))
+                {
+                    var handler = value == true ? Checked : Unchecked;
+                    if (handler != null)
+                        handler(this, new RoutedEventArgs { OriginalSource = this });
+                }
+            }
+        }
+        public event RoutedEventHandler Checked;
+        public event RoutedEventHandler Unchecked;
+    }
+
+    public class RangeBase : Control
+    {
+        public double Minimum { get { return Get(0.0); } set { Set(value); } }
+        public double Maximum { get { return Get(1.0); } set { Set(value); } }
+        public double Value
+        {
+            get { return Get(0.0); }
+            set
+            {
+                double old = Value;
+                if (Set(value) && ValueChanged != null)
+                    ValueChanged(this, new RoutedPropertyChangedEventArgs<double>(old, value));
+            }
+        }
+        public event RoutedPropertyChangedEventHandler<double> ValueChanged;
+    }
+
+    public class Selector : ItemsControl
+    {
+        public int SelectedIndex { get { return Get(-1); } set { Set(value); } }
+        public object SelectedItem { get { return Get<object>(); } set { Set(value); } }
+        public event SelectionChangedEventHandler SelectionChanged;
+
+        protected void RaiseSelectionChanged(SelectionChangedEventArgs e)
+        {
+            if (SelectionChanged != null)
+                SelectionChanged(this, e);
+        }
+    }
+
+    public class ScrollBar : RangeBase { }
+
+    public class Popup : FrameworkElement
+    {
+        public bool IsOpen { get { return Get(false); } set { Set(value); } }
+        public UIElement Child { get { return Get<UIElement>(); } set { Set(value); } }
+    }
+}
+
+namespace System.Windows
+{
+    public delegate void RoutedPropertyChangedEventHandler<T>(object sender, RoutedPropertyChangedEventArgs<T> e);
+
+    public class RoutedPropertyChangedEventArgs<T> : RoutedEventArgs
+    {
+        public RoutedPropertyChangedEventArgs(T oldValue, T newValue)
+        {
+            OldValue = oldValue;
+            NewValue = newValue;
+        }
+        public T OldValue { get; private set; }
+        public T NewValue { get; private set; }
+    }
+
+    public class FrameworkTemplate : DependencyObject { }
+    public class DataTemplate : FrameworkTemplate { }
+    public class ControlTemplate : FrameworkTemplate { }
+
+    public class Style : DependencyObject { }
+
+    public class ResourceDictionary : Dictionary<object, object>
+    {
+        public new object this[object key]
+        {
+            get
+            {
+                object value;
+                return TryGetValue(key, out value) ? value : null;
+            }
+            set { base[key] = value; }
+        }
+    }
+}

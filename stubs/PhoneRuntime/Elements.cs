@@ -1,0 +1,132 @@
+// Stand-in of Silverlight for Windows Phone: the element tree (System.Windows). Plain: no drawing, no layout.
+using System;
+using System.Collections.Generic;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Media.Animation;
+
+namespace System.Windows
+{
+    public enum Visibility { Visible, Collapsed }
+    public enum HorizontalAlignment { Left, Center, Right, Stretch }
+    public enum VerticalAlignment { Top, Center, Bottom, Stretch }
+    public enum TextWrapping { NoWrap, Wrap }
+    public enum TextAlignment { Center, Left, Right, Justify }
+    public enum FontWeight { Normal, Bold }
+
+    public struct Thickness
+    {
+        public Thickness(double uniformLength) : this(uniformLength, uniformLength, uniformLength, uniformLength) { }
+        public Thickness(double left, double top, double right, double bottom)
+        {
+            Left = left; Top = top; Right = right; Bottom = bottom;
+        }
+        public double Left { get; set; }
+        public double Top { get; set; }
+        public double Right { get; set; }
+        public double Bottom { get; set; }
+    }
+
+    public struct Point
+    {
+        public Point(double x, double y) { X = x; Y = y; }
+        public double X { get; set; }
+        public double Y { get; set; }
+    }
+
+    public struct Size
+    {
+        public Size(double width, double height) { Width = width; Height = height; }
+        public double Width { get; set; }
+        public double Height { get; set; }
+    }
+
+    public delegate void RoutedEventHandler(object sender, RoutedEventArgs e);
+
+    public class RoutedEventArgs : EventArgs
+    {
+        public object OriginalSource { get; set; }
+    }
+
+    public delegate void SizeChangedEventHandler(object sender, SizeChangedEventArgs e);
+
+    public class SizeChangedEventArgs : RoutedEventArgs
+    {
+        public Size NewSize { get; set; }
+        public Size PreviousSize { get; set; }
+    }
+
+    public struct Duration
+    {
+        public Duration(TimeSpan timeSpan) : this() { TimeSpan = timeSpan; }
+        public TimeSpan TimeSpan { get; private set; }
+        public static implicit operator Duration(TimeSpan timeSpan) { return new Duration(timeSpan); }
+    }
+
+    public class UIElement : DependencyObject
+    {
+        public static readonly DependencyProperty OpacityProperty = DependencyProperty.Register("Opacity", typeof(double), typeof(UIElement), new PropertyMetadata(1.0));
+
+        public Visibility Visibility { get { return Get(Visibility.Visible); } set { Set(value); } }
+        public double Opacity { get { return Get(1.0); } set { Set(value); } }
+        public Transform RenderTransform { get { return Get<Transform>(); } set { Set(value); } }
+        public Projection Projection { get { return Get<Projection>(); } set { Set(value); } }
+        public bool IsHitTestVisible { get { return Get(true); } set { Set(value); } }
+
+        public event MouseButtonEventHandler MouseLeftButtonDown;
+        public event MouseButtonEventHandler MouseLeftButtonUp;
+        public event KeyEventHandler KeyDown;
+        public event KeyEventHandler KeyUp;
+        public event EventHandler<ManipulationStartedEventArgs> ManipulationStarted;
+        public event EventHandler<ManipulationDeltaEventArgs> ManipulationDelta;
+        public event EventHandler<ManipulationCompletedEventArgs> ManipulationCompleted;
+        public event EventHandler<GestureEventArgs> Tap;
+    }
+
+    public class FrameworkElement : UIElement
+    {
+        public string Name { get { return Get<string>(); } set { Set(value); } }
+        public object DataContext { get { return Get<object>(); } set { Set(value); } }
+        public object Tag { get { return Get<object>(); } set { Set(value); } }
+        public double Width { get { return Get(double.NaN); } set { Set(value); } }
+        public double Height { get { return Get(double.NaN); } set { Set(value); } }
+        public double ActualWidth { get { return double.IsNaN(Width) ? 480 : Width; } }
+        public double ActualHeight { get { return double.IsNaN(Height) ? 800 : Height; } }
+        public Thickness Margin { get { return Get<Thickness>(); } set { Set(value); } }
+        public HorizontalAlignment HorizontalAlignment { get { return Get(HorizontalAlignment.Stretch); } set { Set(value); } }
+        public VerticalAlignment VerticalAlignment { get { return Get(VerticalAlignment.Stretch); } set { Set(value); } }
+        public Style Style { get { return Get<Style>(); } set { Set(value); } }
+        public DependencyObject Parent { get; internal set; }
+
+        private ResourceDictionary resources;
+        public ResourceDictionary Resources
+        {
+            get { return resources ?? (resources = new ResourceDictionary()); }
+            set { resources = value; }
+        }
+
+        public event RoutedEventHandler Loaded;
+        public event RoutedEventHandler Unloaded;
+        public event SizeChangedEventHandler SizeChanged;
+
+        public void SetBinding(DependencyProperty dp, System.Windows.Data.Binding binding)
+        {
+        }
+
+        public object FindName(string name)
+        {
+            return null;
+        }
+
+        /// <summary>The template root, then the content or children.</summary>
+        internal virtual List<UIElement> VisualChildren()
+        {
+            var children = new List<UIElement>();
+            if (TemplateRoot != null)
+                children.Add(TemplateRoot);
+            return children;
+        }
+
+        internal UIElement TemplateRoot { get; set; }
+    }
+}

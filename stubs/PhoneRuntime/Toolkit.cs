@@ -1,0 +1,59 @@
+// Stand-in of the Windows Phone toolkit: looping selector and gestures (Microsoft.Phone.Controls, Microsoft.Phone.Controls.Primitives).
+using System;
+using System.Windows;
+using System.Windows.Controls;
+
+namespace Microsoft.Phone.Controls.Primitives
+{
+    public interface ILoopingSelectorDataSource
+    {
+        object GetNext(object relativeTo);
+        object GetPrevious(object relativeTo);
+        object SelectedItem { get; set; }
+        event EventHandler<SelectionChangedEventArgs> SelectionChanged;
+    }
+
+    public class LoopingSelector : Control
+    {
+        public ILoopingSelectorDataSource DataSource { get { return Get<ILoopingSelectorDataSource>(); } set { Set(value); } }
+
+        public bool IsExpanded
+        {
+            get { return Get(false); }
+            set
+            {
+                bool old = IsExpanded;
+                if (Set(value) && IsExpandedChanged != null)
+                    IsExpandedChanged(this, new DependencyPropertyChangedEventArgs(null, old, value));
+            }
+        }
+
+        public event DependencyPropertyChangedEventHandler IsExpandedChanged;
+    }
+}
+
+namespace Microsoft.Phone.Controls
+{
+    public class GestureEventArgs : EventArgs
+    {
+        public bool Handled { get; set; }
+    }
+
+    public class DragStartedGestureEventArgs : GestureEventArgs { }
+
+    public class DragDeltaGestureEventArgs : GestureEventArgs
+    {
+        public double HorizontalChange { get; internal set; }
+        public double VerticalChange { get; internal set; }
+    }
+}
+
+namespace System.Windows
+{
+    public delegate void DependencyPropertyChangedEventHandler(object sender, DependencyPropertyChangedEventArgs e);
+}
+
+namespace System.Windows.Controls
+{
+    public enum Orientation { Vertical, Horizontal }
+}
