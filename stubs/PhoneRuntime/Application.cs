@@ -1,5 +1,6 @@
 // Stand-in of Silverlight for Windows Phone: the application, its host and message boxes (System.Windows).
 using System;
+using System.Collections.Generic;
 using System.Windows.Threading;
 
 namespace System.Windows
@@ -22,7 +23,7 @@ namespace System.Windows
         public Settings Settings { get { return settings; } }
     }
 
-    public class Application
+    public partial class Application
     {
         private static Application current;
         private readonly ResourceDictionary resources = new ResourceDictionary();
@@ -37,11 +38,9 @@ namespace System.Windows
         public ResourceDictionary Resources { get { return resources; } }
         public SilverlightHost Host { get { return host; } }
         public UIElement RootVisual { get; set; }
+        public List<object> ApplicationLifetimeObjects { get; } = new List<object>();
         public event EventHandler<ApplicationUnhandledExceptionEventArgs> UnhandledException;
 
-        public static void LoadComponent(object component, Uri resourceLocator)
-        {
-        }
     }
 
     public class Deployment
@@ -63,7 +62,10 @@ namespace System.Windows
 
         public static MessageBoxResult Show(string messageBoxText, string caption, MessageBoxButton button)
         {
-            return MessageBoxResult.OK;
+            bool ok = Microsoft.Phone.Shell.PhoneHost.Answer(button == MessageBoxButton.OKCancel);
+            Microsoft.Phone.Shell.PhoneHost.Log("message box" + (string.IsNullOrEmpty(caption) ? "" : " \"" + caption + "\"") + ": " + messageBoxText
+                + (button == MessageBoxButton.OKCancel ? " [OK/Cancel] -> " + (ok ? "OK" : "Cancel") : " [OK]"));
+            return ok ? MessageBoxResult.OK : MessageBoxResult.Cancel;
         }
     }
 }

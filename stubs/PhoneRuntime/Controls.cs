@@ -8,13 +8,19 @@ using System.Windows.Media;
 
 namespace System.Windows.Controls
 {
-    public class UIElementCollection : Collection<UIElement>
+    public partial class UIElementCollection : Collection<UIElement>
     {
     }
 
     public class Panel : FrameworkElement
     {
-        private readonly UIElementCollection children = new UIElementCollection();
+        private readonly UIElementCollection children;
+
+        public Panel()
+        {
+            children = new UIElementCollection(this);
+        }
+
         public UIElementCollection Children { get { return children; } }
 
         internal override List<UIElement> VisualChildren()
@@ -188,7 +194,7 @@ namespace System.Windows.Controls
         }
     }
 
-    public class ItemsControl : Control
+    public partial class ItemsControl : Control
     {
         private readonly ItemCollection items = new ItemCollection();
         private readonly ItemContainerGenerator generator = new ItemContainerGenerator();
@@ -237,6 +243,10 @@ namespace System.Windows.Controls
         protected virtual void OnNavigatedTo(System.Windows.Navigation.NavigationEventArgs e) { }
         protected virtual void OnNavigatedFrom(System.Windows.Navigation.NavigationEventArgs e) { }
         protected virtual void OnNavigatingFrom(System.Windows.Navigation.NavigatingCancelEventArgs e) { }
+
+        internal void NavigatedTo(System.Windows.Navigation.NavigationEventArgs e) { OnNavigatedTo(e); }
+        internal void NavigatedFrom(System.Windows.Navigation.NavigationEventArgs e) { OnNavigatedFrom(e); }
+        internal void NavigatingFrom(System.Windows.Navigation.NavigatingCancelEventArgs e) { OnNavigatingFrom(e); }
     }
 }
 
@@ -300,13 +310,43 @@ namespace System.Windows.Controls.Primitives
             if (SelectionChanged != null)
                 SelectionChanged(this, e);
         }
+
+        /// <summary>Selects entry index of the items as a tap does and raises SelectionChanged with the removed and added items.</summary>
+        internal void Select(int index)
+        {
+            var items = new List<object>();
+            foreach (var item in ItemsSource ?? Items)
+                items.Add(item);
+            object old = SelectedItem;
+            object now = index >= 0 && index < items.Count ? items[index] : null;
+            SelectedIndex = now == null ? -1 : index;
+            SelectedItem = now;
+            if (!Equals(old, now))
+                RaiseSelectionChanged(new SelectionChangedEventArgs(old == null ? new List<object>() : new List<object> { old }, now == null ? new List<object>() : new List<object> { now }));
+        }
     }
 
     public class ScrollBar : RangeBase { }
 
     public class Popup : FrameworkElement
     {
-        public bool IsOpen { get { return Get(false); } set { Set(value); } }
+        /// <summary>The popups open now, in the order they opened (the phone shell shows them).</summary>
+        internal static readonly List<Popup> Open = new List<Popup>();
+
+        public bool IsOpen
+        {
+            get { return Get(false); }
+            set
+            {
+                Set(value);
+                lock (Open)
+                {
+                    Open.Remove(this);
+                    if (value)
+                        Open.Add(this);
+                }
+            }
+        }
         public UIElement Child { get { return Get<UIElement>(); } set { Set(value); } }
     }
 }
@@ -326,7 +366,7 @@ namespace System.Windows
         public T NewValue { get; private set; }
     }
 
-    public class FrameworkTemplate : DependencyObject { }
+    public partial class FrameworkTemplate : DependencyObject { }
     public class DataTemplate : FrameworkTemplate { }
     public class ControlTemplate : FrameworkTemplate { }
 

@@ -20,6 +20,7 @@ namespace System.Windows.Data
         public object Source { get; set; }
         public BindingMode Mode { get; set; }
         public IValueConverter Converter { get; set; }
+        public object ConverterParameter { get; set; }
         public string ElementName { get; set; }
     }
 }

@@ -71,7 +71,7 @@ namespace System.Windows
     }
 
     /// <summary>Holds property values by name and tells who listens (bindings) when one changes.</summary>
-    public class DependencyObject
+    public partial class DependencyObject
     {
         private readonly Dictionary<string, object> values = new Dictionary<string, object>();
 

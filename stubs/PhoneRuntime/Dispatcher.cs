@@ -38,8 +38,28 @@ namespace System.Windows.Threading
             Main.thread = Thread.CurrentThread;
         }
 
-        /// <summary>Runs the queued work on the UI thread until none is left or the time is up; true if it emptied.</summary>
+        /// <summary>How long the queue must stay empty for the UI thread to count as idle (work from other threads may still come).</summary>
+        internal static readonly TimeSpan Quiet = TimeSpan.FromMilliseconds(300);
+
+        /// <summary>Work under way on other threads that will come back through BeginInvoke (HTTP requests, the browser's fetches): not idle while above 0.</summary>
+        internal static int Pending;
+
+        /// <summary>Gets the exceptions the queued work throws (the phone host); when unset they propagate.</summary>
+        internal static Action<Exception> Unhandled;
+
+        /// <summary>Runs the queued work on the UI thread until the queue is empty, no work came for ~300 ms and none is pending on other threads, or the time is up; true if it went idle.</summary>
         public static bool RunUntilIdle(TimeSpan wait)
+        {
+            return Run(wait, true);
+        }
+
+        /// <summary>Runs the queued work on the UI thread for that long.</summary>
+        internal static void RunFor(TimeSpan time)
+        {
+            Run(time, false);
+        }
+
+        private static bool Run(TimeSpan wait, bool untilIdle)
         {
             Attach();
             var end = DateTime.UtcNow + wait;
@@ -50,13 +70,35 @@ namespace System.Windows.Threading
                 {
                     while (Main.queue.Count == 0)
                     {
-                        var left = end - DateTime.UtcNow;
-                        if (left <= TimeSpan.Zero || !Monitor.Wait(Main.queue, left))
-                            return Main.queue.Count == 0;
+                        var now = DateTime.UtcNow;
+                        var left = end - now;
+                        bool quiet = untilIdle && left > Quiet;
+                        if (left <= TimeSpan.Zero)
+                            return false;
+                        if (!Monitor.Wait(Main.queue, quiet ? Quiet : left) && Main.queue.Count == 0)
+                        {
+                            if (untilIdle && Volatile.Read(ref Pending) > 0 && DateTime.UtcNow < end)
+                                continue;
+                            return untilIdle;
+                        }
                     }
+                    if (DateTime.UtcNow > end)
+                        return false;
                     next = Main.queue.Dequeue();
                 }
-                next();
+                if (Unhandled == null)
+                {
+                    next();
+                    continue;
+                }
+                try
+                {
+                    next();
+                }
+                catch (Exception ex)
+                {
+                    Unhandled(ex);
+                }
             }
         }
     }

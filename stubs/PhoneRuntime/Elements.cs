@@ -81,12 +81,31 @@ namespace System.Windows
         public event EventHandler<ManipulationDeltaEventArgs> ManipulationDelta;
         public event EventHandler<ManipulationCompletedEventArgs> ManipulationCompleted;
         public event EventHandler<GestureEventArgs> Tap;
+
+        internal void RaiseMouseLeftButtonDown(MouseButtonEventArgs e) { if (MouseLeftButtonDown != null) MouseLeftButtonDown(this, e); }
+        internal void RaiseMouseLeftButtonUp(MouseButtonEventArgs e) { if (MouseLeftButtonUp != null) MouseLeftButtonUp(this, e); }
+        internal void RaiseTap(GestureEventArgs e) { if (Tap != null) Tap(this, e); }
+        internal void RaiseKeyDown(KeyEventArgs e) { if (KeyDown != null) KeyDown(this, e); }
+        internal void RaiseKeyUp(KeyEventArgs e) { if (KeyUp != null) KeyUp(this, e); }
+        internal void RaiseManipulationStarted(ManipulationStartedEventArgs e) { if (ManipulationStarted != null) ManipulationStarted(this, e); }
+        internal void RaiseManipulationDelta(ManipulationDeltaEventArgs e) { if (ManipulationDelta != null) ManipulationDelta(this, e); }
+        internal void RaiseManipulationCompleted(ManipulationCompletedEventArgs e) { if (ManipulationCompleted != null) ManipulationCompleted(this, e); }
     }
 
-    public class FrameworkElement : UIElement
+    public partial class FrameworkElement : UIElement
     {
         public string Name { get { return Get<string>(); } set { Set(value); } }
-        public object DataContext { get { return Get<object>(); } set { Set(value); } }
+        /// <summary>The element's own DataContext, else its parent's.</summary>
+        public object DataContext
+        {
+            get
+            {
+                var own = Get<object>();
+                var parent = Parent as FrameworkElement;
+                return own != null || parent == null ? own : parent.DataContext;
+            }
+            set { Set(value); }
+        }
         public object Tag { get { return Get<object>(); } set { Set(value); } }
         public double Width { get { return Get(double.NaN); } set { Set(value); } }
         public double Height { get { return Get(double.NaN); } set { Set(value); } }
@@ -109,14 +128,8 @@ namespace System.Windows
         public event RoutedEventHandler Unloaded;
         public event SizeChangedEventHandler SizeChanged;
 
-        public void SetBinding(DependencyProperty dp, System.Windows.Data.Binding binding)
-        {
-        }
-
-        public object FindName(string name)
-        {
-            return null;
-        }
+        internal void RaiseLoaded() { if (Loaded != null) Loaded(this, new RoutedEventArgs { OriginalSource = this }); }
+        internal void RaiseUnloaded() { if (Unloaded != null) Unloaded(this, new RoutedEventArgs { OriginalSource = this }); }
 
         /// <summary>The template root, then the content or children.</summary>
         internal virtual List<UIElement> VisualChildren()
@@ -124,6 +137,9 @@ namespace System.Windows
             var children = new List<UIElement>();
             if (TemplateRoot != null)
                 children.Add(TemplateRoot);
+            var menu = Microsoft.Phone.Controls.ContextMenuService.GetContextMenu(this);
+            if (menu != null)
+                children.Add(menu);
             return children;
         }
 

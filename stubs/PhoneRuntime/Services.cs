@@ -27,20 +27,20 @@ namespace Microsoft.Phone.Tasks
         public string To { get; set; }
         public string Subject { get; set; }
         public string Body { get; set; }
-        public void Show() { }
+        public void Show() { Microsoft.Phone.Shell.PhoneHost.Log("email compose: to=" + To + " subject=" + Subject + " body=" + Body); }
     }
 
     public class MarketplaceDetailTask
     {
         public MarketplaceContentType ContentType { get; set; }
         public string ContentIdentifier { get; set; }
-        public void Show() { }
+        public void Show() { Microsoft.Phone.Shell.PhoneHost.Log("marketplace detail: " + ContentType + " " + ContentIdentifier); }
     }
 
     public class WebBrowserTask
     {
         public string URL { get; set; }
-        public void Show() { }
+        public void Show() { Microsoft.Phone.Shell.PhoneHost.Log("web browser task: " + URL); }
     }
 
     public class PhotoChooserTask
@@ -49,7 +49,29 @@ namespace Microsoft.Phone.Tasks
         public int PixelHeight { get; set; }
         public bool ShowCamera { get; set; }
         public event EventHandler<PhotoResult> Completed;
-        public void Show() { }
+
+        /// <summary>Returns the photo the host set (photo PATH) through Completed, or Cancel when none.</summary>
+        public void Show()
+        {
+            string path = Microsoft.Phone.Shell.PhoneHost.TakePhoto();
+            Microsoft.Phone.Shell.PhoneHost.Log("photo chooser: " + (path ?? "cancelled"));
+            System.Windows.Threading.Dispatcher.Main.BeginInvoke(() =>
+            {
+                PhotoResult result;
+                try
+                {
+                    result = path == null
+                        ? new PhotoResult { TaskResult = TaskResult.Cancel }
+                        : new PhotoResult { TaskResult = TaskResult.OK, ChosenPhoto = File.OpenRead(path), OriginalFileName = path };
+                }
+                catch (Exception ex)
+                {
+                    result = new PhotoResult { TaskResult = TaskResult.Cancel, Error = ex };
+                }
+                if (Completed != null)
+                    Completed(this, result);
+            });
+        }
     }
 }
 
@@ -59,6 +81,12 @@ namespace Microsoft.Phone.Marketplace
     public sealed class LicenseInformation
     {
         internal static bool Paid;
+
+        /// <summary>For tests only: the one way to make the store answer paid.</summary>
+        public static void SetPaidForTests(bool paid)
+        {
+            Paid = paid;
+        }
 
         public bool IsTrial()
         {
@@ -71,10 +99,29 @@ namespace Microsoft.Phone.Info
 {
     public static class DeviceExtendedProperties
     {
+        private static byte[] deviceId;
+
+        /// <summary>DeviceUniqueId: 20 bytes made once per phone (a random id kept under XDG_DATA_HOME/TVShowPhone).</summary>
         public static bool TryGetValue(string propertyName, out object propertyValue)
         {
             propertyValue = null;
-            return false;
+            if (propertyName != "DeviceUniqueId")
+                return false;
+            string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "TVShowPhone");
+            string file = Path.Combine(folder, "deviceid");
+            lock (typeof(DeviceExtendedProperties))
+            {
+                Guid guid;
+                if (!File.Exists(file) || !Guid.TryParse(File.ReadAllText(file).Trim(), out guid))
+                {
+                    guid = Guid.NewGuid();
+                    Directory.CreateDirectory(folder);
+                    File.WriteAllText(file, guid.ToString());
+                }
+                deviceId = System.Security.Cryptography.SHA1.HashData(guid.ToByteArray());
+            }
+            propertyValue = deviceId.Clone();
+            return true;
         }
     }
 }
@@ -102,9 +149,45 @@ namespace Microsoft.Phone.Notification
         public event EventHandler<NotificationChannelUriEventArgs> ChannelUriUpdated;
         public event EventHandler<NotificationEventArgs> ShellToastNotificationReceived;
 
-        public static HttpNotificationChannel Find(string channelName) { return null; }
-        public void Open() { }
-        public void Close() { }
+        private static readonly Dictionary<string, HttpNotificationChannel> opened = new Dictionary<string, HttpNotificationChannel>();
+
+        /// <summary>The channel of that name opened in this process, or null.</summary>
+        public static HttpNotificationChannel Find(string channelName)
+        {
+            lock (opened)
+            {
+                HttpNotificationChannel channel;
+                return opened.TryGetValue(channelName, out channel) ? channel : null;
+            }
+        }
+
+        /// <summary>Opens the channel: a made-up push URI, told through ChannelUriUpdated on the UI thread.</summary>
+        public void Open()
+        {
+            lock (opened)
+            {
+                opened[ChannelName] = this;
+            }
+            ChannelUri = new Uri("http://push.example/" + Guid.NewGuid().ToString("N"));
+            var uri = ChannelUri;
+            System.Windows.Threading.Dispatcher.Main.BeginInvoke(() =>
+            {
+                if (ChannelUriUpdated != null)
+                    ChannelUriUpdated(this, new NotificationChannelUriEventArgs { ChannelUri = uri });
+            });
+        }
+
+        public void Close()
+        {
+            lock (opened)
+            {
+                HttpNotificationChannel channel;
+                if (opened.TryGetValue(ChannelName, out channel) && channel == this)
+                    opened.Remove(ChannelName);
+            }
+            IsShellTileBound = false;
+            IsShellToastBound = false;
+        }
         public void Dispose() { }
         public void BindToShellTile(Collection<Uri> baseUri) { IsShellTileBound = true; }
         public void BindToShellToast() { IsShellToastBound = true; }

@@ -75,6 +75,11 @@ namespace Microsoft.Phone.Shell
         public event EventHandler<ActivatedEventArgs> Activated;
         public event EventHandler<DeactivatedEventArgs> Deactivated;
         public event EventHandler<ClosingEventArgs> Closing;
+
+        internal void RaiseLaunching() { if (Launching != null) Launching(this, new LaunchingEventArgs()); }
+        internal void RaiseActivated() { if (Activated != null) Activated(this, new ActivatedEventArgs { IsApplicationInstancePreserved = true }); }
+        internal void RaiseDeactivated() { if (Deactivated != null) Deactivated(this, new DeactivatedEventArgs()); }
+        internal void RaiseClosing() { if (Closing != null) Closing(this, new ClosingEventArgs()); }
     }
 
     public static class SystemTray

@@ -57,3 +57,20 @@ namespace System.Windows.Controls
 {
     public enum Orientation { Vertical, Horizontal }
 }
+
+namespace Microsoft.Phone.Controls
+{
+    /// <summary>The toolkit's context menu: its items are reached from the element it is attached to.</summary>
+    public class ContextMenu : ItemsControl { }
+
+    public class MenuItem : System.Windows.Controls.Primitives.ButtonBase
+    {
+        public object Header { get { return Get<object>(); } set { Set(value); } }
+    }
+
+    public static class ContextMenuService
+    {
+        public static ContextMenu GetContextMenu(DependencyObject element) { return element.Get<ContextMenu>(null, "ContextMenuService.ContextMenu"); }
+        public static void SetContextMenu(DependencyObject element, ContextMenu value) { element.Set(value, "ContextMenuService.ContextMenu"); }
+    }
+}

@@ -25,12 +25,17 @@ namespace TVShow
         internal System.Windows.Controls.TextBlock NoEpisodeToday1;
         internal System.Windows.Controls.TextBlock NoEpisodeToday2;
         internal System.Windows.Controls.TextBlock NoEpisodeToday3;
+        internal Dalvatia.NavigationList TodayList;
         internal System.Windows.Controls.Grid GridToSee;
+        internal System.Windows.Controls.TextBlock UnseenCount;
         internal Dalvatia.NavigationList ToSee;
+        internal System.Windows.Controls.ItemsControl FollowingList;
+        internal Dalvatia.NavigationList PreviousList;
         internal Dalvatia.NavigationList ListMyTVShow;
         internal Microsoft.Phone.Controls.PanoramaItem PanoNews;
         internal Dalvatia.NavigationList ListRSS;
         internal System.Windows.Controls.Grid AddNewsGrid;
+        internal System.Windows.Controls.ListBox NewsSources;
         internal Microsoft.Phone.Controls.LongListSelector HackLongList;
         private bool _contentLoaded;
 
@@ -61,12 +66,17 @@ namespace TVShow
             NoEpisodeToday1 = (System.Windows.Controls.TextBlock)FindName("NoEpisodeToday1");
             NoEpisodeToday2 = (System.Windows.Controls.TextBlock)FindName("NoEpisodeToday2");
             NoEpisodeToday3 = (System.Windows.Controls.TextBlock)FindName("NoEpisodeToday3");
+            TodayList = (Dalvatia.NavigationList)FindName("TodayList");
             GridToSee = (System.Windows.Controls.Grid)FindName("GridToSee");
+            UnseenCount = (System.Windows.Controls.TextBlock)FindName("UnseenCount");
             ToSee = (Dalvatia.NavigationList)FindName("ToSee");
+            FollowingList = (System.Windows.Controls.ItemsControl)FindName("FollowingList");
+            PreviousList = (Dalvatia.NavigationList)FindName("PreviousList");
             ListMyTVShow = (Dalvatia.NavigationList)FindName("ListMyTVShow");
             PanoNews = (Microsoft.Phone.Controls.PanoramaItem)FindName("PanoNews");
             ListRSS = (Dalvatia.NavigationList)FindName("ListRSS");
             AddNewsGrid = (System.Windows.Controls.Grid)FindName("AddNewsGrid");
+            NewsSources = (System.Windows.Controls.ListBox)FindName("NewsSources");
             HackLongList = (Microsoft.Phone.Controls.LongListSelector)FindName("HackLongList");
         }
     }
