@@ -44,7 +44,6 @@ namespace System.Windows.Controls
         public static void SetRowSpan(FrameworkElement element, int value) { element.Set(value, "Grid.RowSpan"); }
         public static void SetColumnSpan(FrameworkElement element, int value) { element.Set(value, "Grid.ColumnSpan"); }
         public static void SetRow(FrameworkElement element, int value) { element.Set(value, "Grid.Row"); }
-        public static int GetRow(FrameworkElement element) { return element.Get(0, "Grid.Row"); }
         public static void SetColumn(FrameworkElement element, int value) { element.Set(value, "Grid.Column"); }
     }
 
@@ -53,7 +52,6 @@ namespace System.Windows.Controls
     public class Canvas : Panel
     {
         public static void SetZIndex(UIElement element, int value) { element.Set(value, "Canvas.ZIndex"); }
-        public static int GetZIndex(UIElement element) { return element.Get(0, "Canvas.ZIndex"); }
     }
 
     public class Control : FrameworkElement
@@ -148,8 +146,6 @@ namespace System.Windows.Controls
         public int MaxLength { get { return Get(0); } set { Set(value); } }
         public int SelectionStart { get { return Get(0); } set { Set(value); } }
         public event TextChangedEventHandler TextChanged;
-        public void SelectAll() { }
-        public void Select(int start, int length) { }
     }
 
     public class Image : FrameworkElement

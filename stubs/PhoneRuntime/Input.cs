@@ -11,7 +11,6 @@ namespace System.Windows.Input
     public class MouseButtonEventArgs : RoutedEventArgs
     {
         public bool Handled { get; set; }
-        public Point GetPosition(UIElement relativeTo) { return new Point(); }
     }
 
     public class KeyEventArgs : RoutedEventArgs

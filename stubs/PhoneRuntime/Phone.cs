@@ -238,7 +238,6 @@ namespace Microsoft.Phone.Controls
     public class Panorama : Selector
     {
         public object Title { get { return Get<object>(); } set { Set(value); } }
-        public void SetDefaultItem(object item) { }
     }
 
     public class NavigatingEventArgs : CancelEventArgs
@@ -289,7 +288,6 @@ namespace Microsoft.Phone.Controls
             });
         }
 
-        public object InvokeScript(string scriptName, params string[] args) { return null; }
 
         private bool RaiseNavigating(Uri uri)
         {
