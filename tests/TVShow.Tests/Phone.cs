@@ -1,0 +1,63 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using Microsoft.Phone.Shell;
+using TVShow.ViewModels;
+
+namespace TVShow.Tests
+{
+    /// <summary>What the tests share: the web services stand-in, started once in-process as the phone's proxy; the app launched on a
+    /// new model; a show added the way the search page adds it.</summary>
+    internal static class Phone
+    {
+        private static WebServices.ServiceHost services;
+
+        public static WebServices.ServiceHost Services
+        {
+            get
+            {
+                if (services == null)
+                {
+                    services = WebServices.ServiceHost.Start();
+                    var proxy = new WebProxy("http://127.0.0.1:" + services.Port);
+                    WebRequest.DefaultWebProxy = proxy;
+                    HttpClient.DefaultProxy = proxy;
+                    ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain, errors) => true;
+                }
+                return services;
+            }
+        }
+
+        /// <summary>Launches the app with no show and runs it until its main page is idle.</summary>
+        public static MainViewModel Launch()
+        {
+            Services.ToString();
+            ViewModelLocator.MainStatic.MyTVShows.Clear();
+            PhoneHost.Launch(typeof(App).Assembly);
+            PhoneHost.RunUntilIdle(TimeSpan.FromSeconds(10));
+            return ViewModelLocator.MainStatic;
+        }
+
+        /// <summary>Adds the show as SearchTvShow.SearchButton_Click does (FromId, Update, GetDiffusionsDate) and waits for the replies.</summary>
+        public static Models.TVShow AddShow(string id, string title)
+        {
+            Models.TVShow show = Models.TVShow.FromId(id, title, r => r.Update(() =>
+                ViewModelLocator.MainStatic.GetDiffusionsDate(new List<Models.TVShow> { r })));
+            ViewModelLocator.MainStatic.AddTVShow(show);
+            for (int i = 0; i < 100 && show.Episodes.Count == 0; i++)
+                PhoneHost.Wait(TimeSpan.FromMilliseconds(200));
+            PhoneHost.RunUntilIdle(TimeSpan.FromSeconds(20));
+            return show;
+        }
+
+        /// <summary>Runs one shell command (DESIGN section 3) and the app until idle; returns what the command answered.</summary>
+        public static string Do(string line)
+        {
+            string answer = PhoneHost.Execute(line);
+            PhoneHost.RunUntilIdle(TimeSpan.FromSeconds(20));
+            return answer;
+        }
+    }
+}
