@@ -448,7 +448,7 @@ namespace TVShow
 
         private void Calendar_Click(object sender, RoutedEventArgs e)
         {
-            NavigationService.Navigate(new Uri("/Calendar.xaml", UriKind.Relative));
+            NavigationService.Navigate(new Uri("/CalendarPage.xaml", UriKind.Relative));
         }
 
         private void FacebookMsg_TextChanged(object sender, TextChangedEventArgs e)

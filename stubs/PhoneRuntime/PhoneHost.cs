@@ -634,6 +634,9 @@ namespace Microsoft.Phone.Shell
                 node.Line = element.GetType().Name + (string.IsNullOrEmpty(name) ? "" : " " + name) + (text == null ? "" : " \"" + text + "\"");
                 if (element is Selector && ((Selector)element).SelectedIndex >= 0 && !(element is ListPicker))
                     node.Line += " (selected " + ((Selector)element).SelectedIndex + ")";
+                var brush = element is Control ? ((Control)element).Foreground as SolidColorBrush : null;
+                if (brush != null)
+                    node.Line += string.Format(" (foreground #{0:X2}{1:X2}{2:X2}{3:X2})", brush.Color.A, brush.Color.R, brush.Color.G, brush.Color.B);
             }
             nodes.Add(node);
             int childDepth = node.Line != null ? depth + 1 : depth;

@@ -46,6 +46,36 @@ namespace Microsoft.Phone.Controls
         public double HorizontalChange { get; internal set; }
         public double VerticalChange { get; internal set; }
     }
+
+    /// <summary>The toolkit's gesture listener: a drag on its element (the element's manipulations) raises DragStarted and DragDelta.</summary>
+    public class GestureListener
+    {
+        public event EventHandler<DragStartedGestureEventArgs> DragStarted;
+        public event EventHandler<DragDeltaGestureEventArgs> DragDelta;
+
+        internal void Attach(UIElement element)
+        {
+            element.ManipulationStarted += (s, e) =>
+            {
+                if (DragStarted != null)
+                    DragStarted(element, new DragStartedGestureEventArgs());
+            };
+            element.ManipulationDelta += (s, e) =>
+            {
+                if (DragDelta != null)
+                    DragDelta(element, new DragDeltaGestureEventArgs { HorizontalChange = e.DeltaManipulation.Translation.X, VerticalChange = e.DeltaManipulation.Translation.Y });
+            };
+        }
+    }
+
+    public static class GestureService
+    {
+        public static void SetGestureListener(DependencyObject element, GestureListener value)
+        {
+            element.Set(value, "GestureService.GestureListener");
+            value.Attach((UIElement)element);
+        }
+    }
 }
 
 namespace System.Windows

@@ -36,17 +36,30 @@ namespace Dalvatia.Calendar
     }
 
     /// <summary>
-    /// A month view: the days of SelectedMonth / SelectedYear, each coloured by the ColorConverter.
+    /// A month view: the days of SelectedMonth / SelectedYear, each coloured by the ColorConverter; a tap on a day selects it.
     /// MonthChanging is raised before a month is shown, the first one too.
     /// </summary>
-    public class Calendar : Control
+    public class Calendar : UserControl
     {
+        private readonly TextBlock header = new TextBlock();
+        private readonly StackPanel days = new StackPanel();
+        private bool shown;
+
         public Calendar()
         {
             var today = DateTime.Today;
             Set(today.Month, "SelectedMonth");
             Set(today.Year, "SelectedYear");
-            Loaded += (s, e) => OnMonthChanging();
+            var root = new StackPanel();
+            root.Children.Add(header);
+            root.Children.Add(days);
+            Content = root;
+            // The first month is shown once the page is built and navigated to (a date it asks for comes first).
+            Dispatcher.BeginInvoke(() =>
+            {
+                if (!shown)
+                    OnMonthChanging();
+            });
         }
 
         public event EventHandler<SelectionChangedEventArgs> SelectionChanged;
@@ -82,6 +95,8 @@ namespace Dalvatia.Calendar
                 Set(value);
                 if (SelectionChanged != null)
                     SelectionChanged(this, new SelectionChangedEventArgs(value));
+                if (shown)
+                    ShowDays();
             }
         }
 
@@ -105,6 +120,27 @@ namespace Dalvatia.Calendar
         {
             if (MonthChanging != null)
                 MonthChanging(this, new MonthChangedEventArgs(SelectedYear, SelectedMonth));
+            shown = true;
+            ShowDays();
+        }
+
+        private void ShowDays()
+        {
+            var first = new DateTime(SelectedYear, SelectedMonth, 1);
+            header.Text = first.ToString("MMMM yyyy");
+            days.Children.Clear();
+            for (var day = first; day.Month == first.Month; day = day.AddDays(1))
+            {
+                var item = new Button { Content = day.Day.ToString(), Tag = day };
+                if (ColorConverter != null)
+                {
+                    bool isSelected = day == SelectedDate.Date;
+                    item.Foreground = ColorConverter.Convert(day, isSelected, false, Foreground, BrushType.Foreground);
+                    item.Background = ColorConverter.Convert(day, isSelected, false, Background, BrushType.Background);
+                }
+                item.Click += (s, e) => SelectedDate = (DateTime)((Button)s).Tag;
+                days.Children.Add(item);
+            }
         }
     }
 }
