@@ -212,8 +212,8 @@ namespace System.Windows.Controls
 
     public class ListBox : Selector
     {
-        private readonly List<object> selectedItems = new List<object>();
-        public IList SelectedItems { get { return selectedItems; } }
+        /// <summary>Single selection: the selected item, if any.</summary>
+        public IList SelectedItems { get { return SelectedItem == null ? new List<object>() : new List<object> { SelectedItem }; } }
 
         public void ScrollIntoView(object item) { }
     }
