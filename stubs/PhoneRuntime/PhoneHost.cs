@@ -657,7 +657,7 @@ namespace Microsoft.Phone.Shell
                     var inner = new List<Node>();
                     if (container != null)
                         Walk(container, itemNode, childDepth + 1, inner, true);
-                    var texts = inner.Where(n => !string.IsNullOrEmpty(n.Text)).Select(n => n.Text).ToList();
+                    var texts = inner.Where(n => !string.IsNullOrEmpty(n.Text) && (n.List == null || n.Element == null)).Select(n => n.Text).ToList();
                     if (texts.Count == 0)
                         texts.Add(ItemText(item));
                     itemNode.Text = string.Join(" | ", texts);
