@@ -19,13 +19,12 @@ namespace Hammock
     /// <summary>Called on a network thread with the request and its answer (TwitterAuthPage.TwitterRequestTokenCompleted, RequestAccessTokenCompleted).</summary>
     public delegate void RestCallback(RestRequest request, RestResponse response, object userState);
 
-    /// <summary>A request: Path under the client's Authority, its own credentials if any, its method and parameters.</summary>
+    /// <summary>A request: Path under the client's Authority, its method and parameters.</summary>
     public class RestRequest
     {
         private readonly List<KeyValuePair<string, string>> parameters = new List<KeyValuePair<string, string>>();
 
         public string Path { get; set; }
-        public OAuthCredentials Credentials { get; set; }
         public WebMethod Method { get; set; }
 
         /// <summary>A parameter: in the query for GET, in the form body for POST; part of the OAuth signature.</summary>
@@ -40,11 +39,10 @@ namespace Hammock
         }
     }
 
-    /// <summary>The answer: its body as text and its HTTP status (0 when no answer came).</summary>
+    /// <summary>The answer: its body as text (empty when no answer came).</summary>
     public class RestResponse
     {
         public string Content { get; internal set; }
-        public HttpStatusCode StatusCode { get; internal set; }
     }
 
     public class RestClient
@@ -85,9 +83,8 @@ namespace Hammock
                 var web = (HttpWebRequest)WebRequest.Create(url);
                 web.Method = method;
 
-                OAuthCredentials credentials = request.Credentials ?? Credentials;
-                if (credentials != null)
-                    web.Headers[HttpRequestHeader.Authorization] = credentials.GetAuthorizationHeader(method, url, post ? request.Parameters : null);
+                if (Credentials != null)
+                    web.Headers[HttpRequestHeader.Authorization] = Credentials.GetAuthorizationHeader(method, url, post ? request.Parameters : null);
 
                 if (post)
                 {
@@ -123,7 +120,6 @@ namespace Hammock
 
         private static void Read(HttpWebResponse answer, RestResponse response)
         {
-            response.StatusCode = answer.StatusCode;
             using (var reader = new StreamReader(answer.GetResponseStream(), Encoding.UTF8))
             {
                 response.Content = reader.ReadToEnd();
@@ -178,11 +174,8 @@ namespace Hammock.Authentication.OAuth
         /// <summary>The "OAuth ..." header for a request to url (its query included) with the given form parameters.</summary>
         internal string GetAuthorizationHeader(string method, Uri url, IEnumerable<KeyValuePair<string, string>> formParameters)
         {
-            return GetAuthorizationHeader(method, url, formParameters, NewNonce(), DateTimeOffset.UtcNow.ToUnixTimeSeconds());
-        }
-
-        private string GetAuthorizationHeader(string method, Uri url, IEnumerable<KeyValuePair<string, string>> formParameters, string nonce, long timestamp)
-        {
+            string nonce = NewNonce();
+            long timestamp = DateTimeOffset.UtcNow.ToUnixTimeSeconds();
             var oauth = new List<KeyValuePair<string, string>>();
             if (Type == OAuthType.RequestToken && !string.IsNullOrEmpty(CallbackUrl))
                 oauth.Add(Pair("oauth_callback", CallbackUrl));

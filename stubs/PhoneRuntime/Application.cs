@@ -32,6 +32,11 @@ namespace System.Windows
         public Application()
         {
             current = this;
+            // The phone's text resources the views read (dark theme).
+            resources["PhoneFontFamilyNormal"] = new Media.FontFamily("Segoe WP");
+            resources["PhoneFontSizeNormal"] = 20.0;
+            resources["PhoneForegroundBrush"] = new Media.SolidColorBrush(Media.Colors.White);
+            resources["PhoneTextNormalStyle"] = new Style();
         }
 
         public static Application Current { get { return current; } }

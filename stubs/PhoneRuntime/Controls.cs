@@ -148,6 +148,12 @@ namespace System.Windows.Controls
         public event TextChangedEventHandler TextChanged;
     }
 
+    /// <summary>A text box whose text is not shown (TraktAuthPage).</summary>
+    public class PasswordBox : Control
+    {
+        public string Password { get { return Get(""); } set { Set(value ?? ""); } }
+    }
+
     public class Image : FrameworkElement
     {
         public ImageSource Source { get { return Get<ImageSource>(); } set { Set(value); } }

@@ -397,9 +397,12 @@ namespace Microsoft.Phone.Shell
             var node = Find(target);
             if (node == null)
                 return NotOnScreen(target);
+            var password = node.Element as PasswordBox;
+            if (password != null)
+                password.Password = text;
             var box = node.Element as TextBox;
             if (box == null)
-                return target + " is not a text box";
+                return password != null ? null : target + " is not a text box";
             box.Focus();
             box.Text = text;
             return null;

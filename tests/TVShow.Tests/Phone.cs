@@ -20,11 +20,10 @@ namespace TVShow.Tests
             {
                 if (services == null)
                 {
-                    services = WebServices.ServiceHost.Start();
+                    services = WebServices.ServiceHost.Start(0, Environment.GetEnvironmentVariable("SSL_CERT_FILE"));
                     var proxy = new WebProxy("http://127.0.0.1:" + services.Port);
                     WebRequest.DefaultWebProxy = proxy;
                     HttpClient.DefaultProxy = proxy;
-                    ServicePointManager.ServerCertificateValidationCallback = (sender, certificate, chain, errors) => true;
                 }
                 return services;
             }

@@ -169,7 +169,7 @@ namespace TVShow
                     if (this.NavigationService.CanGoBack)
                         this.NavigationService.GoBack();
                     else
-                        this.NavigationService.Navigate(new Uri("/Views/MainPage.xaml", UriKind.Relative));
+                        this.NavigationService.Navigate(new Uri("/MainPage.xaml", UriKind.Relative));
                 });
         }
     }
