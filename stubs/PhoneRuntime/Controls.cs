@@ -169,11 +169,22 @@ namespace System.Windows.Controls
 
     public class CheckBox : ToggleButton { }
 
+    /// <summary>Scrolls by items, as the phone's virtualized lists do: a list's extent is its item count (no layout, no viewport).
+    /// Its template's vertical scroll bar follows the offset.</summary>
     public class ScrollViewer : ContentControl
     {
+        private readonly ScrollBar bar = new ScrollBar();
+
         public double VerticalOffset { get { return Get(0.0); } private set { Set(value); } }
-        public double ScrollableHeight { get { return Get(0.0); } private set { Set(value); } }
-        public void ScrollToVerticalOffset(double offset) { VerticalOffset = offset; }
+        public double ScrollableHeight { get { var list = Parent as ItemsControl; return list == null ? 0 : list.ShownItems().Count; } }
+        public void ScrollToVerticalOffset(double offset) { VerticalOffset = offset; bar.Value = offset; }
+
+        internal override List<UIElement> VisualChildren()
+        {
+            var list = base.VisualChildren();
+            list.Add(bar);
+            return list;
+        }
     }
 
     public class ProgressBar : RangeBase

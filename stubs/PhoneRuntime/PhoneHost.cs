@@ -473,6 +473,10 @@ namespace Microsoft.Phone.Shell
                 ManipulationContainer = element,
                 TotalManipulation = new ManipulationDelta { Translation = translation },
             });
+            // A list's scroll viewer follows the finger: an item per 100 pixels (a phone list row), within its extent.
+            var scroll = element is ItemsControl && VisualTreeHelper.GetChildrenCount(element) > 0 ? VisualTreeHelper.GetChild(element, 0) as ScrollViewer : null;
+            if (scroll != null)
+                scroll.ScrollToVerticalOffset(Math.Max(0, Math.Min(scroll.ScrollableHeight, scroll.VerticalOffset - Math.Round(dy / 100))));
             return null;
         }
 
