@@ -232,7 +232,14 @@ namespace System.Windows.Controls
         /// <summary>Single selection: the selected item, if any.</summary>
         public IList SelectedItems { get { return SelectedItem == null ? new List<object>() : new List<object> { SelectedItem }; } }
 
-        public void ScrollIntoView(object item) { }
+        /// <summary>Scrolls the template's scroll viewer to the item.</summary>
+        public void ScrollIntoView(object item)
+        {
+            var scroll = TemplateRoot as ScrollViewer;
+            int index = ShownItems().IndexOf(item);
+            if (scroll != null && index >= 0)
+                scroll.ScrollToVerticalOffset(index);
+        }
     }
 
     public class SelectionChangedEventArgs : RoutedEventArgs
