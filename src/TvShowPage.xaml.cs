@@ -403,6 +403,18 @@ namespace TVShow
 
         }
 
+        private void MarkPreviousSeen_Click(object sender, RoutedEventArgs e)
+        {
+            var item = ((FrameworkElement)sender).DataContext as JumpListItem;
+            ViewModelLocator.TVShowStatic.CheckPreviousEpisodes((Models.Episode)item.RefData);
+        }
+
+        private void SeasonSeen_Click(object sender, RoutedEventArgs e)
+        {
+            var item = ((FrameworkElement)sender).DataContext as JumpListItem;
+            ViewModelLocator.TVShowStatic.SeasonSeen((int)item.Group);
+        }
+
         private void TextBox_LostFocus(object sender, RoutedEventArgs e)
         {
             var t = (sender as TextBox).Foreground as SolidColorBrush;
@@ -448,7 +460,7 @@ namespace TVShow
 
         private void Calendar_Click(object sender, RoutedEventArgs e)
         {
-            NavigationService.Navigate(new Uri("/Calendar.xaml", UriKind.Relative));
+            NavigationService.Navigate(new Uri("/CalendarPage.xaml", UriKind.Relative));
         }
 
         private void FacebookMsg_TextChanged(object sender, TextChangedEventArgs e)

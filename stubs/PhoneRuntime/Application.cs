@@ -26,7 +26,7 @@ namespace System.Windows
     public partial class Application
     {
         private static Application current;
-        private readonly ResourceDictionary resources = new ResourceDictionary();
+        private readonly ResourceDictionary resources = new ResourceDictionary { { "PhoneDarkThemeVisibility", Visibility.Visible } };
         private readonly SilverlightHost host = new SilverlightHost();
 
         public Application()

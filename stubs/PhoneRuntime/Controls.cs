@@ -56,6 +56,20 @@ namespace System.Windows.Controls
 
     public class Control : FrameworkElement
     {
+        public Control()
+        {
+            // The template's tree becomes the control's first visual child.
+            ValueChanged += (o, name) =>
+            {
+                if (name != "Template")
+                    return;
+                var root = Template == null ? null : Template.LoadContent() as FrameworkElement;
+                TemplateRoot = root;
+                if (root != null)
+                    Adopt(root);
+            };
+        }
+
         public Brush Background { get { return Get<Brush>(); } set { Set(value); } }
         public Brush Foreground { get { return Get<Brush>(); } set { Set(value); } }
         public double FontSize { get { return Get(20.0); } set { Set(value); } }

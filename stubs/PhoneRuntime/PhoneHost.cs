@@ -634,6 +634,12 @@ namespace Microsoft.Phone.Shell
                 node.Line = element.GetType().Name + (string.IsNullOrEmpty(name) ? "" : " " + name) + (text == null ? "" : " \"" + text + "\"");
                 if (element is Selector && ((Selector)element).SelectedIndex >= 0 && !(element is ListPicker))
                     node.Line += " (selected " + ((Selector)element).SelectedIndex + ")";
+                var scroll = element is ItemsControl && VisualTreeHelper.GetChildrenCount(element) > 0 ? VisualTreeHelper.GetChild(element, 0) as ScrollViewer : null;
+                if (scroll != null && scroll.VerticalOffset > 0)
+                    node.Line += " (scrolled to item " + scroll.VerticalOffset + ")";
+                var brush = (element is Panel ? ((Panel)element).Background : element is Control ? ((Control)element).Background : null) as ImageBrush;
+                if (brush != null)
+                    node.Line += " (background " + Picture(brush.ImageSource as System.Windows.Media.Imaging.BitmapImage) + ")";
             }
             nodes.Add(node);
             int childDepth = node.Line != null ? depth + 1 : depth;
@@ -689,6 +695,16 @@ namespace Microsoft.Phone.Shell
                 if (child != null)
                     Walk(child, node, childDepth, nodes, hidden);
             }
+        }
+
+        /// <summary>A picture as a person tells it: its file, or its size and the colour of its first pixel.</summary>
+        private static string Picture(System.Windows.Media.Imaging.BitmapImage image)
+        {
+            if (image == null)
+                return "none";
+            if (image.Argb == null || image.Argb.Length == 0)
+                return image.UriSource == null ? "loading" : image.UriSource.OriginalString;
+            return image.PixelWidth + "x" + image.PixelHeight + " #" + (image.Argb[0] & 0xFFFFFF).ToString("x6");
         }
 
         private static List<object> Items(ItemsControl itemsControl)

@@ -165,10 +165,11 @@ namespace System.Windows.Controls
     {
         private readonly List<KeyValuePair<object, FrameworkElement>> containers = new List<KeyValuePair<object, FrameworkElement>>();
         private INotifyCollectionChanged watched;
+        private bool syncing;
 
         public ItemsControl()
         {
-            Items.CollectionChanged += (s, e) => Generate();
+            Items.CollectionChanged += (s, e) => { if (!syncing) Generate(); };
             ValueChanged += (o, name) =>
             {
                 if (name == "ItemsSource" || name == "ItemTemplate")
@@ -205,6 +206,15 @@ namespace System.Windows.Controls
                 watched = source;
                 if (watched != null)
                     watched.CollectionChanged += Source_CollectionChanged;
+            }
+            if (ItemsSource != null)
+            {
+                // Items holds what ItemsSource holds, as on the phone.
+                syncing = true;
+                Items.Clear();
+                foreach (var item in ItemsSource)
+                    Items.Add(item);
+                syncing = false;
             }
             containers.Clear();
             ItemContainerGenerator.Containers.Clear();
@@ -296,7 +306,7 @@ namespace System.Windows.Data
 
         internal void Refresh()
         {
-            foreach (var w in watched)
+            foreach (var w in watched.Where(w => w != null))
                 w.PropertyChanged -= Source_PropertyChanged;
             watched.Clear();
 
@@ -305,12 +315,11 @@ namespace System.Windows.Data
             {
                 if (value == null)
                     break;
+                // One entry per segment read (null for an object that does not notify), so a change finds its segment.
                 var notify = value as INotifyPropertyChanged;
                 if (notify != null)
-                {
                     notify.PropertyChanged += Source_PropertyChanged;
-                    watched.Add(notify);
-                }
+                watched.Add(notify);
                 var prop = value.GetType().GetProperty(segment);
                 value = prop == null ? null : prop.GetValue(value, null);
             }

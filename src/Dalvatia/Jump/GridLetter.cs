@@ -1,4 +1,5 @@
-using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 
@@ -9,7 +10,8 @@ namespace Dalvatia.Jump
     /// </summary>
     public class GridLetter : Grid
     {
-        private readonly ListBox letters = new ListBox();
+        private readonly ListBox letters = new ListBox() { Name = "Letters" };
+        private List<JumpListItem> groups = new List<JumpListItem>();
 
         public GridLetter()
         {
@@ -27,7 +29,9 @@ namespace Dalvatia.Jump
 
         public void Show()
         {
-            letters.ItemsSource = DataContext as IEnumerable;
+            // The list shows the groups' texts; a pick is found back by its position.
+            groups = DataContext as List<JumpListItem> ?? new List<JumpListItem>();
+            letters.ItemsSource = groups.Select(g => g.Text).ToList();
             Visibility = Visibility.Visible;
         }
 
@@ -38,10 +42,10 @@ namespace Dalvatia.Jump
 
         private void Letters_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            if (e.AddedItems.Count == 0)
+            if (e.AddedItems.Count == 0 || letters.SelectedIndex < 0)
                 return;
             Close();
-            AssociatedListbox.ScrollIntoView(e.AddedItems[0]);
+            AssociatedListbox.ScrollIntoView(groups[letters.SelectedIndex]);
             letters.SelectedItem = null;
         }
     }
