@@ -634,12 +634,15 @@ namespace Microsoft.Phone.Shell
                 node.Line = element.GetType().Name + (string.IsNullOrEmpty(name) ? "" : " " + name) + (text == null ? "" : " \"" + text + "\"");
                 if (element is Selector && ((Selector)element).SelectedIndex >= 0 && !(element is ListPicker))
                     node.Line += " (selected " + ((Selector)element).SelectedIndex + ")";
+                var brush = element is Control ? ((Control)element).Foreground as SolidColorBrush : null;
+                if (brush != null)
+                    node.Line += string.Format(" (foreground #{0:X2}{1:X2}{2:X2}{3:X2})", brush.Color.A, brush.Color.R, brush.Color.G, brush.Color.B);
                 var scroll = element is ItemsControl && VisualTreeHelper.GetChildrenCount(element) > 0 ? VisualTreeHelper.GetChild(element, 0) as ScrollViewer : null;
                 if (scroll != null && scroll.VerticalOffset > 0)
                     node.Line += " (scrolled to item " + scroll.VerticalOffset + ")";
-                var brush = (element is Panel ? ((Panel)element).Background : element is Control ? ((Control)element).Background : null) as ImageBrush;
-                if (brush != null)
-                    node.Line += " (background " + Picture(brush.ImageSource as System.Windows.Media.Imaging.BitmapImage) + ")";
+                var background = (element is Panel ? ((Panel)element).Background : element is Control ? ((Control)element).Background : null) as ImageBrush;
+                if (background != null)
+                    node.Line += " (background " + Picture(background.ImageSource as System.Windows.Media.Imaging.BitmapImage) + ")";
             }
             nodes.Add(node);
             int childDepth = node.Line != null ? depth + 1 : depth;
@@ -663,7 +666,7 @@ namespace Microsoft.Phone.Shell
                     var inner = new List<Node>();
                     if (container != null)
                         Walk(container, itemNode, childDepth + 1, inner, true);
-                    var texts = inner.Where(n => !string.IsNullOrEmpty(n.Text)).Select(n => n.Text).ToList();
+                    var texts = inner.Where(n => !string.IsNullOrEmpty(n.Text) && (n.List == null || n.Element == null)).Select(n => n.Text).ToList();
                     if (texts.Count == 0)
                         texts.Add(ItemText(item));
                     itemNode.Text = string.Join(" | ", texts);
