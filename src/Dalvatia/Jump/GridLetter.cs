@@ -46,6 +46,7 @@ namespace Dalvatia.Jump
                 return;
             Close();
             AssociatedListbox.ScrollIntoView(groups[letters.SelectedIndex]);
+            letters.SelectedIndex = -1;
             letters.SelectedItem = null;
         }
     }
