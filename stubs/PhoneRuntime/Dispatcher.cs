@@ -32,10 +32,21 @@ namespace System.Windows.Threading
             BeginInvoke(() => d.DynamicInvoke(args));
         }
 
-        /// <summary>Makes the calling thread the UI thread.</summary>
+        /// <summary>Makes the calling thread the UI thread; work started on it that reports through its synchronization context
+        /// (WebClient's events) comes back to it, as on the phone.</summary>
         public static void Attach()
         {
             Main.thread = Thread.CurrentThread;
+            if (!(SynchronizationContext.Current is UiContext))
+                SynchronizationContext.SetSynchronizationContext(new UiContext());
+        }
+
+        private sealed class UiContext : SynchronizationContext
+        {
+            public override void Post(SendOrPostCallback d, object state)
+            {
+                Main.BeginInvoke(() => d(state));
+            }
         }
 
         /// <summary>How long the queue must stay empty for the UI thread to count as idle (work from other threads may still come).</summary>

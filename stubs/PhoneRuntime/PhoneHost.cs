@@ -728,6 +728,9 @@ namespace Microsoft.Phone.Shell
             var picker = element as ListPicker;
             if (picker != null)
                 return (picker.Header is string ? picker.Header + ": " : "") + (picker.SelectedItem == null ? "" : ItemText(picker.SelectedItem));
+            var looping = element as LoopingSelector;
+            if (looping != null && looping.DataSource != null)
+                return ItemText(looping.DataSource.SelectedItem);
             var toggle = element as ToggleButton;
             if (toggle != null)
             {

@@ -213,6 +213,8 @@ namespace TVShow.Models
                 {
                     Rating = RatingNbrPerson = 0;
                 }
+                RaisePropertyChanged("Rating");
+                RaisePropertyChanged("RatingNbrPerson");
             };
             webClient.DownloadStringAsync(new System.Uri(Uri, UriKind.Absolute));
 

@@ -9,6 +9,7 @@ using TVShow.Models;
 using GalaSoft.MvvmLight;
 using System.Windows;
 using System.Net;
+using System.Collections.ObjectModel;
 
 
 namespace TVShow.ViewModels
@@ -66,7 +67,7 @@ namespace TVShow.ViewModels
                         comments.Add(c);
                     }
 
-                    Comments = comments.OrderByDescending(c => c.Date).ToList();
+                    Comments = new ObservableCollection<Comment>(comments.OrderByDescending(c => c.Date));
                     RaisePropertyChanged("Comments");
                 }
                 catch (Exception)
@@ -111,7 +112,7 @@ namespace TVShow.ViewModels
                         });
 
                     }
-                    Comments = comments.OrderByDescending(c => c.Date).ToList(); ;
+                    Comments = new ObservableCollection<Comment>(comments.OrderByDescending(c => c.Date)); ;
                     RaisePropertyChanged("Comments");
                     RaisePropertyChanged("HasNoComment");
                 }
@@ -136,7 +137,7 @@ namespace TVShow.ViewModels
             }
         }
 
-        public List<Comment> Comments
+        public ObservableCollection<Comment> Comments
         {
             get;
             set;
