@@ -188,9 +188,10 @@ namespace Microsoft.Phone.Controls
             CurrentSource = source;
             Content = page;
             var e = new NavigationEventArgs(page, source, mode);
+            // As on the phone: the frame's Navigated, then the page's OnNavigatedTo, then Loaded.
+            RaiseNavigated(e);
             page.NavigatedTo(e);
             page.RaiseLoaded();
-            RaiseNavigated(e);
         }
 
         private void RaiseNavigated(NavigationEventArgs e)

@@ -63,9 +63,10 @@ namespace TVShow.Tests
             Phone.Do("menu 2");
             Phone.Do("select PrimarySelector 8");
             Phone.Do("appbar 1");
-            Assert.IsType<EpisodePage>(PhoneHost.Page);
+            var page = Assert.IsType<EpisodePage>(PhoneHost.Page);
             Assert.Equal(8, episode.MyRating);
             Assert.True(episode.Seen);
+            Assert.Equal("Unseen", ((ApplicationBarIconButton)page.ApplicationBar.Buttons[0]).Text);
 
             Phone.Do("tap rate");
             picker = Assert.IsType<NotePickerPage>(PhoneHost.Page);
