@@ -56,8 +56,10 @@ namespace TVShow.Tests
             Assert.Equal(14, Scroll(page));
             Phone.Do("tap 1x02");
             Assert.Same(Ep(show, 1, 2), ViewModelLocator.EpisodeStatic.Episode);
+            Phone.Do("back");
             Phone.Do("tap Jump[3]");
             Assert.Same(Ep(show, 2, 6), ViewModelLocator.EpisodeStatic.Episode);
+            Phone.Do("back");
 
             Phone.Do("tap Jump[0]");
             Assert.True(page.Jump.LettersGridIsVisible);
