@@ -297,7 +297,22 @@ namespace System.Windows.Controls.Primitives
 
     public class Selector : ItemsControl
     {
-        public int SelectedIndex { get { return Get(-1); } set { Set(value); } }
+        /// <summary>Setting the index selects the item there (SelectionChanged).</summary>
+        public int SelectedIndex
+        {
+            get { return Get(-1); }
+            set
+            {
+                if (!Set(value))
+                    return;
+                var items = ShownItems();
+                object old = SelectedItem;
+                object now = value >= 0 && value < items.Count ? items[value] : null;
+                SelectedItem = now;
+                if (!Equals(old, now))
+                    RaiseSelectionChanged(new SelectionChangedEventArgs(old == null ? new List<object>() : new List<object> { old }, now == null ? new List<object>() : new List<object> { now }));
+            }
+        }
         public object SelectedItem { get { return Get<object>(); } set { Set(value); } }
         public event SelectionChangedEventHandler SelectionChanged;
 
@@ -310,15 +325,19 @@ namespace System.Windows.Controls.Primitives
         /// <summary>Selects entry index of the items as a tap does and raises SelectionChanged with the removed and added items.</summary>
         internal void Select(int index)
         {
-            var items = new List<object>();
-            foreach (var item in ItemsSource ?? Items)
-                items.Add(item);
-            object old = SelectedItem;
-            object now = index >= 0 && index < items.Count ? items[index] : null;
-            SelectedIndex = now == null ? -1 : index;
-            SelectedItem = now;
-            if (!Equals(old, now))
-                RaiseSelectionChanged(new SelectionChangedEventArgs(old == null ? new List<object>() : new List<object> { old }, now == null ? new List<object>() : new List<object> { now }));
+            SelectedIndex = index >= 0 && index < ShownItems().Count ? index : -1;
+        }
+
+        /// <summary>After the items changed: the selected item keeps its selection where it is now, or loses it when it is gone.</summary>
+        internal void KeepSelection()
+        {
+            if (SelectedItem == null)
+                return;
+            int index = ShownItems().IndexOf(SelectedItem);
+            if (index >= 0)
+                Set(index, "SelectedIndex");
+            else
+                SelectedIndex = -1;
         }
     }
 

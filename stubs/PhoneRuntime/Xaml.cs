@@ -233,6 +233,8 @@ namespace System.Windows.Controls
         private void Source_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             Generate();
+            if (this is Primitives.Selector)
+                ((Primitives.Selector)this).KeepSelection();
         }
     }
 }
