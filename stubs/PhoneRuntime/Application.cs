@@ -26,13 +26,15 @@ namespace System.Windows
     public partial class Application
     {
         private static Application current;
-        private readonly ResourceDictionary resources = new ResourceDictionary();
+        private readonly ResourceDictionary resources = new ResourceDictionary { { "PhoneDarkThemeVisibility", Visibility.Visible } };
         private readonly SilverlightHost host = new SilverlightHost();
 
         public Application()
         {
             current = this;
-            // The phone's text resources the views read (dark theme).
+            // The phone's theme resources the app reads (dark theme).
+            resources["PhoneLightThemeVisibility"] = Visibility.Collapsed;
+            resources["PhoneBackgroundColor"] = Media.Colors.Black;
             resources["PhoneFontFamilyNormal"] = new Media.FontFamily("Segoe WP");
             resources["PhoneFontSizeNormal"] = 20.0;
             resources["PhoneForegroundBrush"] = new Media.SolidColorBrush(Media.Colors.White);
