@@ -1,6 +1,7 @@
 // Stand-in of Silverlight for Windows Phone: the element tree (System.Windows). Plain: no drawing, no layout.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Input;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
@@ -128,8 +129,17 @@ namespace System.Windows
         public event RoutedEventHandler Unloaded;
         public event SizeChangedEventHandler SizeChanged;
 
-        internal void RaiseLoaded() { if (Loaded != null) Loaded(this, new RoutedEventArgs { OriginalSource = this }); }
-        internal void RaiseUnloaded() { if (Unloaded != null) Unloaded(this, new RoutedEventArgs { OriginalSource = this }); }
+        /// <summary>Loaded (Unloaded) of this element, then of the elements inside it, as the page enters (leaves) the frame.</summary>
+        internal void RaiseLoaded()
+        {
+            if (Loaded != null) Loaded(this, new RoutedEventArgs { OriginalSource = this });
+            foreach (var child in VisualChildren().OfType<FrameworkElement>()) child.RaiseLoaded();
+        }
+        internal void RaiseUnloaded()
+        {
+            if (Unloaded != null) Unloaded(this, new RoutedEventArgs { OriginalSource = this });
+            foreach (var child in VisualChildren().OfType<FrameworkElement>()) child.RaiseUnloaded();
+        }
 
         /// <summary>The template root, then the content or children.</summary>
         internal virtual List<UIElement> VisualChildren()
