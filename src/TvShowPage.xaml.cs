@@ -403,6 +403,18 @@ namespace TVShow
 
         }
 
+        private void MarkPreviousSeen_Click(object sender, RoutedEventArgs e)
+        {
+            var item = ((FrameworkElement)sender).DataContext as JumpListItem;
+            ViewModelLocator.TVShowStatic.CheckPreviousEpisodes((Models.Episode)item.RefData);
+        }
+
+        private void SeasonSeen_Click(object sender, RoutedEventArgs e)
+        {
+            var item = ((FrameworkElement)sender).DataContext as JumpListItem;
+            ViewModelLocator.TVShowStatic.SeasonSeen((int)item.Group);
+        }
+
         private void TextBox_LostFocus(object sender, RoutedEventArgs e)
         {
             var t = (sender as TextBox).Foreground as SolidColorBrush;
