@@ -96,17 +96,18 @@ namespace TVShow.Tests
         }
 
         [Fact]
-        public void YoutubePageShowsTheVideosOfItsQuery()
+        public void YoutubePageShowsTheVideosOfTheShowsQuery()
         {
             Phone.Launch();
-            // As the episode page's button builds it: the title and SxxEyy.
-            PhoneHost.Frame.Navigate(new Uri("/YoutubePage.xaml?q=" + HttpUtility.UrlEncode("Riptide S02E06"), UriKind.Relative));
-            PhoneHost.RunUntilIdle(TimeSpan.FromSeconds(10));
+            Phone.AddShow("24101", "Harbor Lights");
+            Phone.Do("tap ListMyTVShow[0]");
+            Phone.Do("tap videos");
             var page = Assert.IsType<YoutubePage>(PhoneHost.Page);
-            Assert.Equal("http://m.youtube.com/results?search_query=Riptide+S02E06", page.Browser.Source.AbsoluteUri);
+            Assert.Equal("http://m.youtube.com/results?search_query=Harbor+Lights", page.Browser.Source.AbsoluteUri);
             string screen = PhoneHost.Screen();
             Assert.Contains("Harbor Lights Riptide S02E06 promo", screen);
-            Assert.DoesNotContain("Gulls", screen);
+            Assert.Contains("Harbor Lights Gulls S02E05 clip", screen);
+            Assert.DoesNotContain("Harbor Patrol", screen);
         }
     }
 }
