@@ -96,15 +96,25 @@ namespace TVShow.Tests
         }
 
         [Fact]
-        public void YoutubePageShowsTheVideosOfTheShowsQuery()
+        public void YoutubePageShowsTheVideosOfTheShowOrEpisodeQuery()
         {
             Phone.Launch();
             Phone.AddShow("24101", "Harbor Lights");
+            Phone.Do("tap TodayList[0]");
+            Phone.Do("appbar 3");
+            var page = Assert.IsType<YoutubePage>(PhoneHost.Page);
+            Assert.Equal("http://m.youtube.com/results?search_query=Riptide+S02E06", page.Browser.Source.AbsoluteUri);
+            string screen = PhoneHost.Screen();
+            Assert.Contains("Harbor Lights Riptide S02E06 promo", screen);
+            Assert.DoesNotContain("Gulls", screen);
+
+            Phone.Do("back");
+            Phone.Do("back");
             Phone.Do("tap ListMyTVShow[0]");
             Phone.Do("tap videos");
-            var page = Assert.IsType<YoutubePage>(PhoneHost.Page);
+            page = Assert.IsType<YoutubePage>(PhoneHost.Page);
             Assert.Equal("http://m.youtube.com/results?search_query=Harbor+Lights", page.Browser.Source.AbsoluteUri);
-            string screen = PhoneHost.Screen();
+            screen = PhoneHost.Screen();
             Assert.Contains("Harbor Lights Riptide S02E06 promo", screen);
             Assert.Contains("Harbor Lights Gulls S02E05 clip", screen);
             Assert.DoesNotContain("Harbor Patrol", screen);
