@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
+using System.Reflection.Emit;
+using Microsoft.Phone.Marketplace;
 using Microsoft.Phone.Shell;
 using TVShow.ViewModels;
 
@@ -58,6 +60,18 @@ namespace TVShow.Tests
             string answer = PhoneHost.Execute(line);
             PhoneHost.RunUntilIdle(TimeSpan.FromSeconds(20));
             return answer;
+        }
+
+        /// <summary>Sets the store stand-in paid or not and runs AppVersion's static constructor again: TypeInitializer.Invoke
+        /// does not run it a second time on this runtime, so it is called from emitted code.</summary>
+        public static void SetStore(bool paid)
+        {
+            LicenseInformation.SetPaidForTests(paid);
+            var rerun = new DynamicMethod("RerunAppVersion", null, Type.EmptyTypes, typeof(AppVersion).Module, true);
+            var il = rerun.GetILGenerator();
+            il.Emit(OpCodes.Call, typeof(AppVersion).TypeInitializer);
+            il.Emit(OpCodes.Ret);
+            rerun.Invoke(null, null);
         }
     }
 }

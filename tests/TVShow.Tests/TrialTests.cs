@@ -71,7 +71,7 @@ namespace TVShow.Tests
             main.RegisterNotif(); // as the settings' live tile and toast switches call it
             Assert.Null(Notif.Instance.myChannel);
 
-            SetStore(true);
+            Phone.SetStore(true);
             try
             {
                 Assert.False(AppVersion.IsTryout);
@@ -79,20 +79,8 @@ namespace TVShow.Tests
             }
             finally
             {
-                SetStore(false);
+                Phone.SetStore(false);
             }
-        }
-
-        /// <summary>Sets the store stand-in paid or not and runs AppVersion's static constructor again: TypeInitializer.Invoke
-        /// does not run it a second time on this runtime, so it is called from emitted code.</summary>
-        private static void SetStore(bool paid)
-        {
-            LicenseInformation.SetPaidForTests(paid);
-            var rerun = new DynamicMethod("RerunAppVersion", null, Type.EmptyTypes, typeof(AppVersion).Module, true);
-            var il = rerun.GetILGenerator();
-            il.Emit(OpCodes.Call, typeof(AppVersion).TypeInitializer);
-            il.Emit(OpCodes.Ret);
-            rerun.Invoke(null, null);
         }
 
         [Fact]

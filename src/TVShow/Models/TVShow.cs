@@ -392,7 +392,7 @@ namespace TVShow.Models
                     }
                     if (callback != null)
                     {
-                        callback();
+                        Deployment.Current.Dispatcher.BeginInvoke(callback);
                     }
                 }
                 catch (Exception)
