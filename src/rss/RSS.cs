@@ -75,6 +75,7 @@ namespace RSSManager
         public void Update(Action<bool> callback)
         {
             HttpWebRequest request = WebRequest.Create(this.Uri) as HttpWebRequest;
+            request.AllowReadStreamBuffering = true;
 
             request.BeginGetResponse(iar =>
             {

@@ -32,6 +32,9 @@ namespace System.Windows
         public Application()
         {
             current = this;
+            // The phone's theme resources the app reads (dark theme, blue accent).
+            resources["PhoneAccentColor"] = Media.Color.FromArgb(255, 27, 161, 226);
+            resources["PhoneBackgroundColor"] = Media.Colors.Black;
         }
 
         public static Application Current { get { return current; } }
