@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Windows;
+using Microsoft.Phone.Shell;
+using RSSManager;
+using TVShow.ViewModels;
+using Xunit;
+
+namespace TVShow.Tests
+{
+    /// <summary>J6: the main page's news (merged feeds, choice of feeds, an article); the feed formats, the merge and the dates they rest on.</summary>
+    public class NewsTests
+    {
+        /// <summary>A shell command, then the feeds' replies (the stand-in may answer after the UI thread went idle).</summary>
+        private static void Do(string line)
+        {
+            Phone.Do(line);
+            for (int i = 0; i < 100 && ViewModelLocator.MainStatic.MergedRSS.IsLoading; i++)
+                PhoneHost.Wait(TimeSpan.FromMilliseconds(100));
+        }
+
+        [Fact]
+        public void RegisteringAFeedMergesItsItemsByDateAndTheArticleOpens()
+        {
+            ViewModelLocator.MainStatic.RSSRegistered = new List<int> { 2 };
+            Phone.Launch();
+            Do("select Pano 4");
+            Phone.Do("tap sources");
+            Do("tap NewsSources[2]/tvguide");
+            var page = (MainPage)PhoneHost.Page;
+            Assert.Equal(new[] { "Harbor Patrol: what to expect from Mayday", "Harbor Lights renewed for a third season", "Harbor Lights star on the season finale" },
+                ((IEnumerable<RSSItem>)page.ListRSS.ItemsSource).Select(i => i.Title));
+            Phone.Do("back");
+            Assert.Equal(Visibility.Collapsed, page.AddNewsGrid.Visibility);
+
+            Phone.Do("tap ListRSS[0]");
+            for (int i = 0; i < 50 && !PhoneHost.Screen().Contains("distress"); i++)
+                PhoneHost.Wait(TimeSpan.FromMilliseconds(100));
+            string browser = PhoneHost.Screen().Split('\n').Single(l => l.Contains("WebBrowser Browser"));
+            Assert.Contains("The marine unit answers a distress call", browser);
+            Assert.DoesNotContain("www.tvguide.com", browser);
+
+            PhoneHost.Close();
+            ViewModelLocator.ClearMain();
+            Assert.Equal(new[] { 2, 3 }, ViewModelLocator.MainStatic.RSSRegistered);
+        }
+
+        [Fact]
+        public void UnregisteringEveryFeedEmptiesTheList()
+        {
+            ViewModelLocator.MainStatic.RSSRegistered = new List<int> { 2 };
+            Phone.Launch();
+            Do("select Pano 4");
+            Assert.Contains("renewed for a third season | tv.com", PhoneHost.Screen());
+            Phone.Do("tap sources");
+            Phone.Do("tap NewsSources[1]/tv.com");
+            Assert.Empty(ViewModelLocator.MainStatic.RSSRegistered);
+            Assert.Empty((IEnumerable<RSSItem>)((MainPage)PhoneHost.Page).ListRSS.ItemsSource);
+        }
+
+        [Theory]
+        [InlineData("http://rss.tvguide.com/breakingnews", "Harbor Patrol: what to expect from Mayday", -1, 10, "distress call")]
+        [InlineData("http://www.spoilertv.com/feeds/posts/default/", "Harbor Lights 2x06 promo and photos", -4, 13, "<p>Sam goes out")]
+        [InlineData("http://feeds.feedburner.com/maxiseries", "The Quiet Orchard : retour sur une série culte", -2, 11, "<p>Deux saisons")]
+        public void UpdateReadsRss2AtomAndRdf(string uri, string title, int day, int hours, string resume)
+        {
+            Phone.Services.ToString();
+            var rss = new RSS { Uri = uri };
+            bool? ok = null;
+            rss.Update(b => ok = b);
+            for (int i = 0; i < 100 && ok == null; i++)
+                PhoneHost.Wait(TimeSpan.FromMilliseconds(100));
+
+            Assert.True(ok);
+            var item = rss.Items[0];
+            Assert.Equal(title, item.Title);
+            Assert.Equal(DateTime.Today.AddDays(day).AddHours(hours), item.Date);
+            Assert.EndsWith(".html", item.Link);
+            Assert.Contains(resume, item.Resume);
+            Assert.Same(rss, item.Parent);
+        }
+
+        [Fact]
+        public void MergedRSSKeepsTheNewest20ItemsOfTheRegisteredFeeds()
+        {
+            var merged = new MergedRSS();
+            for (int id = 1; id <= 3; id++)
+            {
+                var rss = new RSS { Id = id };
+                rss.Items.AddRange(Enumerable.Range(0, 15).Select(d => new RSSItem { Parent = rss, Date = DateTime.Today.AddDays(-d * id) }));
+                merged.RSSs.Add(rss);
+            }
+            merged.SetRegistered(new List<int> { 1, 3 });
+
+            var items = merged.MergedRSSItem;
+            Assert.Equal(20, items.Count);
+            Assert.DoesNotContain(items, i => i.Parent.Id == 2);
+            Assert.Equal(items.OrderByDescending(i => i.Date), items);
+            Assert.Equal(DateTime.Today.AddDays(-14), items[19].Date);
+
+            merged.SetRegistered(new List<int>());
+            Assert.Empty(merged.MergedRSSItem);
+        }
+
+        [Theory]
+        [InlineData("Tue, 10 Jun 2003 04:00:00 GMT", 4)]
+        [InlineData("Tue, 10 Jun 2003 04:00:00 +0200", 2)]
+        [InlineData("Tue, 10 Jun 2003 04:00:00 -0330", 7.5)]
+        [InlineData("10 June 03 04:00 EDT", 8)]
+        [InlineData("Tue, 10 Jun 2003 04:00:00 PST", 12)]
+        public void W3CDateTimeReadsRfc822Zones(string s, double utcHours)
+        {
+            Assert.Equal(new DateTime(2003, 6, 10).AddHours(utcHours), Fuse.W3CDateTime.Parse(s).DateTime.ToUniversalTime());
+        }
+    }
+}
