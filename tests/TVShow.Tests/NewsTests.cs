@@ -12,12 +12,17 @@ namespace TVShow.Tests
     /// <summary>J6: the main page's news (merged feeds, choice of feeds, an article); the feed formats, the merge and the dates they rest on.</summary>
     public class NewsTests
     {
-        /// <summary>A shell command, then the feeds' replies (the stand-in may answer after the UI thread went idle).</summary>
+        /// <summary>Runs the app until done (the feeds may answer after the UI thread went idle), 10 s at most.</summary>
+        private static void WaitFor(Func<bool> done)
+        {
+            for (int i = 0; i < 100 && !done(); i++)
+                PhoneHost.Wait(TimeSpan.FromMilliseconds(100));
+        }
+
         private static void Do(string line)
         {
             Phone.Do(line);
-            for (int i = 0; i < 100 && ViewModelLocator.MainStatic.MergedRSS.IsLoading; i++)
-                PhoneHost.Wait(TimeSpan.FromMilliseconds(100));
+            WaitFor(() => !ViewModelLocator.MainStatic.MergedRSS.IsLoading);
         }
 
         [Fact]
@@ -34,16 +39,39 @@ namespace TVShow.Tests
             Phone.Do("back");
             Assert.Equal(Visibility.Collapsed, page.AddNewsGrid.Visibility);
 
-            Phone.Do("tap ListRSS[0]");
-            for (int i = 0; i < 50 && !PhoneHost.Screen().Contains("distress"); i++)
-                PhoneHost.Wait(TimeSpan.FromMilliseconds(100));
-            string browser = PhoneHost.Screen().Split('\n').Single(l => l.Contains("WebBrowser Browser"));
-            Assert.Contains("The marine unit answers a distress call", browser);
-            Assert.DoesNotContain("www.tvguide.com", browser);
+            AssertArticle("The marine unit answers a distress call", "www.tvguide.com");
 
             PhoneHost.Close();
             ViewModelLocator.ClearMain();
             Assert.Equal(new[] { 2, 3 }, ViewModelLocator.MainStatic.RSSRegistered);
+        }
+
+        /// <summary>Taps the first news item: NewsPage shows the part of the article page its feed's LoadItem cuts out.</summary>
+        private static void AssertArticle(string text, string host)
+        {
+            Phone.Do("tap ListRSS[0]");
+            WaitFor(() => PhoneHost.Screen().Contains(text));
+            string browser = PhoneHost.Screen().Split('\n').Single(l => l.Contains("WebBrowser Browser"));
+            Assert.Contains(text, browser);
+            Assert.DoesNotContain(host, browser);
+        }
+
+        /// <summary>J9: the show page's news item merges the show's tvguide and buddy TV feeds.</summary>
+        [Fact]
+        public void TheShowPageNewsMergesTheShowsFeedsAndOpensAnArticle()
+        {
+            Phone.Launch();
+            Phone.AddShow("24102", "Harbor Patrol");
+            Phone.Do("tap ListMyTVShow[0]");
+            var page = Assert.IsType<TvShowPage>(PhoneHost.Page);
+            Phone.Do("select Pano 3");
+            Func<List<RSSItem>> items = () => ((IEnumerable<RSSItem>)page.ListRSS.ItemsSource).ToList();
+            WaitFor(() => items().Count == 4);
+
+            Assert.Equal(new[] { "buddy TV", "tvguide" }, items().Select(i => i.Parent.Title).Distinct().OrderBy(t => t));
+            Assert.Equal(items().OrderByDescending(i => i.Date), items());
+            Assert.Equal("Harbor Patrol: what to expect from Mayday", items()[0].Title);
+            AssertArticle("The marine unit answers a distress call", "www.");
         }
 
         [Fact]
