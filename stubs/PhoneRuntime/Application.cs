@@ -33,6 +33,7 @@ namespace System.Windows
         {
             current = this;
             // The phone's theme resources the app reads (dark theme, blue accent).
+            resources["PhoneLightThemeVisibility"] = Visibility.Collapsed;
             resources["PhoneAccentColor"] = Media.Color.FromArgb(255, 27, 161, 226);
             resources["PhoneBackgroundColor"] = Media.Colors.Black;
         }
