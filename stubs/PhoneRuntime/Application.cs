@@ -32,8 +32,9 @@ namespace System.Windows
         public Application()
         {
             current = this;
-            // The phone's theme resources the app reads (dark theme).
+            // The phone's theme resources the app reads (dark theme, blue accent).
             resources["PhoneLightThemeVisibility"] = Visibility.Collapsed;
+            resources["PhoneAccentColor"] = Media.Color.FromArgb(255, 27, 161, 226);
             resources["PhoneBackgroundColor"] = Media.Colors.Black;
             resources["PhoneFontFamilyNormal"] = new Media.FontFamily("Segoe WP");
             resources["PhoneFontSizeNormal"] = 20.0;
