@@ -29,11 +29,10 @@ namespace TVShow.Tests
             return wall;
         }
 
-        private static Models.TVShow OpenShow(MainViewModel main)
+        private static void OpenShow()
         {
-            var show = Phone.AddShow("24101", "Harbor Lights");
-            Phone.Do("tap ListMyTVShow[0]/HARBOR LIGHTS");
-            return show;
+            Phone.AddShow("24101", "Harbor Lights");
+            Phone.Do("tap ListMyTVShow[0]");
         }
 
         [Fact]
@@ -77,7 +76,7 @@ namespace TVShow.Tests
         {
             var main = Phone.Launch();
             main.TwitterAccess = new TwitterAccess { AccessToken = "40401-a", AccessTokenSecret = "b", ScreenName = "tvshow_viewer" };
-            OpenShow(main);
+            OpenShow();
             string message = "Lamp lit " + DateTime.Now.Ticks;
             Phone.Do("tap facebook");
             Phone.Do("type FacebookMsg " + message);
@@ -94,11 +93,11 @@ namespace TVShow.Tests
         [Fact]
         public void TwitterPageLoadsMoreAtTheListsEndAndGoesBackUp()
         {
-            var main = Phone.Launch();
+            Phone.Launch();
             var helper = new TwitterHelper(new TwitterAccess { AccessToken = "40401-a", AccessTokenSecret = "b" });
             for (int i = 0; i < 15; i++)
                 helper.NewTweet("#HarborLights tweet " + i);
-            OpenShow(main);
+            OpenShow();
             Phone.Do("tap twitter");
             var tweets = ViewModelLocator.TVShowStatic.Twitter.Tweets;
             Assert.Equal(15, tweets.Count);
@@ -119,8 +118,8 @@ namespace TVShow.Tests
         {
             var main = Phone.Launch();
             main.TraktAccess = new Trakt.TraktAccess { Username = "sam", Password = "pw" };
-            OpenShow(main);
-            Phone.Do("tap Jump[5]/Breakwater");
+            OpenShow();
+            Phone.Do("tap Jump[5]");
             int votes = ViewModelLocator.EpisodeStatic.Episode.RatingNbrPerson;
             string message = "Breakwater again " + DateTime.Now.Ticks;
             Phone.Do("appbar 2");
@@ -131,9 +130,8 @@ namespace TVShow.Tests
             Phone.Do("tap rate");
             Phone.Do("tap TraktCheck");
             Phone.Do("appbar 1");
-            Phone.Do("back"); // the toast
             Phone.Do("back");
-            Phone.Do("tap Jump[5]/Breakwater");
+            Phone.Do("tap Jump[5]");
             var comments = ViewModelLocator.EpisodeStatic.Comments;
             Assert.Contains(comments, c => c.Pseudo == "sam" && c.Text == message + " (via TVShow for wp7)");
             Assert.Equal(votes + 1, ViewModelLocator.EpisodeStatic.Episode.RatingNbrPerson);
