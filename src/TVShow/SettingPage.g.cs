@@ -21,6 +21,10 @@ namespace TVShow
         internal Microsoft.Phone.Controls.ToggleSwitch ToastNotif;
         internal System.Windows.Controls.TextBlock NeedFullToast;
         internal Microsoft.Phone.Controls.ListPicker ToastList;
+        internal Microsoft.Phone.Controls.ListPicker FollowingDisplay;
+        internal Microsoft.Phone.Controls.ListPicker EpisodeLabel;
+        internal Microsoft.Phone.Controls.ToggleSwitch AutoBackground;
+        internal Microsoft.Phone.Controls.ToggleSwitch HomeBackground;
         internal System.Windows.Controls.TextBlock TwitterName;
         internal System.Windows.Controls.TextBlock FBName;
         internal System.Windows.Controls.TextBlock TraktName;
@@ -50,6 +54,10 @@ namespace TVShow
             ToastNotif = (Microsoft.Phone.Controls.ToggleSwitch)FindName("ToastNotif");
             NeedFullToast = (System.Windows.Controls.TextBlock)FindName("NeedFullToast");
             ToastList = (Microsoft.Phone.Controls.ListPicker)FindName("ToastList");
+            FollowingDisplay = (Microsoft.Phone.Controls.ListPicker)FindName("FollowingDisplay");
+            EpisodeLabel = (Microsoft.Phone.Controls.ListPicker)FindName("EpisodeLabel");
+            AutoBackground = (Microsoft.Phone.Controls.ToggleSwitch)FindName("AutoBackground");
+            HomeBackground = (Microsoft.Phone.Controls.ToggleSwitch)FindName("HomeBackground");
             TwitterName = (System.Windows.Controls.TextBlock)FindName("TwitterName");
             FBName = (System.Windows.Controls.TextBlock)FindName("FBName");
             TraktName = (System.Windows.Controls.TextBlock)FindName("TraktName");

@@ -189,8 +189,19 @@ namespace Microsoft.Phone.Controls
             Content = page;
             var e = new NavigationEventArgs(page, source, mode);
             page.NavigatedTo(e);
-            page.RaiseLoaded();
+            RaiseLoaded(page);
             RaiseNavigated(e);
+        }
+
+        /// <summary>Loaded for the element, then for each element of its tree (collapsed ones too).</summary>
+        private static void RaiseLoaded(DependencyObject element)
+        {
+            var fe = element as FrameworkElement;
+            if (fe == null)
+                return;
+            fe.RaiseLoaded();
+            foreach (var child in fe.VisualChildren())
+                RaiseLoaded(child);
         }
 
         private void RaiseNavigated(NavigationEventArgs e)

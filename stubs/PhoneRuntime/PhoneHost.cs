@@ -135,6 +135,12 @@ namespace Microsoft.Phone.Shell
             nextPhoto = path;
         }
 
+        /// <summary>A toast pushed to the app while it runs (wp:Text1, wp:Text2), to its channels bound to toasts.</summary>
+        public static void PushToast(string text1, string text2)
+        {
+            Microsoft.Phone.Notification.HttpNotificationChannel.DeliverToast(new Dictionary<string, string> { { "wp:Text1", text1 }, { "wp:Text2", text2 } });
+        }
+
         /// <summary>The lines logged since the last call (message boxes, tasks, navigation failures, errors).</summary>
         public static List<string> TakeLog()
         {
@@ -727,7 +733,12 @@ namespace Microsoft.Phone.Shell
                 return browser.ShownText.Length == 0 ? null : browser.ShownText;
             var picker = element as ListPicker;
             if (picker != null)
-                return (picker.Header is string ? picker.Header + ": " : "") + (picker.SelectedItem == null ? "" : ItemText(picker.SelectedItem));
+            {
+                // A list picker always shows an entry: the one at SelectedIndex, else the selected item, else the first.
+                var entries = Items(picker);
+                object shown = picker.SelectedIndex >= 0 && picker.SelectedIndex < entries.Count ? entries[picker.SelectedIndex] : picker.SelectedItem ?? entries.FirstOrDefault();
+                return (picker.Header is string ? picker.Header + ": " : "") + (shown == null ? "" : ItemText(shown));
+            }
             var toggle = element as ToggleButton;
             if (toggle != null)
             {

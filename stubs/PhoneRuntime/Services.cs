@@ -177,6 +177,25 @@ namespace Microsoft.Phone.Notification
             });
         }
 
+        /// <summary>The push service hands a toast to each open channel bound to toasts: ShellToastNotificationReceived.</summary>
+        internal static void DeliverToast(IDictionary<string, string> collection)
+        {
+            var bound = new List<HttpNotificationChannel>();
+            lock (opened)
+            {
+                foreach (var channel in opened.Values)
+                {
+                    if (channel.IsShellToastBound)
+                        bound.Add(channel);
+                }
+            }
+            foreach (var channel in bound)
+            {
+                if (channel.ShellToastNotificationReceived != null)
+                    channel.ShellToastNotificationReceived(channel, new NotificationEventArgs { Collection = collection });
+            }
+        }
+
         public void Close()
         {
             lock (opened)

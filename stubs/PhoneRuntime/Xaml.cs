@@ -451,6 +451,8 @@ namespace System.Windows
         internal static object Create(XElement x, XamlContext context)
         {
             var type = ResolveType(x.Name.Namespace, x.Name.LocalName);
+            if (type == typeof(string))
+                return x.Value; // <sys:String>entry</sys:String>
             if (typeof(FrameworkTemplate).IsAssignableFrom(type))
             {
                 var template = (FrameworkTemplate)Activator.CreateInstance(type);

@@ -1253,7 +1253,7 @@ namespace TVShow.ViewModels
                                                   list.Add(res);
                                                   ViewModelLocator.MainStatic.GetDiffusionsDate(list);
 
-                                                  res.SetDiffusion(diffusion);
+                                                  Deployment.Current.Dispatcher.BeginInvoke(() => res.SetDiffusion(diffusion));
                                               });
 
                                           });

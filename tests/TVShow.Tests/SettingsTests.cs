@@ -1,0 +1,160 @@
+using System;
+using System.IO.IsolatedStorage;
+using System.Linq;
+using System.Reflection.Emit;
+using Microsoft.Phone.Marketplace;
+using Microsoft.Phone.Shell;
+using TVShow.Resources;
+using TVShow.ViewModels;
+using Xunit;
+
+namespace TVShow.Tests
+{
+    /// <summary>J15 settings, J16 backup (mail, import page, cloud), J23 push notifications, through the settings page.</summary>
+    public class SettingsTests
+    {
+        /// <summary>The store stand-in paid or not, and AppVersion's static constructor run again (TypeInitializer.Invoke does not
+        /// run it a second time on this runtime: it is called from emitted code).</summary>
+        private static void Paid(bool paid)
+        {
+            LicenseInformation.SetPaidForTests(paid);
+            var rerun = new DynamicMethod("RerunAppVersion", null, Type.EmptyTypes, typeof(AppVersion).Module, true);
+            var il = rerun.GetILGenerator();
+            il.Emit(OpCodes.Call, typeof(AppVersion).TypeInitializer);
+            il.Emit(OpCodes.Ret);
+            rerun.Invoke(null, null);
+        }
+
+        /// <summary>A show with its three oldest episodes seen, on the settings page.</summary>
+        private static Models.TVShow ShowOnSettingsPage()
+        {
+            var show = Phone.AddShow("24101", "Harbor Lights");
+            show.Episodes.ForEach(e => e.seen = false);
+            show.Episodes.Skip(show.Episodes.Count - 3).ToList().ForEach(e => e.seen = true);
+            Phone.Do("tap settings");
+            Assert.IsType<SettingPage>(PhoneHost.Page);
+            return show;
+        }
+
+        private static int Seen(MainViewModel main)
+        {
+            return main.MyTVShows.Sum(t => t.Episodes.Count(e => e.Seen));
+        }
+
+        [Fact]
+        public void SettingsChangedOnThePageReachTheMainPageLists()
+        {
+            var main = Phone.Launch();
+            main.FollowingDisplay = main.EpisodeLabelType = 0;
+            main.ChangePersonalOffset(0);
+            ShowOnSettingsPage();
+
+            Phone.Do("select TimerAjuster 1");
+            Phone.Do("select FollowingDisplay 1");
+            Phone.Do("select EpisodeLabel 1");
+            PhoneHost.TakeLog();
+            Phone.Do("tap LiveTileNotif");
+            Assert.False(main.LiveTile);
+            Assert.Contains(PhoneHost.TakeLog(), l => l.Contains(AppResources.NeedFullVersion));
+
+            Phone.Do("back");
+            Assert.Equal(3, main.PersonalOffset);
+            string screen = PhoneHost.Screen();
+            Assert.Contains("[1] This week", screen);
+            Assert.Matches("Harbor Lights \\| S\\d\\dE\\d\\d", screen);
+        }
+
+        [Fact]
+        public void MailExportImportedOnANewPhoneGivesBackShowsAndSeenMarks()
+        {
+            var main = Phone.Launch();
+            ShowOnSettingsPage();
+            Phone.Do("tap \"export by mail\"");
+            string mail = PhoneHost.TakeLog().Single(l => l.StartsWith("email compose")).Split("body=")[1];
+
+            main.MyTVShows.Clear();
+            Phone.Do("tap \"import a code\"");
+            ((ImportBackup)PhoneHost.Page).BackupCode.Text = mail;
+            Phone.Do("appbar 1");
+            Assert.IsType<SettingPage>(PhoneHost.Page);
+            Assert.Contains(AppResources.BackupImportOk, PhoneHost.Screen());
+            for (int i = 0; i < 100 && Seen(main) == 0; i++)
+                PhoneHost.Wait(TimeSpan.FromMilliseconds(200));
+            Assert.Equal("24101", main.MyTVShows.Single().Id);
+            Assert.Equal(3, Seen(main));
+
+            // A code that does not end as it starts is refused; text with no code imports nothing.
+            Phone.Do("tap \"import a code\"");
+            ((ImportBackup)PhoneHost.Page).BackupCode.Text = "----\nC1234Z\n----";
+            Phone.Do("appbar 1");
+            Assert.Contains(AppResources.BackupCantImportData, PhoneHost.Screen());
+            Phone.Do("tap \"import a code\"");
+            Phone.Do("type BackupCode no code here");
+            Phone.Do("appbar 1");
+            Assert.IsType<SettingPage>(PhoneHost.Page);
+            Assert.Single(main.MyTVShows);
+        }
+
+        [Fact]
+        public void CloudSaveThenRestoreGivesBackTheSeenMarks()
+        {
+            Paid(true);
+            try
+            {
+                var main = Phone.Launch();
+                var show = ShowOnSettingsPage();
+                Phone.Do("tap \"export to cloud\"");
+                string screen = "";
+                for (int i = 0; i < 50 && !screen.Contains("saved in the 'cloud'"); i++)
+                    screen = PhoneHost.Screen() + Phone.Do("wait 0.2");
+                Assert.Contains("TVShow: " + AppResources.BackupCloudDone.Substring(0, 60), screen);
+
+                show.Episodes.ForEach(e => e.seen = true);
+                PhoneHost.AnswerNext(true);
+                Phone.Do("tap \"update from cloud\"");
+                Assert.Contains(PhoneHost.TakeLog(), l => l.Contains(AppResources.BackupValidation.Split('{')[0]));
+                Assert.Equal(3, Seen(main));
+            }
+            finally
+            {
+                Paid(false);
+            }
+        }
+
+        [Fact]
+        public void PushRegistrationIsSentOnSaveAndToastsShow()
+        {
+            Paid(true);
+            try
+            {
+                // A new phone, paid: live tile and toast on, the channel opens at launch.
+                ViewModelLocator.MainStatic.ToString();
+                ViewModelLocator.ClearMain();
+                using (var store = IsolatedStorageFile.GetUserStoreForApplication())
+                    store.Remove();
+                var main = Phone.Launch();
+                ShowOnSettingsPage();
+                main.Save();
+                PhoneHost.RunUntilIdle(TimeSpan.FromSeconds(10));
+                string device = Utils.GetDeviceUniqueID();
+                Assert.Contains("&y=1&", Phone.Services.Registrations[device]);
+                Assert.Contains("&a=&", Phone.Services.Registrations[device]);
+                Assert.Contains("n=http%3A%2F%2Fpush.example%2F", Phone.Services.Registrations[device]);
+
+                PhoneHost.PushToast("Harbor Lights", "airs tonight");
+                PhoneHost.RunUntilIdle(TimeSpan.FromSeconds(5));
+                Assert.Matches("popup\\s+TextBlock \"Harbor Lights: ", PhoneHost.Screen());
+
+                Phone.Do("tap LiveTileNotif");
+                Assert.True(Phone.Services.Registrations.ContainsKey(device));
+                Phone.Do("tap ToastNotif");
+                Assert.False(main.NeedNotification);
+                Assert.False(Phone.Services.Registrations.ContainsKey(device));
+            }
+            finally
+            {
+                Paid(false);
+            }
+        }
+    }
+}
