@@ -36,6 +36,13 @@ namespace TVShow.Tests
             return show;
         }
 
+        /// <summary>Lets the app run until the condition holds (replies may come after the UI thread went idle), at most 10 s.</summary>
+        private static void Until(Func<bool> condition)
+        {
+            for (int i = 0; i < 50 && !condition(); i++)
+                PhoneHost.Wait(TimeSpan.FromMilliseconds(200));
+        }
+
         private static int Seen(MainViewModel main)
         {
             return main.MyTVShows.Sum(t => t.Episodes.Count(e => e.Seen));
@@ -78,8 +85,7 @@ namespace TVShow.Tests
             Phone.Do("appbar 1");
             Assert.IsType<SettingPage>(PhoneHost.Page);
             Assert.Contains(AppResources.BackupImportOk, PhoneHost.Screen());
-            for (int i = 0; i < 100 && Seen(main) == 0; i++)
-                PhoneHost.Wait(TimeSpan.FromMilliseconds(200));
+            Until(() => Seen(main) > 0);
             Assert.Equal("24101", main.MyTVShows.Single().Id);
             Assert.Equal(3, Seen(main));
 
@@ -105,13 +111,13 @@ namespace TVShow.Tests
                 var show = ShowOnSettingsPage();
                 Phone.Do("tap \"export to cloud\"");
                 string screen = "";
-                for (int i = 0; i < 50 && !screen.Contains("saved in the 'cloud'"); i++)
-                    screen = PhoneHost.Screen() + Phone.Do("wait 0.2");
+                Until(() => (screen = PhoneHost.Screen()).Contains("saved in the 'cloud'"));
                 Assert.Contains("TVShow: " + AppResources.BackupCloudDone.Substring(0, 60), screen);
 
                 show.Episodes.ForEach(e => e.seen = true);
                 PhoneHost.AnswerNext(true);
                 Phone.Do("tap \"update from cloud\"");
+                Until(() => Seen(main) == 3);
                 Assert.Contains(PhoneHost.TakeLog(), l => l.Contains(AppResources.BackupValidation.Split('{')[0]));
                 Assert.Equal(3, Seen(main));
             }
@@ -135,8 +141,8 @@ namespace TVShow.Tests
                 var main = Phone.Launch();
                 ShowOnSettingsPage();
                 main.Save();
-                PhoneHost.RunUntilIdle(TimeSpan.FromSeconds(10));
                 string device = Utils.GetDeviceUniqueID();
+                Until(() => Phone.Services.Registrations.ContainsKey(device));
                 Assert.Contains("&y=1&", Phone.Services.Registrations[device]);
                 Assert.Contains("&a=&", Phone.Services.Registrations[device]);
                 Assert.Contains("n=http%3A%2F%2Fpush.example%2F", Phone.Services.Registrations[device]);
@@ -148,6 +154,7 @@ namespace TVShow.Tests
                 Phone.Do("tap LiveTileNotif");
                 Assert.True(Phone.Services.Registrations.ContainsKey(device));
                 Phone.Do("tap ToastNotif");
+                Until(() => !Phone.Services.Registrations.ContainsKey(device));
                 Assert.False(main.NeedNotification);
                 Assert.False(Phone.Services.Registrations.ContainsKey(device));
             }
