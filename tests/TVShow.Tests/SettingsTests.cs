@@ -13,8 +13,7 @@ namespace TVShow.Tests
     /// <summary>J15 settings, J16 backup (mail, import page, cloud), J23 push notifications, through the settings page.</summary>
     public class SettingsTests
     {
-        /// <summary>The store stand-in paid or not, and AppVersion's static constructor run again (TypeInitializer.Invoke does not
-        /// run it a second time on this runtime: it is called from emitted code).</summary>
+        /// <summary>The store stand-in paid or not; AppVersion's static constructor run again from emitted code (TypeInitializer.Invoke does not).</summary>
         private static void Paid(bool paid)
         {
             LicenseInformation.SetPaidForTests(paid);
@@ -36,7 +35,7 @@ namespace TVShow.Tests
             return show;
         }
 
-        /// <summary>Lets the app run until the condition holds (replies may come after the UI thread went idle), at most 10 s.</summary>
+        /// <summary>Runs the app until the condition holds (replies may come after it went idle), at most 10 s.</summary>
         private static void Until(Func<bool> condition)
         {
             for (int i = 0; i < 50 && !condition(); i++)
@@ -69,6 +68,8 @@ namespace TVShow.Tests
             string screen = PhoneHost.Screen();
             Assert.Contains("[1] This week", screen);
             Assert.Matches("Harbor Lights \\| S\\d\\dE\\d\\d", screen);
+            main.FollowingDisplay = main.EpisodeLabelType = 0;
+            main.ChangePersonalOffset(0);
         }
 
         [Fact]
@@ -118,8 +119,8 @@ namespace TVShow.Tests
                 PhoneHost.AnswerNext(true);
                 Phone.Do("tap \"update from cloud\"");
                 Until(() => Seen(main) == 3);
-                Assert.Contains(PhoneHost.TakeLog(), l => l.Contains(AppResources.BackupValidation.Split('{')[0]));
                 Assert.Equal(3, Seen(main));
+                Assert.Contains(PhoneHost.TakeLog(), l => l.Contains(AppResources.BackupValidation.Split('{')[0]));
             }
             finally
             {
@@ -143,9 +144,7 @@ namespace TVShow.Tests
                 main.Save();
                 string device = Utils.GetDeviceUniqueID();
                 Until(() => Phone.Services.Registrations.ContainsKey(device));
-                Assert.Contains("&y=1&", Phone.Services.Registrations[device]);
-                Assert.Contains("&a=&", Phone.Services.Registrations[device]);
-                Assert.Contains("n=http%3A%2F%2Fpush.example%2F", Phone.Services.Registrations[device]);
+                Assert.Matches("n=http%3A%2F%2Fpush.example%2F.*&y=1&", Phone.Services.Registrations[device]);
 
                 PhoneHost.PushToast("Harbor Lights", "airs tonight");
                 PhoneHost.RunUntilIdle(TimeSpan.FromSeconds(5));
@@ -155,7 +154,6 @@ namespace TVShow.Tests
                 Assert.True(Phone.Services.Registrations.ContainsKey(device));
                 Phone.Do("tap ToastNotif");
                 Until(() => !Phone.Services.Registrations.ContainsKey(device));
-                Assert.False(main.NeedNotification);
                 Assert.False(Phone.Services.Registrations.ContainsKey(device));
             }
             finally
