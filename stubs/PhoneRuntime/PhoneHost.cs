@@ -643,6 +643,12 @@ namespace Microsoft.Phone.Shell
                 var brush = element is Control ? ((Control)element).Foreground as SolidColorBrush : null;
                 if (brush != null)
                     node.Line += string.Format(" (foreground #{0:X2}{1:X2}{2:X2}{3:X2})", brush.Color.A, brush.Color.R, brush.Color.G, brush.Color.B);
+                var scroll = element is ItemsControl && VisualTreeHelper.GetChildrenCount(element) > 0 ? VisualTreeHelper.GetChild(element, 0) as ScrollViewer : null;
+                if (scroll != null && scroll.VerticalOffset > 0)
+                    node.Line += " (scrolled to item " + scroll.VerticalOffset + ")";
+                var background = (element is Panel ? ((Panel)element).Background : element is Control ? ((Control)element).Background : null) as ImageBrush;
+                if (background != null)
+                    node.Line += " (background " + Picture(background.ImageSource as System.Windows.Media.Imaging.BitmapImage) + ")";
             }
             nodes.Add(node);
             int childDepth = node.Line != null ? depth + 1 : depth;
@@ -700,6 +706,16 @@ namespace Microsoft.Phone.Shell
             }
         }
 
+        /// <summary>A picture as a person tells it: its file, or its size and the colour of its first pixel.</summary>
+        private static string Picture(System.Windows.Media.Imaging.BitmapImage image)
+        {
+            if (image == null)
+                return "none";
+            if (image.Argb == null || image.Argb.Length == 0)
+                return image.UriSource == null ? "loading" : image.UriSource.OriginalString;
+            return image.PixelWidth + "x" + image.PixelHeight + " #" + (image.Argb[0] & 0xFFFFFF).ToString("x6");
+        }
+
         private static List<object> Items(ItemsControl itemsControl)
         {
             var items = new List<object>();
@@ -742,6 +758,9 @@ namespace Microsoft.Phone.Shell
                 object shown = picker.SelectedIndex >= 0 && picker.SelectedIndex < entries.Count ? entries[picker.SelectedIndex] : picker.SelectedItem ?? entries.FirstOrDefault();
                 return (picker.Header is string ? picker.Header + ": " : "") + (shown == null ? "" : ItemText(shown));
             }
+            var looping = element as LoopingSelector;
+            if (looping != null && looping.DataSource != null)
+                return ItemText(looping.DataSource.SelectedItem);
             var toggle = element as ToggleButton;
             if (toggle != null)
             {

@@ -165,10 +165,11 @@ namespace System.Windows.Controls
     {
         private readonly List<KeyValuePair<object, FrameworkElement>> containers = new List<KeyValuePair<object, FrameworkElement>>();
         private INotifyCollectionChanged watched;
+        private bool syncing;
 
         public ItemsControl()
         {
-            Items.CollectionChanged += (s, e) => Generate();
+            Items.CollectionChanged += (s, e) => { if (!syncing) Generate(); };
             ValueChanged += (o, name) =>
             {
                 if (name == "ItemsSource" || name == "ItemTemplate")
@@ -206,6 +207,15 @@ namespace System.Windows.Controls
                 if (watched != null)
                     watched.CollectionChanged += Source_CollectionChanged;
             }
+            if (ItemsSource != null)
+            {
+                // Items holds what ItemsSource holds, as on the phone.
+                syncing = true;
+                Items.Clear();
+                foreach (var item in ItemsSource)
+                    Items.Add(item);
+                syncing = false;
+            }
             containers.Clear();
             ItemContainerGenerator.Containers.Clear();
             foreach (var item in ShownItems())
@@ -233,6 +243,8 @@ namespace System.Windows.Controls
         private void Source_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
             Generate();
+            if (this is Primitives.Selector)
+                ((Primitives.Selector)this).KeepSelection();
         }
     }
 }
@@ -296,7 +308,7 @@ namespace System.Windows.Data
 
         internal void Refresh()
         {
-            foreach (var w in watched)
+            foreach (var w in watched.Where(w => w != null))
                 w.PropertyChanged -= Source_PropertyChanged;
             watched.Clear();
 
@@ -305,12 +317,11 @@ namespace System.Windows.Data
             {
                 if (value == null)
                     break;
+                // One entry per segment read (null for an object that does not notify), so a change finds its segment.
                 var notify = value as INotifyPropertyChanged;
                 if (notify != null)
-                {
                     notify.PropertyChanged += Source_PropertyChanged;
-                    watched.Add(notify);
-                }
+                watched.Add(notify);
                 var prop = value.GetType().GetProperty(segment);
                 value = prop == null ? null : prop.GetValue(value, null);
             }

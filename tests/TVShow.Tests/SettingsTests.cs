@@ -1,8 +1,6 @@
 using System;
 using System.IO.IsolatedStorage;
 using System.Linq;
-using System.Reflection.Emit;
-using Microsoft.Phone.Marketplace;
 using Microsoft.Phone.Shell;
 using TVShow.Resources;
 using TVShow.ViewModels;
@@ -13,17 +11,6 @@ namespace TVShow.Tests
     /// <summary>J15 settings, J16 backup (mail, import page, cloud), J23 push notifications, through the settings page.</summary>
     public class SettingsTests
     {
-        /// <summary>The store stand-in paid or not; AppVersion's static constructor run again from emitted code (TypeInitializer.Invoke does not).</summary>
-        private static void Paid(bool paid)
-        {
-            LicenseInformation.SetPaidForTests(paid);
-            var rerun = new DynamicMethod("RerunAppVersion", null, Type.EmptyTypes, typeof(AppVersion).Module, true);
-            var il = rerun.GetILGenerator();
-            il.Emit(OpCodes.Call, typeof(AppVersion).TypeInitializer);
-            il.Emit(OpCodes.Ret);
-            rerun.Invoke(null, null);
-        }
-
         /// <summary>A show with its three oldest episodes seen, on the settings page.</summary>
         private static Models.TVShow ShowOnSettingsPage()
         {
@@ -105,7 +92,7 @@ namespace TVShow.Tests
         [Fact]
         public void CloudSaveThenRestoreGivesBackTheSeenMarks()
         {
-            Paid(true);
+            Phone.SetStore(true);
             try
             {
                 var main = Phone.Launch();
@@ -124,14 +111,14 @@ namespace TVShow.Tests
             }
             finally
             {
-                Paid(false);
+                Phone.SetStore(false);
             }
         }
 
         [Fact]
         public void PushRegistrationIsSentOnSaveAndToastsShow()
         {
-            Paid(true);
+            Phone.SetStore(true);
             try
             {
                 // A new phone, paid: live tile and toast on, the channel opens at launch.
@@ -158,7 +145,7 @@ namespace TVShow.Tests
             }
             finally
             {
-                Paid(false);
+                Phone.SetStore(false);
             }
         }
     }

@@ -1253,7 +1253,7 @@ namespace TVShow.ViewModels
                                                   list.Add(res);
                                                   ViewModelLocator.MainStatic.GetDiffusionsDate(list);
 
-                                                  Deployment.Current.Dispatcher.BeginInvoke(() => res.SetDiffusion(diffusion));
+                                                  res.SetDiffusion(diffusion);
                                               });
 
                                           });
