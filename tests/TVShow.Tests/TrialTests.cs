@@ -6,6 +6,7 @@ using System.Reflection.Emit;
 using System.Windows;
 using Microsoft.Phone.Marketplace;
 using Microsoft.Phone.Shell;
+using TVShow.Resources;
 using TVShow.ViewModels;
 using Xunit;
 
@@ -70,6 +71,10 @@ namespace TVShow.Tests
             Assert.Equal("2.6t", AppVersion.Version);
             main.RegisterNotif(); // as the settings' live tile and toast switches call it
             Assert.Null(Notif.Instance.myChannel);
+            Phone.Do("tap settings");
+            PhoneHost.TakeLog();
+            Phone.Do("tap \"export to cloud\"");
+            Assert.Contains(PhoneHost.TakeLog(), l => l.Contains(AppResources.NeedFullVersion));
 
             Phone.SetStore(true);
             try
