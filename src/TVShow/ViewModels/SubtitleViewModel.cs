@@ -21,7 +21,8 @@ namespace TVShow.ViewModels
         private const string StateKey = "subtitle";
         private static readonly Regex SrtTime = new Regex(@"(\d+):(\d+):(\d+)[,.](\d+)\s*-->\s*(\d+):(\d+):(\d+)[,.](\d+)");
 
-        private readonly DispatcherTimer timer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(100) };
+        // Half a second a step: fine enough for subtitles, and the UI thread is idle between steps.
+        private readonly DispatcherTimer timer = new DispatcherTimer { Interval = TimeSpan.FromMilliseconds(500) };
         private DateTime lastTick;
         private double position;
         private string text;
