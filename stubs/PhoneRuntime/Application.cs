@@ -26,12 +26,15 @@ namespace System.Windows
     public partial class Application
     {
         private static Application current;
-        private readonly ResourceDictionary resources = new ResourceDictionary();
+        private readonly ResourceDictionary resources = new ResourceDictionary { { "PhoneDarkThemeVisibility", Visibility.Visible } };
         private readonly SilverlightHost host = new SilverlightHost();
 
         public Application()
         {
             current = this;
+            // The phone's theme resources the app reads (dark theme).
+            resources["PhoneLightThemeVisibility"] = Visibility.Collapsed;
+            resources["PhoneBackgroundColor"] = Media.Colors.Black;
         }
 
         public static Application Current { get { return current; } }
