@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Reflection.Emit;
 using Microsoft.Phone.Marketplace;
 using Microsoft.Phone.Shell;
@@ -25,53 +26,44 @@ namespace TVShow.Tests
             rerun.Invoke(null, null);
         }
 
-        /// <summary>The show added, the store paid, the episode's subtitles downloaded.</summary>
-        private static Episode PaidEpisode(string title)
+        [Fact]
+        public void PaidEpisodePageListsSubtitlesByLanguageAndPlaysOne()
         {
+            // The subtitle site's show list loaded anew by the start, as on a new phone.
+            typeof(SubtitlePresenter).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Phone.Launch();
-            var show = Phone.AddShow("24101", "Harbor Lights");
-            Assert.Equal("1101", show.SubId);
+            Assert.Equal("1101", Phone.AddShow("24101", "Harbor Lights").SubId);
             SetPaid(true);
-            var ep = show.Episodes.First(e => e.Title == title);
-            ep.DownloadData();
-            PhoneHost.RunUntilIdle(TimeSpan.FromSeconds(20));
-            return ep;
-        }
-
-        [Fact]
-        public void EpisodeSubtitlesAreListedByLanguage()
-        {
             try
             {
-                var ep = PaidEpisode("Pilot");
-                Assert.Equal(new[] { "English", "French" }, ep.SubtitlesByLang.Select(g => g.Title).ToArray());
-                Assert.Equal("Harbor.Lights.S01E01.HDTV.fr", ep.SubtitlesByLang[1].Single().Title);
-            }
-            finally
-            {
-                SetPaid(false);
-            }
-        }
+                Phone.Do("tap PreviousList[0]");
+                Phone.Do("wait 1");
+                Assert.IsType<EpisodePage>(PhoneHost.Page);
+                Episode ep = ViewModelLocator.EpisodeStatic.Episode;
+                string name = string.Format("Harbor.Lights.S{0:00}E{1:00}.HDTV.", ep.Season, ep.SeasonNum);
+                string screen = PhoneHost.Screen();
+                Assert.Contains("[0] English | " + name + "en\n", screen);
+                Assert.Contains("[1] French | " + name + "fr\n", screen);
 
-        [Fact]
-        public void PlayingMovesTheShownText()
-        {
-            try
-            {
-                var ep = PaidEpisode("Pilot");
-                ViewModelLocator.SubtitleStatic.SetSubtitle(ep.Subtitles[0].Uri);
-                PhoneHost.Frame.Navigate(new Uri("/SubtitlePage.xaml", UriKind.Relative));
-                PhoneHost.RunUntilIdle(TimeSpan.FromSeconds(10));
+                Phone.Do("tap " + name + "en");
+                Phone.Do("wait 1");
                 Assert.IsType<SubtitlePage>(PhoneHost.Page);
                 Assert.DoesNotContain("[en]", PhoneHost.Screen());
-
                 Phone.Do("tap play");
                 Phone.Do("wait 1.5");
-                Assert.Contains("\"[en] Harbor Lights 1x01 - Pilot\"", PhoneHost.Screen());
+                string first = string.Format("[en] Harbor Lights {0}x{1:00} - {2}", ep.Season, ep.SeasonNum, ep.Title);
+                Assert.Contains("\"" + first + "\"", PhoneHost.Screen());
                 Phone.Do("tap play");
                 double paused = ViewModelLocator.SubtitleStatic.Position;
-                Phone.Do("wait 0.5");
+                Phone.Do("wait 1");
                 Assert.Equal(paused, ViewModelLocator.SubtitleStatic.Position);
+
+                // Leaving keeps the subtitle and its position for a new player, as after the app was stopped.
+                Phone.Do("leave");
+                ViewModelLocator.ClearSubtitle();
+                Assert.Equal(paused, ViewModelLocator.SubtitleStatic.Position);
+                Assert.Equal(first, ViewModelLocator.SubtitleStatic.Text);
+                Phone.Do("return");
             }
             finally
             {
@@ -85,7 +77,7 @@ namespace TVShow.Tests
             Phone.Launch();
             ViewModelLocator.SubtitleStatic.SetSubtitle(new Subtitle { Id = "1" }.Uri);
             PhoneHost.Frame.Navigate(new Uri("/SubtitlePage.xaml", UriKind.Relative));
-            PhoneHost.RunUntilIdle(TimeSpan.FromSeconds(10));
+            Phone.Do("wait 1");
             Assert.Contains(AppResources.CantLoadSubtitle, PhoneHost.Screen());
             Assert.Empty(ViewModelLocator.SubtitleStatic.Elems);
         }
