@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using System.Reflection;
-using System.Reflection.Emit;
-using Microsoft.Phone.Marketplace;
 using Microsoft.Phone.Shell;
 using TVShow.Models;
 using TVShow.Resources;
@@ -14,18 +12,6 @@ namespace TVShow.Tests
     /// <summary>J13 (full version): an episode's subtitles by language; the subtitle page plays one; a missing one says so.</summary>
     public class SubtitleTests
     {
-        /// <summary>The store stand-in paid or not, and AppVersion's static constructor run again (from emitted code:
-        /// TypeInitializer.Invoke does not run it a second time on this runtime).</summary>
-        private static void SetPaid(bool paid)
-        {
-            LicenseInformation.SetPaidForTests(paid);
-            var rerun = new DynamicMethod("RerunAppVersion", null, Type.EmptyTypes, typeof(AppVersion).Module, true);
-            var il = rerun.GetILGenerator();
-            il.Emit(OpCodes.Call, typeof(AppVersion).TypeInitializer);
-            il.Emit(OpCodes.Ret);
-            rerun.Invoke(null, null);
-        }
-
         [Fact]
         public void PaidEpisodePageListsSubtitlesByLanguageAndPlaysOne()
         {
@@ -33,7 +19,7 @@ namespace TVShow.Tests
             typeof(SubtitlePresenter).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Phone.Launch();
             Assert.Equal("1101", Phone.AddShow("24101", "Harbor Lights").SubId);
-            SetPaid(true);
+            Phone.SetStore(true);
             try
             {
                 Phone.Do("tap PreviousList[0]");
@@ -67,7 +53,7 @@ namespace TVShow.Tests
             }
             finally
             {
-                SetPaid(false);
+                Phone.SetStore(false);
             }
         }
 
