@@ -55,6 +55,9 @@ namespace System.Windows.Threading
         /// <summary>Work under way on other threads that will come back through BeginInvoke (HTTP requests, the browser's fetches): not idle while above 0.</summary>
         internal static int Pending;
 
+        /// <summary>When the last of that work ended (UTC ticks): its reply is still being read and handed over for a Quiet time after.</summary>
+        internal static long LastEnded;
+
         /// <summary>Gets the exceptions the queued work throws (the phone host); when unset they propagate.</summary>
         internal static Action<Exception> Unhandled;
 
@@ -88,7 +91,7 @@ namespace System.Windows.Threading
                             return false;
                         if (!Monitor.Wait(Main.queue, quiet ? Quiet : left) && Main.queue.Count == 0)
                         {
-                            if (untilIdle && Volatile.Read(ref Pending) > 0 && DateTime.UtcNow < end)
+                            if (untilIdle && (Volatile.Read(ref Pending) > 0 || DateTime.UtcNow.Ticks - Volatile.Read(ref LastEnded) < Quiet.Ticks) && DateTime.UtcNow < end)
                                 continue;
                             return untilIdle;
                         }

@@ -188,7 +188,10 @@ namespace Microsoft.Phone.Shell
                 if (e.Key == "System.Net.Http.HttpRequestOut.Start")
                     Interlocked.Increment(ref Dispatcher.Pending);
                 else if (e.Key == "System.Net.Http.HttpRequestOut.Stop")
+                {
+                    Volatile.Write(ref Dispatcher.LastEnded, DateTime.UtcNow.Ticks);
                     Interlocked.Decrement(ref Dispatcher.Pending);
+                }
             }
 
             public void OnCompleted() { }
