@@ -59,7 +59,7 @@ namespace System.Windows.Controls
         public Control()
         {
             // The template's tree becomes the control's first visual child.
-            ValueChanged += (o, name) =>
+            PropertyValueChanged += (o, name) =>
             {
                 if (name != "Template")
                     return;

@@ -75,7 +75,7 @@ namespace System.Windows
     {
         private readonly Dictionary<string, object> values = new Dictionary<string, object>();
 
-        internal event Action<DependencyObject, string> ValueChanged;
+        internal event Action<DependencyObject, string> PropertyValueChanged;
 
         public Dispatcher Dispatcher
         {
@@ -132,7 +132,7 @@ namespace System.Windows
 
         internal void OnValueChanged(string name)
         {
-            var handler = ValueChanged;
+            var handler = PropertyValueChanged;
             if (handler != null)
                 handler(this, name);
         }

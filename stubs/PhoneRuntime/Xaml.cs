@@ -59,7 +59,7 @@ namespace System.Windows
         public FrameworkElement()
         {
             // A new DataContext reaches the bindings of this element and of the elements under it.
-            ValueChanged += (o, name) =>
+            PropertyValueChanged += (o, name) =>
             {
                 if (name != "DataContext")
                     return;
@@ -170,7 +170,7 @@ namespace System.Windows.Controls
         public ItemsControl()
         {
             Items.CollectionChanged += (s, e) => { if (!syncing) Generate(); };
-            ValueChanged += (o, name) =>
+            PropertyValueChanged += (o, name) =>
             {
                 if (name == "ItemsSource" || name == "ItemTemplate")
                     Generate();
@@ -279,7 +279,7 @@ namespace System.Windows.Data
                 target.Bindings = new List<BindingExpression>();
             target.Bindings.RemoveAll(b => b.property == property);
             target.Bindings.Add(expression);
-            target.ValueChanged += expression.Target_ValueChanged;
+            target.PropertyValueChanged += expression.Target_ValueChanged;
             expression.Refresh();
         }
 
