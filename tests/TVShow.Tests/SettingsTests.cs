@@ -128,10 +128,11 @@ namespace TVShow.Tests
                     store.Remove();
                 var main = Phone.Launch();
                 ShowOnSettingsPage();
+                Assert.Null(Phone.Do("tap Harbor Lights"));
                 main.Save();
                 string device = Utils.GetDeviceUniqueID();
                 Until(() => Phone.Services.Registrations.ContainsKey(device));
-                Assert.Matches("n=http%3A%2F%2Fpush.example%2F.*&y=1&", Phone.Services.Registrations[device]);
+                Assert.Matches("n=http%3A%2F%2Fpush.example%2F.*&y=1&a=24101&", Phone.Services.Registrations[device]);
 
                 PhoneHost.PushToast("Harbor Lights", "airs tonight");
                 PhoneHost.RunUntilIdle(TimeSpan.FromSeconds(5));
