@@ -45,6 +45,11 @@ namespace TVShow.Tests
             Phone.Do("key SearchTextBox Enter");
             Assert.Equal(AppResources.SearchNoResult, search.Status);
 
+            // J24: leaving the app and coming back keeps the typed text.
+            Phone.Do("leave");
+            Phone.Do("return");
+            Assert.Equal("zebra", ((SearchTvShow)PhoneHost.Page).SearchTextBox.Text);
+
             Phone.Do("type SearchTextBox  ");
             Phone.Do("key SearchTextBox Enter");
             Assert.Null(search.Status);
