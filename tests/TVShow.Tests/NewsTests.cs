@@ -12,17 +12,10 @@ namespace TVShow.Tests
     /// <summary>J6: the main page's news (merged feeds, choice of feeds, an article); the feed formats, the merge and the dates they rest on.</summary>
     public class NewsTests
     {
-        /// <summary>Runs the app until done (the feeds may answer after the UI thread went idle), 10 s at most.</summary>
-        private static void WaitFor(Func<bool> done)
-        {
-            for (int i = 0; i < 100 && !done(); i++)
-                PhoneHost.Wait(TimeSpan.FromMilliseconds(100));
-        }
-
         private static void Do(string line)
         {
             Phone.Do(line);
-            WaitFor(() => !ViewModelLocator.MainStatic.MergedRSS.IsLoading);
+            Phone.Until(() => !ViewModelLocator.MainStatic.MergedRSS.IsLoading);
         }
 
         [Fact]
@@ -50,7 +43,7 @@ namespace TVShow.Tests
         private static void AssertArticle(string text, string host)
         {
             Phone.Do("tap ListRSS[0]");
-            WaitFor(() => PhoneHost.Screen().Contains(text));
+            Phone.Until(() => PhoneHost.Screen().Contains(text));
             string browser = PhoneHost.Screen().Split('\n').Single(l => l.Contains("WebBrowser Browser"));
             Assert.Contains(text, browser);
             Assert.DoesNotContain(host, browser);
@@ -66,7 +59,7 @@ namespace TVShow.Tests
             var page = Assert.IsType<TvShowPage>(PhoneHost.Page);
             Phone.Do("select Pano 3");
             Func<List<RSSItem>> items = () => ((IEnumerable<RSSItem>)page.ListRSS.ItemsSource).ToList();
-            WaitFor(() => items().Count == 4);
+            Phone.Until(() => items().Count == 4);
 
             Assert.Equal(new[] { "buddy TV", "tvguide" }, items().Select(i => i.Parent.Title).Distinct().OrderBy(t => t));
             Assert.Equal(items().OrderByDescending(i => i.Date), items());

@@ -47,10 +47,16 @@ namespace TVShow.Tests
             Models.TVShow show = Models.TVShow.FromId(id, title, r => r.Update(() =>
                 ViewModelLocator.MainStatic.GetDiffusionsDate(new List<Models.TVShow> { r })));
             ViewModelLocator.MainStatic.AddTVShow(show);
-            for (int i = 0; i < 100 && show.Episodes.Count == 0; i++)
-                PhoneHost.Wait(TimeSpan.FromMilliseconds(200));
+            Until(() => show.Episodes.Count > 0);
             PhoneHost.RunUntilIdle(TimeSpan.FromSeconds(20));
             return show;
+        }
+
+        /// <summary>Runs the app until the condition holds (replies read on network threads may come after it went idle), 10 s at most.</summary>
+        public static void Until(Func<bool> condition)
+        {
+            for (int i = 0; i < 100 && !condition(); i++)
+                PhoneHost.Wait(TimeSpan.FromMilliseconds(100));
         }
 
         /// <summary>Runs one shell command (DESIGN section 3) and the app until idle; returns what the command answered.</summary>

@@ -22,13 +22,6 @@ namespace TVShow.Tests
             return show;
         }
 
-        /// <summary>Runs the app until the condition holds (replies may come after it went idle), at most 10 s.</summary>
-        private static void Until(Func<bool> condition)
-        {
-            for (int i = 0; i < 50 && !condition(); i++)
-                PhoneHost.Wait(TimeSpan.FromMilliseconds(200));
-        }
-
         private static int Seen(MainViewModel main)
         {
             return main.MyTVShows.Sum(t => t.Episodes.Count(e => e.Seen));
@@ -73,7 +66,7 @@ namespace TVShow.Tests
             Phone.Do("appbar 1");
             Assert.IsType<SettingPage>(PhoneHost.Page);
             Assert.Contains(AppResources.BackupImportOk, PhoneHost.Screen());
-            Until(() => Seen(main) > 0);
+            Phone.Until(() => Seen(main) > 0);
             Assert.Equal("24101", main.MyTVShows.Single().Id);
             Assert.Equal(3, Seen(main));
 
@@ -99,13 +92,13 @@ namespace TVShow.Tests
                 var show = ShowOnSettingsPage();
                 Phone.Do("tap \"export to cloud\"");
                 string screen = "";
-                Until(() => (screen = PhoneHost.Screen()).Contains("saved in the 'cloud'"));
+                Phone.Until(() => (screen = PhoneHost.Screen()).Contains("saved in the 'cloud'"));
                 Assert.Contains("TVShow: " + AppResources.BackupCloudDone.Substring(0, 60), screen);
 
                 show.Episodes.ForEach(e => e.seen = true);
                 PhoneHost.AnswerNext(true);
                 Phone.Do("tap \"update from cloud\"");
-                Until(() => Seen(main) == 3);
+                Phone.Until(() => Seen(main) == 3);
                 Assert.Equal(3, Seen(main));
                 Assert.Contains(PhoneHost.TakeLog(), l => l.Contains(AppResources.BackupValidation.Split('{')[0]));
             }
@@ -131,7 +124,7 @@ namespace TVShow.Tests
                 Assert.Null(Phone.Do("tap Harbor Lights"));
                 main.Save();
                 string device = Utils.GetDeviceUniqueID();
-                Until(() => Phone.Services.Registrations.ContainsKey(device));
+                Phone.Until(() => Phone.Services.Registrations.ContainsKey(device));
                 Assert.Matches("n=http%3A%2F%2Fpush.example%2F.*&y=1&a=24101&", Phone.Services.Registrations[device]);
 
                 PhoneHost.PushToast("Harbor Lights", "airs tonight");
@@ -141,7 +134,7 @@ namespace TVShow.Tests
                 Phone.Do("tap LiveTileNotif");
                 Assert.True(Phone.Services.Registrations.ContainsKey(device));
                 Phone.Do("tap ToastNotif");
-                Until(() => !Phone.Services.Registrations.ContainsKey(device));
+                Phone.Until(() => !Phone.Services.Registrations.ContainsKey(device));
                 Assert.False(Phone.Services.Registrations.ContainsKey(device));
             }
             finally

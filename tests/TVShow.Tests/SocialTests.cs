@@ -17,13 +17,6 @@ namespace TVShow.Tests
             return new HttpClient().GetStringAsync(url).Result;
         }
 
-        /// <summary>Lets the app run until the condition holds (answers arrive on network threads), at most 5 s.</summary>
-        private static void Until(Func<bool> condition)
-        {
-            for (int i = 0; i < 50 && !condition(); i++)
-                PhoneHost.Wait(TimeSpan.FromMilliseconds(100));
-        }
-
         private static void OpenShow()
         {
             Phone.AddShow("24101", "Harbor Lights");
@@ -40,7 +33,7 @@ namespace TVShow.Tests
             Get("https://www.facebook.com/logout.php");
             Phone.Do("tap settings");
             var page = Assert.IsType<SettingPage>(PhoneHost.Page);
-            Until(() => page.FBName.Text != "");
+            Phone.Until(() => page.FBName.Text != "");
             Assert.Equal(AppResources.NotConnected, page.FBName.Text);
 
             Phone.Do("tap twitter");
@@ -49,7 +42,7 @@ namespace TVShow.Tests
             Phone.Do("type UserName sam");
             Phone.Do("type Password secret");
             Phone.Do("tap Login");
-            Until(() => page.FBName.Text == "Sam Viewer");
+            Phone.Until(() => page.FBName.Text == "Sam Viewer");
             Assert.Same(page, PhoneHost.Page);
             Assert.Equal(new[] { "tvshow_viewer", "Sam Viewer", "sam" }, new[] { page.TwitterName.Text, page.FBName.Text, page.TraktName.Text });
             Assert.Equal("tvshow_viewer", main.Pseudo);
@@ -80,13 +73,13 @@ namespace TVShow.Tests
             Phone.Do("tap FBCheck");
             Phone.Do("tap TwitterCheck");
             Phone.Do("tap ButtonSendFacebook");
-            Until(() => Get("https://graph.facebook.com/me/feed?access_token=t").Contains("\"message\":\"" + message + "\"")
+            Phone.Until(() => Get("https://graph.facebook.com/me/feed?access_token=t").Contains("\"message\":\"" + message + "\"")
                 && Get("http://search.twitter.com/search.json?q=" + message.Split(' ')[2]).Contains(message + " #HarborLights #TVShow"));
 
             Phone.Do("tap twitter");
             Assert.IsType<TwitterPage>(PhoneHost.Page);
             var tweets = ViewModelLocator.TVShowStatic.Twitter.Tweets;
-            Until(() => tweets.Count > 0);
+            Phone.Until(() => tweets.Count > 0);
             Assert.Equal(message + " #HarborLights #TVShow", tweets.First().Text);
             Assert.Contains("\"message\":\"" + message + "\"", Get("https://graph.facebook.com/me/feed?access_token=t"));
         }
@@ -99,23 +92,23 @@ namespace TVShow.Tests
             string run = "run" + DateTime.Now.Ticks;
             for (int i = 0; i < 15; i++)
                 helper.NewTweet("#HarborLights " + run + " " + i);
-            Until(() => Get("http://search.twitter.com/search.json?rpp=100&q=" + run).Split("from_user\"").Length == 16);
+            Phone.Until(() => Get("http://search.twitter.com/search.json?rpp=100&q=" + run).Split("from_user\"").Length == 16);
             OpenShow();
             Phone.Do("tap twitter");
             var tweets = ViewModelLocator.TVShowStatic.Twitter.Tweets;
-            Until(() => tweets.Count > 0);
+            Phone.Until(() => tweets.Count > 0);
             Assert.Equal(15, tweets.Count);
 
             Phone.Do("drag Scroll 0 -800");
             Assert.Equal(15, tweets.Count);
             Phone.Do("drag Scroll 0 -800");
-            Until(() => tweets.Count > 15);
+            Phone.Until(() => tweets.Count > 15);
             Assert.True(tweets.Count > 15);
             Assert.Contains("ListBox Scroll (scrolled to item 15)", PhoneHost.Screen());
             Phone.Do("appbar 1");
             Assert.Contains("ListBox Scroll\n", PhoneHost.Screen());
             Phone.Do("appbar 2");
-            Until(() => tweets.Count == 15);
+            Phone.Until(() => tweets.Count == 15);
             Assert.Equal(15, tweets.Count);
         }
 
@@ -139,7 +132,7 @@ namespace TVShow.Tests
             Phone.Do("back");
             Phone.Do("tap Jump[5]");
             string shout = message + " (via TVShow for wp7)";
-            Until(() => ViewModelLocator.EpisodeStatic.Comments.Any(c => c.Text == shout) && ViewModelLocator.EpisodeStatic.Episode.RatingNbrPerson > votes);
+            Phone.Until(() => ViewModelLocator.EpisodeStatic.Comments.Any(c => c.Text == shout) && ViewModelLocator.EpisodeStatic.Episode.RatingNbrPerson > votes);
             Assert.Contains(ViewModelLocator.EpisodeStatic.Comments, c => c.Pseudo == "sam" && c.Text == shout);
             Assert.Equal(votes + 1, ViewModelLocator.EpisodeStatic.Episode.RatingNbrPerson);
         }
