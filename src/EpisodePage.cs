@@ -353,6 +353,7 @@ namespace TVShow {
                 Date = DateTime.Now,
                 Pseudo = fbpseudo
             });
+            ViewModelLocator.EpisodeStatic.UpdateHasNoComment();
             if (this.FBCheck.IsChecked.Value) {
                 Dalvatia.FBHelper fbHelp = new Dalvatia.FBHelper();
                 fbHelp.SetBrowser(this.FacebookLoginBrowser);

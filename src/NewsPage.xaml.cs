@@ -24,7 +24,8 @@ namespace TVShow
             item.Parent.LoadItem(item, html => Dispatcher.BeginInvoke(() =>
             {
                 Progress.IsIndeterminate = false;
-                Browser.NavigateToString(Utils.WrapHtml(html, "body{font-size:18px}", Browser.ActualWidth));
+                if (html != null)
+                    Browser.NavigateToString(Utils.WrapHtml(html, "body{font-size:18px}", Browser.ActualWidth));
             }));
         }
     }

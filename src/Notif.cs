@@ -134,7 +134,7 @@ namespace TVShow
                     ToastPrompt toast = new ToastPrompt();
                     toast.MillisecondsUntilHidden = 10000;
                     toast.Title = collection["wp:Text1"];
-                    toast.Message = collection["wp:Text1"];
+                    toast.Message = collection["wp:Text2"];
                     toast.ImageSource = new BitmapImage(new Uri("ApplicationIcon.png", UriKind.Relative));
                     toast.Show(false);
                 });

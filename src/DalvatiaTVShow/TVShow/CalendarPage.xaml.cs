@@ -96,7 +96,9 @@ namespace TVShow
 
         private void ListEpisodes_Navigation(object sender, NavigationListEventArgs e)
         {
-            ViewModelLocator.EpisodeStatic.Episode = e.Item as Episode;
+            var ep = e.Item as Episode;
+            ViewModelLocator.EpisodeStatic.Episode = ep;
+            ep.DownloadData();
             NavigationService.Navigate(new Uri("/EpisodePage.xaml", UriKind.Relative));
         }
     }

@@ -438,6 +438,8 @@ namespace TVShow.Models
         {
             Id = Cache.Element("showid").Value;
             Title = Cache.Element("showname").Value;
+            RaisePropertyChanged("Title");
+            RaisePropertyChanged("TitleUpper");
             Thumb = Cache.Element("image") == null ? "" : Cache.Element("image").Value;
             RaisePropertyChanged("Thumb");
             Status = Cache.Element("status").Value;
@@ -613,6 +615,7 @@ namespace TVShow.Models
         {
             Background = filepath;
             RaisePropertyChanged("BackgroundBrush");
+            ViewModelLocator.MainStatic.BackgroundChanged(this);
         }
         private List<ImageLink> backgroundPossibility;
         protected void DownloadBackgroundPossibility()
@@ -732,6 +735,7 @@ namespace TVShow.Models
                     episodes[episodes.Count - 1 - i].Seen = ba[i];
                 }
             }
+            UpdateUnSeen();
             return 0;
         }
 

@@ -69,6 +69,7 @@ namespace TVShow.ViewModels
 
                     Comments = new ObservableCollection<Comment>(comments.OrderByDescending(c => c.Date));
                     RaisePropertyChanged("Comments");
+                    RaisePropertyChanged("HasNoComment");
                 }
                 catch (Exception)
                 {
@@ -121,6 +122,11 @@ namespace TVShow.ViewModels
 
                 }
             }, null);
+        }
+
+        internal void UpdateHasNoComment()
+        {
+            RaisePropertyChanged("HasNoComment");
         }
 
         public Visibility HasNoComment

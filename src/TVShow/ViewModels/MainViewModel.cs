@@ -1254,6 +1254,8 @@ namespace TVShow.ViewModels
                                                   ViewModelLocator.MainStatic.GetDiffusionsDate(list);
 
                                                   res.SetDiffusion(diffusion);
+                                                  ViewModelLocator.MainStatic.UpdatePrevious();
+                                                  ViewModelLocator.MainStatic.UpdateUnSeen();
                                               });
 
                                           });
