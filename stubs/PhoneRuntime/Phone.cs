@@ -191,18 +191,7 @@ namespace Microsoft.Phone.Controls
             // As on the phone: the frame's Navigated, then the page's OnNavigatedTo, then Loaded.
             RaiseNavigated(e);
             page.NavigatedTo(e);
-            RaiseLoaded(page);
-        }
-
-        /// <summary>Loaded for the element, then for each element of its tree (collapsed ones too).</summary>
-        private static void RaiseLoaded(DependencyObject element)
-        {
-            var fe = element as FrameworkElement;
-            if (fe == null)
-                return;
-            fe.RaiseLoaded();
-            foreach (var child in fe.VisualChildren())
-                RaiseLoaded(child);
+            page.RaiseLoaded();
         }
 
         private void RaiseNavigated(NavigationEventArgs e)

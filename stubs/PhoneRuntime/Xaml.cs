@@ -172,6 +172,8 @@ namespace System.Windows.Controls
             Items.CollectionChanged += (s, e) => { if (!syncing) Generate(); };
             PropertyValueChanged += (o, name) =>
             {
+                if (name == "ItemsSource" && ItemsSource == null)
+                    Items.Clear(); // a source set back to null leaves no item, as on the phone
                 if (name == "ItemsSource" || name == "ItemTemplate")
                     Generate();
             };

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Microsoft.Phone.Shell;
 using TVShow.Models;
+using TVShow.ViewModels;
 using Xunit;
 
 namespace TVShow.Tests
@@ -12,7 +13,7 @@ namespace TVShow.Tests
     {
         private static List<string> Listed(CalendarPage page)
         {
-            return page.ListEpisodes.ItemsSource == null ? new List<string>() : page.ListEpisodes.ItemsSource.Cast<Episode>().Select(e => e.Title).ToList();
+            return page.ListEpisodes.Items.Cast<Episode>().Select(e => e.Title).ToList();
         }
 
         private static List<string> On(Models.TVShow show, DateTime day)
@@ -52,6 +53,12 @@ namespace TVShow.Tests
             PhoneHost.RunUntilIdle(TimeSpan.FromSeconds(10));
             var page = Assert.IsType<CalendarPage>(PhoneHost.Page);
             Assert.Equal(new[] { "Low Tide" }, Listed(page));
+            // Opened from the calendar, the episode gets its rating.
+            Phone.Do("tap ListEpisodes[0]");
+            Assert.IsType<EpisodePage>(PhoneHost.Page);
+            Phone.Until(() => ViewModelLocator.EpisodeStatic.Episode.RatingNbrPerson > 0);
+            Assert.True(ViewModelLocator.EpisodeStatic.Episode.RatingNbrPerson > 0);
+            Phone.Do("back");
 
             // Dragging up shows the next month, whose days list their own episodes.
             Phone.Do("drag MyCalendar 0 -100");

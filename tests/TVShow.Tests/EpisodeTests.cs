@@ -23,6 +23,7 @@ namespace TVShow.Tests
             EpisodePage page = Open("PreviousList");
             Models.Episode episode = ViewModelLocator.EpisodeStatic.Episode;
             Assert.Equal("Gulls", episode.Title);
+            Phone.Until(() => episode.RatingNbrPerson > 0 && episode.Images.Count == 2 && ViewModelLocator.EpisodeStatic.Comments?.Count == 2);
 
             Assert.True(episode.RatingNbrPerson > 0);
             Assert.Contains(episode.Rating.ToString("0.0", System.Globalization.CultureInfo.InvariantCulture) + "/10 (" + episode.RatingNbrPerson + " Votes",
@@ -92,9 +93,11 @@ namespace TVShow.Tests
             var posted = ViewModelLocator.EpisodeStatic.Comments[0];
             Assert.Equal(text, posted.Text);
             Assert.Contains("[0] tester | ", PhoneHost.Screen());
+            Assert.DoesNotContain("No comment yet.", PhoneHost.Screen());
 
             Phone.Do("back");
             Phone.Do("tap TodayList[0]");
+            Phone.Until(() => ViewModelLocator.EpisodeStatic.Comments.Any(c => c.Text == text));
             var again = ViewModelLocator.EpisodeStatic.Comments.Single(c => c.Text == text);
             Assert.NotSame(posted, again);
             Assert.Equal("tester", again.Pseudo);

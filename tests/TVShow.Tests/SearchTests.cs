@@ -18,6 +18,7 @@ namespace TVShow.Tests
             Phone.Do("type SearchTextBox harbor");
             Phone.Do("key SearchTextBox Enter");
             var search = ViewModelLocator.SearchStatic;
+            Phone.Until(() => search.Status != AppResources.Searching);
             Assert.Equal(new[] { "Harbor Lights", "Harbor Patrol" }, search.Results.Select(r => r.Title).ToArray());
             Assert.Contains("disabled", Phone.Do("appbar 1"));
 
@@ -43,6 +44,7 @@ namespace TVShow.Tests
             var search = ViewModelLocator.SearchStatic;
             Phone.Do("type SearchTextBox zebra");
             Phone.Do("key SearchTextBox Enter");
+            Phone.Until(() => search.Status != AppResources.Searching);
             Assert.Equal(AppResources.SearchNoResult, search.Status);
 
             // J24: leaving the app and coming back keeps the typed text.
@@ -70,18 +72,21 @@ namespace TVShow.Tests
             // newest first; today's episode joins once aired
             Assert.Equal(new[] { "Dry Dock", "Gulls", "Man Overboard" }, main.PreviousUnseen.SkipWhile(e => e.Title == "Riptide").Take(3).Select(e => e.Title).ToArray());
             Assert.Equal(16, main.MyTVShows.Sum(t => t.UnSeenNbr));
+            Assert.Contains("UnseenCount \"You therefore have 16 episodes not seen.\"", PhoneHost.Screen());
             try
             {
                 // tomorrow, within 7 days, within 14 days
                 main.FollowingDisplay = 0;
-                Assert.Equal(new[] { "Mayday", "", "Nor'easter|Slack Water" }, Titles(main));
-                // tomorrow, this week, next week (weeks start on Monday)
+                Assert.Equal(new[] { "Mayday", "Shore Leave", "Nor'easter|Slack Water" }, Titles(main));
+                // tomorrow, this week, next week (weeks start on Monday): in 4 days is this week from Monday to Wednesday
                 main.FollowingDisplay = 1;
-                bool sunday = DateTime.Now.DayOfWeek == DayOfWeek.Sunday;
-                Assert.Equal(new[] { "Mayday", "", sunday ? "Nor'easter" : "Nor'easter|Slack Water" }, Titles(main));
+                int weekday = ((int)DateTime.Now.DayOfWeek + 6) % 7;
+                Assert.Equal(weekday < 3 ? new[] { "Mayday", "Shore Leave", "Nor'easter|Slack Water" }
+                    : weekday < 6 ? new[] { "Mayday", "", "Shore Leave|Nor'easter|Slack Water" }
+                    : new[] { "Mayday", "", "Shore Leave|Nor'easter" }, Titles(main));
                 // tomorrow, then the next five days by name
                 main.FollowingDisplay = 2;
-                Assert.Equal(new[] { "Mayday", "", "", "", "", "" }, Titles(main));
+                Assert.Equal(new[] { "Mayday", "", "", "Shore Leave", "", "" }, Titles(main));
                 Assert.Equal(DateTime.Now.AddDays(2).ToString("dddd").ToLower(), main.Following[1].Title);
             }
             finally

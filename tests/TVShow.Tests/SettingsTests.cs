@@ -80,6 +80,12 @@ namespace TVShow.Tests
             Phone.Do("appbar 1");
             Assert.IsType<SettingPage>(PhoneHost.Page);
             Assert.Single(main.MyTVShows);
+
+            // The main page lists the imported show by name, with its seen marks.
+            Phone.Do("back");
+            string screen = PhoneHost.Screen();
+            Assert.Contains("| HARBOR LIGHTS | You therefore have 9 episodes not seen.", screen);
+            Assert.Contains("[0] mark as seen | HARBOR LIGHTS | 1x04 | Undertow", screen);
         }
 
         [Fact]
@@ -129,7 +135,7 @@ namespace TVShow.Tests
 
                 PhoneHost.PushToast("Harbor Lights", "airs tonight");
                 PhoneHost.RunUntilIdle(TimeSpan.FromSeconds(5));
-                Assert.Matches("popup\\s+TextBlock \"Harbor Lights: ", PhoneHost.Screen());
+                Assert.Matches("popup\\s+TextBlock \"Harbor Lights: airs tonight\"", PhoneHost.Screen());
 
                 Phone.Do("tap LiveTileNotif");
                 Assert.True(Phone.Services.Registrations.ContainsKey(device));

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
@@ -88,9 +89,11 @@ namespace TVShow.Tests
         public void TvdbBackgroundIsPickedSavedAndReadBackOnTheNextStart()
         {
             Open(out var show);
+            Phone.Until(() => show.BackgroundPossibility != null);
             var pick = show.BackgroundPossibility.Single(b => b.Image.EndsWith("-2.jpg"));
             Phone.Do("tap " + pick.Thumb);
-            Phone.Do("wait 1");
+            Phone.Until(() => ImageCache.IsInCache(pick.Image));
+            Phone.Do("wait 1"); // the picture's file is written
             Assert.Equal(pick.Image, show.Background);
             Assert.True(ImageCache.IsInCache(pick.Image));
 
@@ -116,7 +119,7 @@ namespace TVShow.Tests
                 photo.SetSource(file);
             Phone.Do("photo " + path);
             Phone.Do("tap import");
-            Phone.Do("wait 1");
+            Phone.Until(() => show.Background != before); // darkened and saved on a worker thread
             Assert.StartsWith("/localcache/", show.Background);
 
             var saved = new BitmapImage();
@@ -128,6 +131,10 @@ namespace TVShow.Tests
             var was = new WriteableBitmap(photo).Pixels;
             for (int shift = 0; shift < 24; shift += 8)
                 Assert.InRange(now.Average(p => p >> shift & 0xFF) - was.Average(p => (p >> shift & 0xFF) >> 2), -2, 2);
+
+            // The show airs today: the main page shows its new background.
+            Phone.Do("back");
+            Assert.Contains("Pano (background " + saved.PixelWidth + "x" + saved.PixelHeight + " #" + (now[0] & 0xFFFFFF).ToString("x6") + ")", PhoneHost.Screen());
         }
 
         [Fact]
@@ -135,6 +142,7 @@ namespace TVShow.Tests
         {
             var page = Open(out var show);
             Phone.Do("tap translate");
+            Phone.Until(() => page.Resume.Text.EndsWith("] " + show.Description));
             Assert.EndsWith("] " + show.Description, page.Resume.Text);
 
             PhoneHost.TakeLog();
@@ -148,7 +156,9 @@ namespace TVShow.Tests
             {
                 WebRequest.DefaultWebProxy = new WebProxy("http://127.0.0.1:" + Phone.Services.Port);
             }
-            Assert.Contains(PhoneHost.TakeLog(), l => l.Contains(Resources.AppResources.TranslateFailed));
+            var log = new List<string>();
+            Phone.Until(() => { log.AddRange(PhoneHost.TakeLog()); return log.Any(l => l.Contains(Resources.AppResources.TranslateFailed)); });
+            Assert.Contains(log, l => l.Contains(Resources.AppResources.TranslateFailed));
         }
     }
 }

@@ -36,13 +36,16 @@ namespace TVShow.Tests
             Phone.Until(() => page.FBName.Text != "");
             Assert.Equal(AppResources.NotConnected, page.FBName.Text);
 
+            // Each sign-in page goes back to the settings once its last reply, read on a network thread, is in.
             Phone.Do("tap twitter");
+            Phone.Until(() => PhoneHost.Page == page);
             Phone.Do("tap facebook");
+            Phone.Until(() => PhoneHost.Page == page);
             Phone.Do("tap trakt");
             Phone.Do("type UserName sam");
             Phone.Do("type Password secret");
             Phone.Do("tap Login");
-            Phone.Until(() => page.FBName.Text == "Sam Viewer");
+            Phone.Until(() => page.FBName.Text == "Sam Viewer" && page.TwitterName.Text == "tvshow_viewer");
             Assert.Same(page, PhoneHost.Page);
             Assert.Equal(new[] { "tvshow_viewer", "Sam Viewer", "sam" }, new[] { page.TwitterName.Text, page.FBName.Text, page.TraktName.Text });
             Assert.Equal("tvshow_viewer", main.Pseudo);
@@ -69,6 +72,7 @@ namespace TVShow.Tests
             OpenShow();
             string message = "Lamp lit " + DateTime.Now.Ticks;
             Phone.Do("tap facebook");
+            Assert.Equal("ButtonSendFacebook is disabled", Phone.Do("tap ButtonSendFacebook"));
             Phone.Do("type FacebookMsg " + message);
             Phone.Do("tap FBCheck");
             Phone.Do("tap TwitterCheck");
@@ -117,8 +121,10 @@ namespace TVShow.Tests
         {
             var main = Phone.Launch();
             main.TraktAccess = new Trakt.TraktAccess { Username = "sam", Password = "pw" };
+            main.TwitterAccess = new TwitterAccess { AccessToken = "40401-a", AccessTokenSecret = "b", ScreenName = "tvshow_viewer" };
             OpenShow();
             Phone.Do("tap Jump[5]");
+            Phone.Until(() => ViewModelLocator.EpisodeStatic.Episode.RatingNbrPerson > 0);
             int votes = ViewModelLocator.EpisodeStatic.Episode.RatingNbrPerson;
             string message = "Breakwater again " + DateTime.Now.Ticks;
             Phone.Do("appbar 2");
@@ -128,6 +134,7 @@ namespace TVShow.Tests
             Phone.Do("tap ButtonSendFacebook");
             Phone.Do("tap rate");
             Phone.Do("tap TraktCheck");
+            Phone.Do("tap TwitterCheck");
             Phone.Do("appbar 1");
             Phone.Do("back");
             Phone.Do("tap Jump[5]");
@@ -135,6 +142,8 @@ namespace TVShow.Tests
             Phone.Until(() => ViewModelLocator.EpisodeStatic.Comments.Any(c => c.Text == shout) && ViewModelLocator.EpisodeStatic.Episode.RatingNbrPerson > votes);
             Assert.Contains(ViewModelLocator.EpisodeStatic.Comments, c => c.Pseudo == "sam" && c.Text == shout);
             Assert.Equal(votes + 1, ViewModelLocator.EpisodeStatic.Episode.RatingNbrPerson);
+            Phone.Until(() => Get("http://search.twitter.com/search.json?q=S02E04").Contains("My rating"));
+            Assert.Matches("#HarborLights S02E04 : My rating: \\d+ #TVShow", Get("http://search.twitter.com/search.json?q=S02E04"));
         }
     }
 }

@@ -23,16 +23,16 @@ namespace TVShow.Tests
             try
             {
                 Phone.Do("tap PreviousList[0]");
-                Phone.Do("wait 1");
                 Assert.IsType<EpisodePage>(PhoneHost.Page);
                 Episode ep = ViewModelLocator.EpisodeStatic.Episode;
                 string name = string.Format("Harbor.Lights.S{0:00}E{1:00}.HDTV.", ep.Season, ep.SeasonNum);
-                string screen = PhoneHost.Screen();
+                string screen = "";
+                Phone.Until(() => (screen = PhoneHost.Screen()).Contains("[1] French | "));
                 Assert.Contains("[0] English | " + name + "en\n", screen);
                 Assert.Contains("[1] French | " + name + "fr\n", screen);
 
                 Phone.Do("tap " + name + "en");
-                Phone.Do("wait 1");
+                Phone.Until(() => ViewModelLocator.SubtitleStatic.Status != AppResources.DataLoading);
                 Assert.IsType<SubtitlePage>(PhoneHost.Page);
                 Assert.DoesNotContain("[en]", PhoneHost.Screen());
                 Phone.Do("tap play");
@@ -63,7 +63,7 @@ namespace TVShow.Tests
             Phone.Launch();
             ViewModelLocator.SubtitleStatic.SetSubtitle(new Subtitle { Id = "1" }.Uri);
             PhoneHost.Frame.Navigate(new Uri("/SubtitlePage.xaml", UriKind.Relative));
-            Phone.Do("wait 1");
+            Phone.Until(() => ViewModelLocator.SubtitleStatic.Status != AppResources.DataLoading);
             Assert.Contains(AppResources.CantLoadSubtitle, PhoneHost.Screen());
             Assert.Empty(ViewModelLocator.SubtitleStatic.Elems);
         }

@@ -97,7 +97,8 @@ namespace TVShow.Tests
             Phone.Do("appbar 3");
             var page = Assert.IsType<YoutubePage>(PhoneHost.Page);
             Assert.Equal("http://m.youtube.com/results?search_query=Riptide+S02E06", page.Browser.Source.AbsoluteUri);
-            string screen = PhoneHost.Screen();
+            string screen = "";
+            Phone.Until(() => (screen = PhoneHost.Screen()).Contains("Harbor Lights Riptide S02E06 promo"));
             Assert.Contains("Harbor Lights Riptide S02E06 promo", screen);
             Assert.DoesNotContain("Gulls", screen);
 
@@ -107,7 +108,7 @@ namespace TVShow.Tests
             Phone.Do("tap videos");
             page = Assert.IsType<YoutubePage>(PhoneHost.Page);
             Assert.Equal("http://m.youtube.com/results?search_query=Harbor+Lights", page.Browser.Source.AbsoluteUri);
-            screen = PhoneHost.Screen();
+            Phone.Until(() => (screen = PhoneHost.Screen()).Contains("Harbor Lights Gulls S02E05 clip"));
             Assert.Contains("Harbor Lights Riptide S02E06 promo", screen);
             Assert.Contains("Harbor Lights Gulls S02E05 clip", screen);
             Assert.DoesNotContain("Harbor Patrol", screen);
