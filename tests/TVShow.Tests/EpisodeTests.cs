@@ -23,7 +23,7 @@ namespace TVShow.Tests
             EpisodePage page = Open("PreviousList");
             Models.Episode episode = ViewModelLocator.EpisodeStatic.Episode;
             Assert.Equal("Gulls", episode.Title);
-            Phone.Until(() => episode.RatingNbrPerson > 0 && episode.Images.Count == 2 && ViewModelLocator.EpisodeStatic.Comments?.Count == 2);
+            Phone.Until(() => episode.RatingNbrPerson > 0 && episode.Images.Count == 2 && ViewModelLocator.EpisodeStatic.Comments?.Count(c => c.Pseudo == "marie_k" || c.Pseudo == "lighthousefan") == 2);
 
             Assert.True(episode.RatingNbrPerson > 0);
             Assert.Contains(episode.Rating.ToString("0.0", System.Globalization.CultureInfo.InvariantCulture) + "/10 (" + episode.RatingNbrPerson + " Votes",
@@ -97,7 +97,7 @@ namespace TVShow.Tests
 
             Phone.Do("back");
             Phone.Do("tap TodayList[0]");
-            Phone.Until(() => ViewModelLocator.EpisodeStatic.Comments.Any(c => c.Text == text));
+            Phone.Until(() => ViewModelLocator.EpisodeStatic.Comments.Any(c => c.Text == text && c != posted)); // the server's copy
             var again = ViewModelLocator.EpisodeStatic.Comments.Single(c => c.Text == text);
             Assert.NotSame(posted, again);
             Assert.Equal("tester", again.Pseudo);

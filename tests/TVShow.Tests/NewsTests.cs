@@ -58,7 +58,7 @@ namespace TVShow.Tests
             Phone.Do("tap ListMyTVShow[0]");
             var page = Assert.IsType<TvShowPage>(PhoneHost.Page);
             Phone.Do("select Pano 3");
-            Func<List<RSSItem>> items = () => ((IEnumerable<RSSItem>)page.ListRSS.ItemsSource).ToList();
+            Func<List<RSSItem>> items = () => page.ListRSS.Items.Cast<RSSItem>().ToList();
             Phone.Until(() => items().Count == 4);
 
             Assert.Equal(new[] { "buddy TV", "tvguide" }, items().Select(i => i.Parent.Title).Distinct().OrderBy(t => t));

@@ -48,6 +48,8 @@ namespace TVShow.Tests
                 ViewModelLocator.MainStatic.GetDiffusionsDate(new List<Models.TVShow> { r })));
             ViewModelLocator.MainStatic.AddTVShow(show);
             Until(() => show.Episodes.Count > 0);
+            // then the air times (getdiffusions) of its episodes from yesterday on, read on a network thread
+            Until(() => show.Episodes.Any(e => e.RightDiffusion) || show.Episodes.All(e => e.Diffusion < DateTime.Today.AddDays(-1)));
             PhoneHost.RunUntilIdle(TimeSpan.FromSeconds(20));
             return show;
         }

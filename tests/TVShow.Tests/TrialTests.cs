@@ -97,8 +97,7 @@ namespace TVShow.Tests
             Phone.Do("appbar 3");
             var page = Assert.IsType<YoutubePage>(PhoneHost.Page);
             Assert.Equal("http://m.youtube.com/results?search_query=Riptide+S02E06", page.Browser.Source.AbsoluteUri);
-            string screen = "";
-            Phone.Until(() => (screen = PhoneHost.Screen()).Contains("Harbor Lights Riptide S02E06 promo"));
+            string screen = PhoneHost.Screen();
             Assert.Contains("Harbor Lights Riptide S02E06 promo", screen);
             Assert.DoesNotContain("Gulls", screen);
 
@@ -108,7 +107,7 @@ namespace TVShow.Tests
             Phone.Do("tap videos");
             page = Assert.IsType<YoutubePage>(PhoneHost.Page);
             Assert.Equal("http://m.youtube.com/results?search_query=Harbor+Lights", page.Browser.Source.AbsoluteUri);
-            Phone.Until(() => (screen = PhoneHost.Screen()).Contains("Harbor Lights Gulls S02E05 clip"));
+            screen = PhoneHost.Screen();
             Assert.Contains("Harbor Lights Riptide S02E06 promo", screen);
             Assert.Contains("Harbor Lights Gulls S02E05 clip", screen);
             Assert.DoesNotContain("Harbor Patrol", screen);
