@@ -13,7 +13,9 @@ namespace TVShow.Tests
         {
             Phone.Launch();
             Phone.AddShow("24101", "Harbor Lights");
-            Phone.Do("tap " + list + "[0]");
+            // Riptide airs today at 20:00 GMT: from then on it comes before Gulls in the previous episodes.
+            int index = list == "PreviousList" ? ViewModelLocator.MainStatic.PreviousUnseen.ToList().FindIndex(e => e.Title == "Gulls") : 0;
+            Phone.Do("tap " + list + "[" + index + "]");
             return Assert.IsType<EpisodePage>(PhoneHost.Page);
         }
 
