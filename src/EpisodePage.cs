@@ -338,12 +338,21 @@ namespace TVShow {
                 req.Method = "POST";
                 req.ContentType = "application/x-www-form-urlencoded";
                 req.BeginGetRequestStream(delegate(IAsyncResult iar) {
-                    Stream output = req.EndGetRequestStream(iar);
-                    byte[] byteArray = Encoding.UTF8.GetBytes(postdata);
-                    output.Write(byteArray, 0, byteArray.Length);
-                    output.Close();
-                    req.BeginGetResponse(delegate(IAsyncResult iarResp) {
-                    }, null);
+                    try {
+                        Stream output = req.EndGetRequestStream(iar);
+                        byte[] byteArray = Encoding.UTF8.GetBytes(postdata);
+                        output.Write(byteArray, 0, byteArray.Length);
+                        output.Close();
+                        req.BeginGetResponse(delegate(IAsyncResult iarResp) {
+                            try {
+                                req.EndGetResponse(iarResp).Close();
+                            }
+                            catch {
+                            }
+                        }, null);
+                    }
+                    catch {
+                    }
                 }, null);
             }
             catch {
@@ -392,7 +401,7 @@ namespace TVShow {
                 if (s.Length > 140) {
                     s = s.Substring(0, 140);
                 }
-                else if (s.Length <= 120) {
+                else if (s.Length <= 119) {
                     s += " (via TVShow for wp7)";
                 }
                 ViewModelLocator.MainStatic.TraktAccess.SendForEpisode(ViewModelLocator.EpisodeStatic.Episode, s);

@@ -231,6 +231,11 @@ namespace TVShow
                                 });
                         }
                         );
+                    w.RunWorkerCompleted += (s, er) =>
+                        {
+                            if (er.Error != null)
+                                MessageBox.Show("failed");
+                        };
                     w.RunWorkerAsync(); 
                 }
                 catch

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Threading;
 
 namespace Dalvatia
 {
@@ -33,7 +34,13 @@ namespace Dalvatia
         /// <summary>The same, starting after delay.</summary>
         public static void AnimateTiles(this List<FrameworkElement> items, EnterMode mode, YDirection yDirection, ZDirection zDirection, TimeSpan duration, FrameworkElement selected, TimeSpan delay)
         {
-            AnimateTiles(items, mode, yDirection, zDirection, duration + delay, selected);
+            var timer = new DispatcherTimer { Interval = delay };
+            timer.Tick += (sender, e) =>
+            {
+                timer.Stop();
+                AnimateTiles(items, mode, yDirection, zDirection, duration, selected);
+            };
+            timer.Start();
         }
     }
 }

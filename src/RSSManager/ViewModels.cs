@@ -47,7 +47,7 @@ namespace RSSManager {
     public void Update() {
 
       var toUpdate = RSSs.Where(r => registered.Contains(r.Id));
-      nbrUpdated = toUpdate.Count();
+      nbrUpdated += toUpdate.Count();
 
       foreach(var rss in toUpdate) {
         rss.Update(b => {

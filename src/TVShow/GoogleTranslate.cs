@@ -26,46 +26,56 @@ namespace TVShow
 
                 req.BeginGetRequestStream((iar) =>
                 {
-                    Stream stream = req.EndGetRequestStream(iar);
-
-                    // '	Convert the postData to a Byte array..
-                    byte[] postBuffer = Encoding.UTF8.GetBytes(post);
-
-                    // '	Write the postData Byte array to the stream and close the connection..
-                    stream.Write(postBuffer, 0, postBuffer.Length);
-                    stream.Close();
-
-
-
-                    // '	Asynchronously get the response to the request we just created.
-                    req.BeginGetResponse((iarResp) =>
+                    try
                     {
-                        try
+                        Stream stream = req.EndGetRequestStream(iar);
+
+                        // '	Convert the postData to a Byte array..
+                        byte[] postBuffer = Encoding.UTF8.GetBytes(post);
+
+                        // '	Write the postData Byte array to the stream and close the connection..
+                        stream.Write(postBuffer, 0, postBuffer.Length);
+                        stream.Close();
+
+
+
+                        // '	Asynchronously get the response to the request we just created.
+                        req.BeginGetResponse((iarResp) =>
                         {
-                            HttpWebResponse resp = req.EndGetResponse(iarResp) as HttpWebResponse;
-                            TextReader trResp = new StreamReader(resp.GetResponseStream());
-                            string end = trResp.ReadToEnd();
-                            Regex rg = new Regex("{\"trans\":\"(?<trad>.*?)\",\"orig\"");
-                            var ms = rg.Matches(end);
-                            
-                            string translate = "";
-                            foreach (Match mt in ms)
+                            try
                             {
-                                string grp = mt.Groups["trad"].Value.Replace("\\n","\n");
-                                translate += grp;
+                                using (HttpWebResponse resp = req.EndGetResponse(iarResp) as HttpWebResponse)
+                                using (TextReader trResp = new StreamReader(resp.GetResponseStream()))
+                                {
+                                    string end = trResp.ReadToEnd();
+                                    Regex rg = new Regex("{\"trans\":\"(?<trad>.*?)\",\"orig\"");
+                                    var ms = rg.Matches(end);
+                                    
+                                    string translate = "";
+                                    foreach (Match mt in ms)
+                                    {
+                                        string grp = mt.Groups["trad"].Value.Replace("\\n","\n");
+                                        translate += grp;
+                                    }
+                                    
+                                    callback(translate);
+                                }
                             }
-                            
-                            callback(translate);
-                        }
-                        catch
-                        {
-                            if (callbackFailed != null)
-                                callbackFailed();
-                        }
+                            catch
+                            {
+                                if (callbackFailed != null)
+                                    callbackFailed();
+                            }
 
 
 
-                    }, null);
+                        }, null);
+                    }
+                    catch
+                    {
+                        if (callbackFailed != null)
+                            callbackFailed();
+                    }
 
                 }, null);
 

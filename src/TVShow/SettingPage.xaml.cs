@@ -356,38 +356,46 @@ namespace TVShow
 
                 req.BeginGetRequestStream(iar =>
                                                {
-                                                   var reqstr = req.EndGetRequestStream(iar);
-                                                   var bytes = System.Text.Encoding.UTF8.GetBytes(postData);
-                                                   reqstr.Write(bytes, 0, bytes.Length);
-                                                   reqstr.Close();
-
-                                                   req.BeginGetResponse(iarResp =>
+                                                   try
                                                    {
-                                                       try
+                                                       var reqstr = req.EndGetRequestStream(iar);
+                                                       var bytes = System.Text.Encoding.UTF8.GetBytes(postData);
+                                                       reqstr.Write(bytes, 0, bytes.Length);
+                                                       reqstr.Close();
+
+                                                       req.BeginGetResponse(iarResp =>
                                                        {
-                                                           HttpWebResponse response = req.EndGetResponse(iarResp) as HttpWebResponse;
-                                                           TextReader reader = new StreamReader(response.GetResponseStream());
-                                                           string res = reader.ReadToEnd();
-
-                                                           Dispatcher.BeginInvoke((Action)(() =>
+                                                           try
                                                            {
-                                                               var toast = new ToastPrompt
+                                                               using (HttpWebResponse response = req.EndGetResponse(iarResp) as HttpWebResponse)
+                                                               using (TextReader reader = new StreamReader(response.GetResponseStream()))
                                                                {
-                                                                   Title = "TVShow",
-                                                                   Message = AppResources.BackupCloudDone,
-                                                                   ImageSource =
-                                                                       new BitmapImage(
-                                                                       new Uri("ApplicationIcon.png",
-                                                                               UriKind.RelativeOrAbsolute))
-                                                               };
+                                                                   string res = reader.ReadToEnd();
+                                                               }
 
-                                                               toast.Show(false);
-                                                           }));
-                                                       }
-                                                       catch
-                                                       {                             
-                                                       }
-                                                   }, null);
+                                                               Dispatcher.BeginInvoke((Action)(() =>
+                                                               {
+                                                                   var toast = new ToastPrompt
+                                                                   {
+                                                                       Title = "TVShow",
+                                                                       Message = AppResources.BackupCloudDone,
+                                                                       ImageSource =
+                                                                           new BitmapImage(
+                                                                           new Uri("ApplicationIcon.png",
+                                                                                   UriKind.RelativeOrAbsolute))
+                                                                   };
+
+                                                                   toast.Show(false);
+                                                               }));
+                                                           }
+                                                           catch
+                                                           {                             
+                                                           }
+                                                       }, null);
+                                                   }
+                                                   catch
+                                                   {
+                                                   }
                                                }, null);
             }
             catch
@@ -413,9 +421,10 @@ namespace TVShow
                 {
                     try
                     {
-                        HttpWebResponse response = req.EndGetResponse(iarResp) as HttpWebResponse;
-                        TextReader reader = new StreamReader(response.GetResponseStream());
-                        XElement result = XElement.Parse(reader.ReadToEnd());
+                        XElement result;
+                        using (HttpWebResponse response = req.EndGetResponse(iarResp) as HttpWebResponse)
+                        using (TextReader reader = new StreamReader(response.GetResponseStream()))
+                            result = XElement.Parse(reader.ReadToEnd());
 
                         if (result.Element("error") != null)
                         {
@@ -440,6 +449,7 @@ namespace TVShow
                     }
                     catch
                     {
+                        Dispatcher.BeginInvoke((Action)(() => MessageBox.Show(AppResources.BackupCantImportData)));
                     }
                 }, null);
         }

@@ -115,7 +115,16 @@ namespace TVShow
             Regex regex = new Regex("encoding=\"(?<enco>[^\"]+)\"");
             var mt = regex.Match(first);
             if (mt.Success)
-                return Encoding.GetEncoding(mt.Groups["enco"].Value);
+            {
+                try
+                {
+                    return Encoding.GetEncoding(mt.Groups["enco"].Value);
+                }
+                catch (Exception)
+                {
+                    return null;
+                }
+            }
 
             return null;
         }

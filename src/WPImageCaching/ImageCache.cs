@@ -57,8 +57,9 @@ namespace WPImageCaching
                     {
                         if (!store.DirectoryExists(folder))
                             store.CreateDirectory(folder);
+                        using (var result = e.Result)
                         using (var file = store.CreateFile(FilePath(folder, key)))
-                            e.Result.CopyTo(file);
+                            result.CopyTo(file);
                     }
                     Deployment.Current.Dispatcher.BeginInvoke(() =>
                     {

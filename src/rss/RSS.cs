@@ -79,43 +79,44 @@ namespace RSSManager
 
             request.BeginGetResponse(iar =>
             {
+                bool ok = false;
                 try
                 {
-                    HttpWebResponse response = request.EndGetResponse(iar) as HttpWebResponse;
-                    if (response != null && response.StatusCode == HttpStatusCode.OK)
+                    using (HttpWebResponse response = request.EndGetResponse(iar) as HttpWebResponse)
                     {
-                        Encoding e = GuessDownloadEncoding(response);
-                        string data;
-                        if (e == null)
+                        if (response != null && response.StatusCode == HttpStatusCode.OK)
                         {
-                            var sr = new StreamReader(response.GetResponseStream());
-                            data = sr.ReadToEnd();
-                        }
-                        else
-                        {
-                            var b = new byte[response.GetResponseStream().Length];
-                            response.GetResponseStream().Read(b, 0, (int)response.GetResponseStream().Length);
-                            data = e.GetString(b, 0, b.Length);
-                            if (e.WebName == "iso-8859-1")
+                            Encoding e = GuessDownloadEncoding(response);
+                            string data;
+                            if (e == null)
                             {
-                                string convert = "€ ‚ƒ„…†‡ˆ‰Š‹Œ Ž  ‘’“”•–—˜™š›œ žŸ";
-                                data = new string(data.ToCharArray().Select(x => (x >= 128 && x <= 159) ? convert[x - 128] : x).ToArray());
+                                var sr = new StreamReader(response.GetResponseStream());
+                                data = sr.ReadToEnd();
                             }
-                        }
+                            else
+                            {
+                                var b = new byte[response.GetResponseStream().Length];
+                                response.GetResponseStream().Read(b, 0, (int)response.GetResponseStream().Length);
+                                data = e.GetString(b, 0, b.Length);
+                                if (e.WebName == "iso-8859-1")
+                                {
+                                    string convert = "€ ‚ƒ„…†‡ˆ‰Š‹Œ Ž  ‘’“”•–—˜™š›œ žŸ";
+                                    data = new string(data.ToCharArray().Select(x => (x >= 128 && x <= 159) ? convert[x - 128] : x).ToArray());
+                                }
+                            }
 
-                        ParseData(data);
-                        callback(true);
-                        return;
+                            ok = ParseData(data);
+                        }
                     }
                 }
                 catch
                 {
                 }
-                callback(false);
+                callback(ok);
             }, null);
         }
 
-        protected void ParseData(string xml)
+        protected bool ParseData(string xml)
         {
             xml = xml.Substring(xml.IndexOf("<"));
 
@@ -126,7 +127,7 @@ namespace RSSManager
             }
             catch (Exception)
             {
-                return;
+                return false;
             }
 
             var list = new List<RSSItem>();
@@ -142,7 +143,7 @@ namespace RSSManager
                         Title = System.Net.HttpUtility.HtmlDecode(entry.Element(atomNamespace + "title").Value).ToString()
                     };
 
-                    item.Link = entry.Elements(atomNamespace + "link").Where(el => (string)el.Attribute("type") == "text/html").Select(el => el.Attribute("href").Value).FirstOrDefault();
+                    item.Link = entry.Elements(atomNamespace + "link").Where(el => ((string)el.Attribute("type") ?? "text/html") == "text/html").Select(el => el.Attribute("href").Value).FirstOrDefault();
 
                     var dateElement = entry.Element(atomNamespace + "updated");
                     if (dateElement != null)
@@ -180,10 +181,13 @@ namespace RSSManager
 
                 foreach (var entry in items)
                 {
+                    // an item without a link has no article to open
+                    if (entry.Element("link") == null)
+                        continue;
                     RSSItem item = new RSSItem
                     {
                         Parent = this,
-                        Title = System.Net.HttpUtility.HtmlDecode(entry.Element("title").Value).ToString(),
+                        Title = System.Net.HttpUtility.HtmlDecode((string)entry.Element("title") ?? ""),
                         Link = entry.Element("link").Value.ToString()
                     };
 
@@ -251,6 +255,7 @@ namespace RSSManager
             }
 
             this.Items = list;
+            return true;
         }
         public int Id { get; set; }
     }

@@ -398,7 +398,7 @@ El("airdate", e.AirDate.ToString("yyyy-MM-dd", inv)), El("link", e.Link),
             return NotFound(r);
         }
 
-        // ---- api.trakt.tv: shout/episode, rate/episode (JSON posts), show/episode/shouts.json/KEY/SHOW/S/E, account/test
+        // ---- api.trakt.tv: shout/episode, rate/episode (JSON posts over https), show/episode/shouts.json/KEY/SHOW/S/E, account/test
 
         private Response Trakt(Request r)
         {
@@ -408,6 +408,10 @@ El("airdate", e.AirDate.ToString("yyyy-MM-dd", inv)), El("link", e.Link),
                 string showKey = WebUtility.UrlDecode(parts[4]);
                 Show show = data.Shows.FirstOrDefault(s => s.TvdbId.ToString() == showKey || s.Slug == showKey);
                 return TraktShouts(parts, show, showKey);
+            }
+            if (r.Scheme != "https")
+            {
+                return Response.Json(new { status = "failure", error = "the account's calls need https" }, 403);
             }
             Dictionary<string, object> body;
             try

@@ -32,7 +32,7 @@ namespace TVShow.Tests
                 new System.Net.WebClient().DownloadString(episode.Uri));
             string screen = PhoneHost.Screen();
             Assert.Contains("TextBlock \"" + episode.RatingNbrPerson + "\"", screen);
-            Assert.Contains("LongTextBlock Recap \"The town meeting turns against the Whitfields.\"", screen);
+            Assert.Matches("LongTextBlock Recap\n\\s+TextBlock \"The town meeting turns against the Whitfields.\"", screen);
             Assert.Equal(2, episode.Images.Count);
             // The own server's comment and Trakt's shout, newest first.
             Assert.Equal(new[] { "lighthousefan", "marie_k" }, ViewModelLocator.EpisodeStatic.Comments.Select(c => c.Pseudo).ToArray());
@@ -46,6 +46,11 @@ namespace TVShow.Tests
             Assert.Equal("Unseen", ((ApplicationBarIconButton)page.ApplicationBar.Buttons[0]).Text);
             Phone.Do("appbar 1");
             Assert.False(episode.Seen);
+
+            // The episode kept in the state is gone from the show after an update: the view model starts with none.
+            PhoneApplicationService.Current.State["episode"] = 9999;
+            ViewModelLocator.ClearEpisode();
+            Assert.Null(ViewModelLocator.EpisodeStatic.Episode);
         }
 
         [Fact]

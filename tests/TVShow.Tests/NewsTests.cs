@@ -102,6 +102,47 @@ namespace TVShow.Tests
             Assert.Same(rss, item.Parent);
         }
 
+        private class Feed : RSS
+        {
+            public Feed(string xml)
+            {
+                ParseData(xml);
+            }
+        }
+
+        [Fact]
+        public void ItemsWithoutTitleOrLinkTypeAreRead()
+        {
+            var rss2 = new Feed("<rss version=\"2.0\"><channel><item><link>http://www.tv.com/story/1.html</link></item>"
+                + "<item><title>No link</title></item><item><title>Second</title><link>http://www.tv.com/story/2.html</link></item></channel></rss>");
+            Assert.Equal(new[] { "", "Second" }, rss2.Items.Select(i => i.Title));
+            Assert.Equal("http://www.tv.com/story/1.html", rss2.Items[0].Link);
+
+            var atom = new Feed("<feed xmlns=\"http://www.w3.org/2005/Atom\"><entry><title>Promo</title>"
+                + "<link rel=\"alternate\" href=\"http://www.spoilertv.com/story/6.html\"/></entry></feed>");
+            Assert.Equal("http://www.spoilertv.com/story/6.html", atom.Items.Single().Link);
+        }
+
+        [Fact]
+        public void APageThatIsNoFeedOrAnArticleThatCantBeReadFails()
+        {
+            Phone.Services.ToString();
+            var rss = new RSS { Uri = "http://www.tvguide.com/story/2.html" };
+            rss.Items.Add(new RSSItem { Title = "kept" });
+            bool? ok = null;
+            rss.Update(b => ok = b);
+            Phone.Until(() => ok != null);
+            Assert.False(ok);
+            Assert.Equal("kept", rss.Items.Single().Title);
+
+            // The first feed's article page is missing: the page gets null.
+            var feed = ViewModelLocator.MainStatic.MergedRSS.RSSs.Single(r => r.Id == 1);
+            string html = "";
+            feed.LoadItem(new RSSItem { Parent = feed, Link = "http://www.allocine.fr/story/0.html" }, h => html = h);
+            Phone.Until(() => html != "");
+            Assert.Null(html);
+        }
+
         [Fact]
         public void MergedRSSKeepsTheNewest20ItemsOfTheRegisteredFeeds()
         {

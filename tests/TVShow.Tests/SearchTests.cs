@@ -15,8 +15,13 @@ namespace TVShow.Tests
         {
             var main = Phone.Launch();
             Phone.Do("tap NoTVShowButton");
-            Phone.Do("type SearchTextBox harbor");
-            Phone.Do("key SearchTextBox Enter");
+            // A search typed before the last one's reply: that reply is not listed.
+            foreach (string text in new[] { "orchard", "harbor" })
+            {
+                PhoneHost.Execute("type SearchTextBox " + text);
+                PhoneHost.Execute("key SearchTextBox Enter");
+            }
+            PhoneHost.RunUntilIdle(TimeSpan.FromSeconds(20));
             var search = ViewModelLocator.SearchStatic;
             Phone.Until(() => search.Status != AppResources.Searching);
             Assert.Equal(new[] { "Harbor Lights", "Harbor Patrol" }, search.Results.Select(r => r.Title).ToArray());

@@ -114,6 +114,10 @@ namespace TVShow.Tests
             Phone.Do("appbar 2");
             Phone.Until(() => tweets.Count == 15);
             Assert.Equal(15, tweets.Count);
+            // After the refresh, the list's end loads more again.
+            Phone.Do("drag Scroll 0 -1600");
+            Phone.Until(() => tweets.Count > 15);
+            Assert.True(tweets.Count > 15);
         }
 
         [Fact]

@@ -28,6 +28,10 @@ namespace TVShow.Tests
 
             ViewModelLocator.ClearMain();
             Assert.Equal(new[] { "Harbor Lights" }, ViewModelLocator.MainStatic.MyTVShows.Select(t => t.Title).ToArray());
+
+            // The view models are cleaned up, also those that were never made.
+            ViewModelLocator.Cleanup();
+            ViewModelLocator.Cleanup();
         }
     }
 }

@@ -34,19 +34,25 @@ namespace TVShow.Trakt
             json.Add("episode", episode.SeasonNum);
             json.Add("shout", message);
 
-            HttpWebRequest req = (HttpWebRequest)HttpWebRequest.Create("   http://api.trakt.tv/shout/episode/YOUR_TRAKT_API_KEY");
+            HttpWebRequest req = (HttpWebRequest)HttpWebRequest.Create("   https://api.trakt.tv/shout/episode/YOUR_TRAKT_API_KEY");
             req.Method = "POST";
 
             req.BeginGetRequestStream(new AsyncCallback((iar) =>
             {
-                var requestStream = req.EndGetRequestStream(iar);
+                try
+                {
+                    var requestStream = req.EndGetRequestStream(iar);
 
-                byte[] content = Encoding.UTF8.GetBytes(json.ToString());
-                requestStream.Write(content, 0, content.Length);
-                
-                requestStream.Close();                
+                    byte[] content = Encoding.UTF8.GetBytes(json.ToString());
+                    requestStream.Write(content, 0, content.Length);
+                    
+                    requestStream.Close();                
 
-                req.BeginGetResponse(new AsyncCallback((iarResp) => { }), null);
+                    req.BeginGetResponse(new AsyncCallback(EndResponse), req);
+                }
+                catch
+                {
+                }
             }), null);
         }
 
@@ -72,20 +78,37 @@ namespace TVShow.Trakt
             json.Add("episode", episode.SeasonNum);
             json.Add("rating", value < 5 ? "hate" : "love");
 
-            HttpWebRequest req = (HttpWebRequest)HttpWebRequest.Create("   http://api.trakt.tv/rate/episode/YOUR_TRAKT_API_KEY");
+            HttpWebRequest req = (HttpWebRequest)HttpWebRequest.Create("   https://api.trakt.tv/rate/episode/YOUR_TRAKT_API_KEY");
             req.Method = "POST";
 
             req.BeginGetRequestStream(new AsyncCallback((iar) =>
             {
-                var requestStream = req.EndGetRequestStream(iar);
+                try
+                {
+                    var requestStream = req.EndGetRequestStream(iar);
 
-                byte[] content = Encoding.UTF8.GetBytes(json.ToString());
-                requestStream.Write(content, 0, content.Length);
+                    byte[] content = Encoding.UTF8.GetBytes(json.ToString());
+                    requestStream.Write(content, 0, content.Length);
 
-                requestStream.Close();
+                    requestStream.Close();
 
-                req.BeginGetResponse(new AsyncCallback((iarResp) => { }), null);
+                    req.BeginGetResponse(new AsyncCallback(EndResponse), req);
+                }
+                catch
+                {
+                }
             }), null);
+        }
+
+        private static void EndResponse(IAsyncResult iarResp)
+        {
+            try
+            {
+                ((HttpWebRequest)iarResp.AsyncState).EndGetResponse(iarResp).Close();
+            }
+            catch
+            {
+            }
         }
     }
 }

@@ -33,7 +33,8 @@ namespace TVShow.ViewModels
 
         public static void ClearMain()
         {
-            _main.Cleanup();
+            if (_main != null)
+                _main.Cleanup();
             _main = null;
         }
 
@@ -69,7 +70,8 @@ namespace TVShow.ViewModels
 
         public static void ClearSearch()
         {
-            _search.Cleanup();
+            if (_search != null)
+                _search.Cleanup();
             _search = null;
         }
 
@@ -109,7 +111,8 @@ namespace TVShow.ViewModels
 
         public static void ClearTVShow()
         {
-            _tvshow.Cleanup();
+            if (_tvshow != null)
+                _tvshow.Cleanup();
             _tvshow = null;
         }
 
@@ -139,7 +142,8 @@ namespace TVShow.ViewModels
 
         public static void ClearEpisode()
         {
-            _episode.Cleanup();
+            if (_episode != null)
+                _episode.Cleanup();
             _episode = null;
         }
 
@@ -169,7 +173,8 @@ namespace TVShow.ViewModels
 
         public static void ClearSubtitle()
         {
-            _subtitle.Cleanup();
+            if (_subtitle != null)
+                _subtitle.Cleanup();
             _subtitle = null;
         }
 

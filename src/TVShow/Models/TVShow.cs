@@ -88,10 +88,11 @@ namespace TVShow.Models
             {
                 try
                 {
-                    WebResponse resp = guidereq.EndGetResponse(iar);
-                    TextReader tr = new StreamReader(resp.GetResponseStream());
+                    string allshows;
+                    using (WebResponse resp = guidereq.EndGetResponse(iar))
+                    using (TextReader tr = new StreamReader(resp.GetResponseStream()))
+                        allshows = tr.ReadToEnd();
                     int seasonnbr = 0;
-                    string allshows = tr.ReadToEnd();
                     foreach (string line in allshows.Split('|'))
                     {
                         try
@@ -120,21 +121,23 @@ namespace TVShow.Models
                                     try
                                     {
                                         // Get the response stream.
-                                        HttpWebResponse resp = req.EndGetResponse(iar2) as HttpWebResponse;
-                                        Stream a = resp.GetResponseStream();
-                                        Encoding enc = System.Text.Encoding.GetEncoding("iso-8859-1");
-                                        byte[] buffer = new byte[a.Length];
-                                        a.Read(buffer, 0, (int)a.Length);
-                                        string str = enc.GetString(buffer, 0, buffer.Length);
-                                        Regex Articlereg = new Regex("<div class=\"share-top\">(.|\\n)*?</div>(?<article>(.|\\n)*?)<div class=\"share-bottom\">", RegexOptions.Compiled | RegexOptions.CultureInvariant);
-                                        Match match = Articlereg.Match(str);
-                                        if (match.Success)
+                                        using (HttpWebResponse resp = req.EndGetResponse(iar2) as HttpWebResponse)
                                         {
-                                            String news = match.Groups["article"].Value.Replace("href=/", "href=http://www.tv.com/");
-                                            callback(news);
+                                            Stream a = resp.GetResponseStream();
+                                            Encoding enc = System.Text.Encoding.GetEncoding("iso-8859-1");
+                                            byte[] buffer = new byte[a.Length];
+                                            a.Read(buffer, 0, (int)a.Length);
+                                            string str = enc.GetString(buffer, 0, buffer.Length);
+                                            Regex Articlereg = new Regex("<div class=\"share-top\">(.|\\n)*?</div>(?<article>(.|\\n)*?)<div class=\"share-bottom\">", RegexOptions.Compiled | RegexOptions.CultureInvariant);
+                                            Match match = Articlereg.Match(str);
+                                            if (match.Success)
+                                            {
+                                                String news = match.Groups["article"].Value.Replace("href=/", "href=http://www.tv.com/");
+                                                callback(news);
+                                            }
+                                            else
+                                                callback(str);
                                         }
-                                        else
-                                            callback(str);
                                     }
                                     catch
                                     {
@@ -150,7 +153,7 @@ namespace TVShow.Models
                 catch { }
             }, null);
             #endregion
-            RSS buddyRss = new RSS { Id = 5, Uri = "http://www.buddytv.com/feeds/showfeed.aspx?show=" + titleupper, Title = "buddy TV", LoadItem = delegate(RSSItem item, Action<string> callback)
+            RSS buddyRss = new RSS { Id = 5, Uri = "http://www.buddytv.com/feeds/showfeed.aspx?show=" + HttpUtility.UrlEncode(titleupper), Title = "buddy TV", LoadItem = delegate(RSSItem item, Action<string> callback)
             {
                 HttpWebRequest req = (HttpWebRequest)WebRequest.Create(new Uri(item.Link));
                 req.AllowReadStreamBuffering = true;
@@ -158,20 +161,22 @@ namespace TVShow.Models
                     try
                     {
                         // Get the response stream.
-                        HttpWebResponse resp = req.EndGetResponse(iar) as HttpWebResponse;
-                        Stream a = resp.GetResponseStream();
-                        Encoding enc = System.Text.Encoding.GetEncoding("iso-8859-1");
-                        byte[] buffer = new byte[a.Length];
-                        a.Read(buffer, 0, (int)a.Length);
-                        string str = enc.GetString(buffer, 0, buffer.Length);
-                        Regex Articlereg = new Regex("<div class=\"article2_text\"[^>]*>(?<article>(.|\\n)*?)<div class=\"show_page2_polls\"", RegexOptions.Compiled | RegexOptions.CultureInvariant);
-                        Match match = Articlereg.Match(str);
-                        if (match.Success)
+                        using (HttpWebResponse resp = req.EndGetResponse(iar) as HttpWebResponse)
                         {
-                            callback(match.Groups["article"].Value);
+                            Stream a = resp.GetResponseStream();
+                            Encoding enc = System.Text.Encoding.GetEncoding("iso-8859-1");
+                            byte[] buffer = new byte[a.Length];
+                            a.Read(buffer, 0, (int)a.Length);
+                            string str = enc.GetString(buffer, 0, buffer.Length);
+                            Regex Articlereg = new Regex("<div class=\"article2_text\"[^>]*>(?<article>(.|\\n)*?)<div class=\"show_page2_polls\"", RegexOptions.Compiled | RegexOptions.CultureInvariant);
+                            Match match = Articlereg.Match(str);
+                            if (match.Success)
+                            {
+                                callback(match.Groups["article"].Value);
+                            }
+                            else
+                                callback(str);
                         }
-                        else
-                            callback(str);
                     }
                     catch
                     {
@@ -195,8 +200,9 @@ namespace TVShow.Models
             {
                 try
                 {
-                    WebResponse resp = req.EndGetResponse(iar);
-                    XElement Cache = XElement.Load(resp.GetResponseStream());
+                    XElement Cache;
+                    using (WebResponse resp = req.EndGetResponse(iar))
+                        Cache = XElement.Load(resp.GetResponseStream());
                     string candidat = string.Empty;
                     int ecartDate = Int32.MaxValue;
                     foreach (XElement elem in Cache.Elements("Series"))
@@ -280,9 +286,10 @@ namespace TVShow.Models
             {
                 try
                 {
-                    WebResponse resp = req.EndGetResponse(iar);
-                    TextReader tr = new StreamReader(resp.GetResponseStream());
-                    var xml = XElement.Parse(tr.ReadToEnd());
+                    XElement xml;
+                    using (WebResponse resp = req.EndGetResponse(iar))
+                    using (TextReader tr = new StreamReader(resp.GetResponseStream()))
+                        xml = XElement.Parse(tr.ReadToEnd());
                     var series = xml.Element("Series");
                     Background = @"http://thetvdb.com/banners/" + series.Element("fanart").Value;
                     Deployment.Current.Dispatcher.BeginInvoke(delegate { RaisePropertyChanged("BackgroundBrush"); ViewModelLocator.MainStatic.BackgroundChanged(this);
@@ -302,9 +309,10 @@ namespace TVShow.Models
             {
                 try
                 {
-                    WebResponse resp = req.EndGetResponse(iar);
-                    TextReader tr = new StreamReader(resp.GetResponseStream());
-                    XElement Cache = XElement.Parse(tr.ReadToEnd());
+                    XElement Cache;
+                    using (WebResponse resp = req.EndGetResponse(iar))
+                    using (TextReader tr = new StreamReader(resp.GetResponseStream()))
+                        Cache = XElement.Parse(tr.ReadToEnd());
 
                     var episodelist = Cache.Element("Episodelist");
                     if (episodelist != null)
@@ -635,8 +643,9 @@ namespace TVShow.Models
             {
                 try
                 {
-                    WebResponse resp = req.EndGetResponse(iar);
-                    XElement bannierDoc = XElement.Load(resp.GetResponseStream());
+                    XElement bannierDoc;
+                    using (WebResponse resp = req.EndGetResponse(iar))
+                        bannierDoc = XElement.Load(resp.GetResponseStream());
                     var imagesbackground = new List<ImageLink>();
                     foreach (var ele in bannierDoc.Elements("Banner"))
                     {

@@ -27,7 +27,7 @@ namespace TVShow.ViewModels
                 var tvshow = ViewModelLocator.MainStatic.MyTVShows.FirstOrDefault(m => m.Id == tvshowid);
 
 
-                if (tvshow != null)
+                if (tvshow != null && tvshow.Episodes.Any(m => m.EpisodeNbr == id.Value))
                 {
                     Episode = tvshow.Episodes.FirstOrDefault(m => m.EpisodeNbr == id.Value);
                 }
@@ -50,6 +50,7 @@ namespace TVShow.ViewModels
         void LoadComments()
         {
             List<Comment> comments = new List<Comment>();
+            Episode loaded = episode;
             string commentsUri = string.Format("http://www.showhub.example/tvshow/messages.php?tv={0}&ep={1}&dev={2}&filtertrakt={3}",
                 episode.TvShow.Id, episode.Season + "x" + episode.SeasonNum, Utils.GetDeviceUniqueID(),
                 string.IsNullOrEmpty(episode.TvShow.TvDbId) ? "0" : "1");
@@ -59,17 +60,18 @@ namespace TVShow.ViewModels
             {
                 try
                 {
-                    WebResponse res = wc.EndGetResponse(iar);
-                    var root = XElement.Load(res.GetResponseStream());
-                    foreach (var x in root.Elements("c"))
+                    var received = new List<Comment>();
+                    using (WebResponse res = wc.EndGetResponse(iar))
                     {
-                        Comment c = new Comment() { Pseudo = x.Attribute("pseudo").Value, Text = x.Value, Date = DateTime.Parse(x.Attribute("date").Value)};
-                        comments.Add(c);
+                        var root = XElement.Load(res.GetResponseStream());
+                        foreach (var x in root.Elements("c"))
+                        {
+                            Comment c = new Comment() { Pseudo = x.Attribute("pseudo").Value, Text = x.Value, Date = DateTime.Parse(x.Attribute("date").Value)};
+                            received.Add(c);
+                        }
                     }
 
-                    Comments = new ObservableCollection<Comment>(comments.OrderByDescending(c => c.Date));
-                    RaisePropertyChanged("Comments");
-                    RaisePropertyChanged("HasNoComment");
+                    ShowComments(loaded, comments, received);
                 }
                 catch (Exception)
                 {
@@ -94,10 +96,11 @@ namespace TVShow.ViewModels
             {
                 try
                 {
-                    WebResponse res = wcTrakt.EndGetResponse(iar);
-                    System.IO.TextReader sr = new System.IO.StreamReader(res.GetResponseStream());
-
-                    var result = Facebook.JsonSerializer.Current.DeserializeObject(sr.ReadToEnd()) as System.Collections.Generic.List<object>;
+                    var received = new List<Comment>();
+                    List<object> result;
+                    using (WebResponse res = wcTrakt.EndGetResponse(iar))
+                    using (System.IO.TextReader sr = new System.IO.StreamReader(res.GetResponseStream()))
+                        result = Facebook.JsonSerializer.Current.DeserializeObject(sr.ReadToEnd()) as System.Collections.Generic.List<object>;
                     foreach (var o in result)
                     {
                         var jo = o as Facebook.JsonObject;
@@ -105,7 +108,7 @@ namespace TVShow.ViewModels
                         if (comm.EndsWith(" #TVShow"))
                             comm = comm.Substring(0, comm.Length - 8);
 
-                        comments.Add(new Comment()
+                        received.Add(new Comment()
                         {
                             Text = comm,
                             Date = (new DateTime(1970, 1, 1)).AddSeconds((long)jo["inserted"]),
@@ -113,15 +116,27 @@ namespace TVShow.ViewModels
                         });
 
                     }
-                    Comments = new ObservableCollection<Comment>(comments.OrderByDescending(c => c.Date)); ;
-                    RaisePropertyChanged("Comments");
-                    RaisePropertyChanged("HasNoComment");
+                    ShowComments(loaded, comments, received);
                 }
                 catch
                 {
 
                 }
             }, null);
+        }
+
+        /// <summary>Adds a reply's comments to those of the episode, on the UI thread, unless another episode is shown by then.</summary>
+        private void ShowComments(Episode loaded, List<Comment> comments, List<Comment> received)
+        {
+            Deployment.Current.Dispatcher.BeginInvoke(() =>
+            {
+                if (episode != loaded)
+                    return;
+                comments.AddRange(received);
+                Comments = new ObservableCollection<Comment>(comments.OrderByDescending(c => c.Date));
+                RaisePropertyChanged("Comments");
+                RaisePropertyChanged("HasNoComment");
+            });
         }
 
         internal void UpdateHasNoComment()

@@ -52,21 +52,30 @@ namespace TVShow.ViewModels
                     req.BeginGetResponse(
                         iar =>
                         {
-                            var response = req.EndGetResponse(iar) as HttpWebResponse;
-                            var stream = response.GetResponseStream();
+                            try
+                            {
+                                using (var response = req.EndGetResponse(iar) as HttpWebResponse)
+                                {
+                                    var stream = response.GetResponseStream();
 
-                            var d = System.Text.Encoding.GetEncoding("UTF-8");
-                            var bytes = new byte[stream.Length];
-                            stream.Read(bytes, 0, (int)stream.Length);
-                            var filter = d.GetString(bytes, 0, bytes.Length);
+                                    var d = System.Text.Encoding.GetEncoding("UTF-8");
+                                    var bytes = new byte[stream.Length];
+                                    stream.Read(bytes, 0, (int)stream.Length);
+                                    var filter = d.GetString(bytes, 0, bytes.Length);
 
-                            const string pattern1 =
-                                "<span (?:.*?)class=\"xXx\"(?:.*?)/>\\s*<h2 class=\"title bloc_spip_texte\">(?:.|\\n)*?<p class=\"crediter\".*?>";
+                                    const string pattern1 =
+                                        "<span (?:.*?)class=\"xXx\"(?:.*?)/>\\s*<h2 class=\"title bloc_spip_texte\">(?:.|\\n)*?<p class=\"crediter\".*?>";
 
-                            Regex rgx1 = new Regex(pattern1, RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.Compiled);
-                            var article = rgx1.Match(filter);
+                                    Regex rgx1 = new Regex(pattern1, RegexOptions.IgnoreCase | RegexOptions.Multiline | RegexOptions.Compiled);
+                                    var article = rgx1.Match(filter);
                             
-                            callback.Invoke(article.Success ? article.Value : filter);
+                                    callback.Invoke(article.Success ? article.Value : filter);
+                                }
+                            }
+                            catch
+                            {
+                                callback.Invoke(null);
+                            }
                         },
                         null);
                 }
@@ -86,29 +95,31 @@ namespace TVShow.ViewModels
                         {
                             try
                             {
-                                var response = req.EndGetResponse(iar) as HttpWebResponse;
-                                var stream = response.GetResponseStream();
-
-                                var d = System.Text.Encoding.GetEncoding("iso-8859-1");
-                                var bytes = new byte[stream.Length];
-                                stream.Read(bytes, 0, (int)stream.Length);
-                                var filter = d.GetString(bytes, 0, bytes.Length);
-
-                                const string pattern1 =
-                                    "(?<article><div class=\"content\">(.|\\n)*?)<div class=\"(?:(?:footer)|(?:social_share))\"";
-
-                                Regex rgx1 = new Regex(pattern1, RegexOptions.Compiled | RegexOptions.CultureInvariant);
-                                var article = rgx1.Match(filter);
-
-                                if (article.Success)
+                                using (var response = req.EndGetResponse(iar) as HttpWebResponse)
                                 {
-                                    callback.Invoke(
-                                        article.Groups["article"].Value);
-                                }
-                                else
-                                {
-                                    callback.Invoke(
-                                        filter);
+                                    var stream = response.GetResponseStream();
+
+                                    var d = System.Text.Encoding.GetEncoding("iso-8859-1");
+                                    var bytes = new byte[stream.Length];
+                                    stream.Read(bytes, 0, (int)stream.Length);
+                                    var filter = d.GetString(bytes, 0, bytes.Length);
+
+                                    const string pattern1 =
+                                        "(?<article><div class=\"content\">(.|\\n)*?)<div class=\"(?:(?:footer)|(?:social_share))\"";
+
+                                    Regex rgx1 = new Regex(pattern1, RegexOptions.Compiled | RegexOptions.CultureInvariant);
+                                    var article = rgx1.Match(filter);
+
+                                    if (article.Success)
+                                    {
+                                        callback.Invoke(
+                                            article.Groups["article"].Value);
+                                    }
+                                    else
+                                    {
+                                        callback.Invoke(
+                                            filter);
+                                    }
                                 }
                             }
                             catch
@@ -134,30 +145,32 @@ namespace TVShow.ViewModels
                         {
                             try
                             {
-                                var response = req.EndGetResponse(iar) as HttpWebResponse;
-                                var stream = response.GetResponseStream();
-
-                                var d = System.Text.Encoding.GetEncoding("iso-8859-1");
-                                var bytes = new byte[stream.Length];
-                                stream.Read(bytes, 0, (int)stream.Length);
-                                var filter = d.GetString(bytes, 0, bytes.Length);
-
-                                const string pattern1 =
-                                    "<div class=\"share-top\">(.|\\n)*?</div>(?<article>(.|\\n)*?)<div class=\"share-bottom\">";
-
-                                Regex rgx1 = new Regex(pattern1, RegexOptions.Compiled | RegexOptions.CultureInvariant);
-                                var article = rgx1.Match(filter);
-
-                                if (article.Success)
+                                using (var response = req.EndGetResponse(iar) as HttpWebResponse)
                                 {
-                                    var desc = article.Groups["article"].Value.Replace("href=/", "href=http://www.tv.com/");
-                                    callback.Invoke(
-                                        desc);
-                                }
-                                else
-                                {
-                                    callback.Invoke(
-                                        filter);
+                                    var stream = response.GetResponseStream();
+
+                                    var d = System.Text.Encoding.GetEncoding("iso-8859-1");
+                                    var bytes = new byte[stream.Length];
+                                    stream.Read(bytes, 0, (int)stream.Length);
+                                    var filter = d.GetString(bytes, 0, bytes.Length);
+
+                                    const string pattern1 =
+                                        "<div class=\"share-top\">(.|\\n)*?</div>(?<article>(.|\\n)*?)<div class=\"share-bottom\">";
+
+                                    Regex rgx1 = new Regex(pattern1, RegexOptions.Compiled | RegexOptions.CultureInvariant);
+                                    var article = rgx1.Match(filter);
+
+                                    if (article.Success)
+                                    {
+                                        var desc = article.Groups["article"].Value.Replace("href=/", "href=http://www.tv.com/");
+                                        callback.Invoke(
+                                            desc);
+                                    }
+                                    else
+                                    {
+                                        callback.Invoke(
+                                            filter);
+                                    }
                                 }
                             }
                             catch
@@ -194,34 +207,37 @@ namespace TVShow.ViewModels
                         {
                             try
                             {
-                            var response = req.EndGetResponse(iar) as HttpWebResponse;
-                            var stream = response.GetResponseStream();
+                                using (var response = req.EndGetResponse(iar) as HttpWebResponse)
+                                {
+                                    var stream = response.GetResponseStream();
 
-                            var d = System.Text.Encoding.GetEncoding("iso-8859-1");
-                            var bytes = new byte[stream.Length];
-                            stream.Read(bytes, 0, (int)stream.Length);
-                            var filter = d.GetString(bytes, 0, bytes.Length);
+                                    var d = System.Text.Encoding.GetEncoding("iso-8859-1");
+                                    var bytes = new byte[stream.Length];
+                                    stream.Read(bytes, 0, (int)stream.Length);
+                                    var filter = d.GetString(bytes, 0, bytes.Length);
 
-                            const string pattern1 =
-                                "<div class=\"article2_text\"[^>]*>(?<article>(.|\\n)*?)<div class=\"show_page2_polls\"";
+                                    const string pattern1 =
+                                        "<div class=\"article2_text\"[^>]*>(?<article>(.|\\n)*?)<div class=\"show_page2_polls\"";
 
-                            Regex rgx1 = new Regex(pattern1, RegexOptions.Compiled | RegexOptions.CultureInvariant);
-                            var article = rgx1.Match(filter);
+                                    Regex rgx1 = new Regex(pattern1, RegexOptions.Compiled | RegexOptions.CultureInvariant);
+                                    var article = rgx1.Match(filter);
 
-                            if (article.Success)
-                            {
-                                var desc = article.Groups["article"].Value.Replace("href=/", "href=http://www.tv.com/");
-                                callback.Invoke(
-                                    desc);
-                            }
-                            else
-                            {
-                                callback.Invoke(
-                                    filter);
-                            }
+                                    if (article.Success)
+                                    {
+                                        var desc = article.Groups["article"].Value.Replace("href=/", "href=http://www.tv.com/");
+                                        callback.Invoke(
+                                            desc);
+                                    }
+                                    else
+                                    {
+                                        callback.Invoke(
+                                            filter);
+                                    }
+                                }
                             }
                             catch
                             {
+                                callback.Invoke(null);
                             }
                         },
                         null);
@@ -707,16 +723,17 @@ namespace TVShow.ViewModels
             {
                 // Once data are save in a separated file, we can save good data in the original file
 
-                using (var iso = store.CreateFile(DATAFILE))
+                try
                 {
-                    try
-                    {
-                        var ser = new XmlSerializer(typeof(MainViewModel));
-                        ser.Serialize(iso, this);
-                    }
-                    catch
-                    {
-                    }
+                    // serialized first, so that a failure leaves the file as it was
+                    var data = new MemoryStream();
+                    var ser = new XmlSerializer(typeof(MainViewModel));
+                    ser.Serialize(data, this);
+                    using (var iso = store.CreateFile(DATAFILE))
+                        data.WriteTo(iso);
+                }
+                catch
+                {
                 }
             }
         }
@@ -833,7 +850,13 @@ namespace TVShow.ViewModels
                 wc.BeginGetResponse(
                     iar =>
                     {
-                        
+                        try
+                        {
+                            wc.EndGetResponse(iar).Close();
+                        }
+                        catch
+                        {
+                        }
                     },
                     null);
             }
@@ -864,9 +887,13 @@ namespace TVShow.ViewModels
                         var reader = new StreamReader(response.GetResponseStream());
                         var res = "";
                         bool hasChanged = false;
+                        using (response)
+                        using (reader)
                         while ((res = reader.ReadLine()) != null)
                         {
                             var result = res.Split('\t');
+                            if (result.Length < 4)
+                                continue;
                             var tv = tvshows.FirstOrDefault(r => r.Id == result[0]);
                             if (tv != null)
                             {
@@ -882,7 +909,9 @@ namespace TVShow.ViewModels
                                 var episodes = tv.Episodes.Where(e => e.Season == season && e.SeasonNum == episode).Select(e => e);
                                 if (!episodes.Any())
                                     continue;
-                                var newdate = DateTime.Parse(result[2] + " GMT");
+                                DateTime newdate;
+                                if (!DateTime.TryParse(result[2] + " GMT", out newdate))
+                                    continue;
 
                                 Episode episodeToUpdate = null;
                                 if (episodes.Count() == 1)
@@ -900,7 +929,7 @@ namespace TVShow.ViewModels
                                 if (episodeToUpdate != null)
                                 {
                                     hasChanged = hasChanged || newdate != episodeToUpdate.Diffusion;
-                                    var days = (newdate.AddHours(ViewModelLocator.MainStatic.PersonalOffset).Date - episodeToUpdate.Diffusion).TotalDays;
+                                    var days = (newdate.AddHours(ViewModelLocator.MainStatic.PersonalOffset).Date - episodeToUpdate.Diffusion.Date).TotalDays;
                                     if (days >= -1 && days <= 1)
                                         episodeToUpdate.TvShow.DecalageDay = (int)days;
                                     episodeToUpdate.Diffusion = newdate;
@@ -1184,7 +1213,7 @@ namespace TVShow.ViewModels
         {
             if (string.IsNullOrEmpty(code))
                 return -1;
-            if (code[0] != code[code.Length - 1])
+            if (code.Length < 2 || code[0] != code[code.Length - 1])
                 return -1;
             switch (code[0])
             {

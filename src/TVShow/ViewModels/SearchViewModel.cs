@@ -15,6 +15,7 @@ namespace TVShow.ViewModels
     {
         private string status;
         private bool isSearching;
+        private WebClient searching;
 
         public SearchViewModel()
         {
@@ -46,6 +47,7 @@ namespace TVShow.ViewModels
         public void Search(string text)
         {
             Results.Clear();
+            searching = null;
             if (string.IsNullOrWhiteSpace(text))
             {
                 Status = null;
@@ -55,10 +57,14 @@ namespace TVShow.ViewModels
             Status = AppResources.Searching;
             IsSearching = true;
             WebClient client = new WebClient();
+            searching = client;
             client.DownloadStringCompleted += (sender, e) =>
             {
                 Deployment.Current.Dispatcher.BeginInvoke(() =>
                 {
+                    // the reply of an earlier search is not for the text searched now
+                    if (searching != client)
+                        return;
                     IsSearching = false;
                     try
                     {
@@ -81,6 +87,7 @@ namespace TVShow.ViewModels
 
         public void ReInit()
         {
+            searching = null;
             Results.Clear();
             Status = null;
             IsSearching = false;

@@ -105,6 +105,7 @@ namespace TVShow
 
         private void Refresh_Click(object sender, EventArgs e)
         {
+            lastScrollableHeight = 0;
             ViewModelLocator.TVShowStatic.Twitter.Reload();
         }
     }
