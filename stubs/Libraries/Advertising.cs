@@ -1,6 +1,5 @@
 // Replacement of the Microsoft Advertising SDK for Windows Phone (Microsoft.Advertising.Mobile.UI): the AdControl the
 // trial pages add for en-US (MainPage, TvShowPage, EpisodePage). A plain control: no ad is fetched or shown.
-using System;
 using System.Windows.Controls;
 
 namespace Microsoft.Advertising.Mobile.UI

@@ -1,5 +1,5 @@
 // The phone shell: launches TVShow on the stand-in phone, prints the screen, then runs one command a line
-// from standard input (DESIGN.md section 3), letting the app run until idle and printing the screen after each.
+// from standard input, letting the app run until idle and printing the screen after each.
 using System;
 using System.Windows;
 using Microsoft.Phone.Shell;

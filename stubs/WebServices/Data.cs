@@ -73,9 +73,9 @@ namespace WebServices
                 for (int x = 0; x < width; x++)
                 {
                     bool band = ((x + y) / 12) % 2 == 0;
-                    raw.WriteByte((byte)(band ? h[0] : h[3]));
-                    raw.WriteByte((byte)(band ? h[1] : h[4]));
-                    raw.WriteByte((byte)(band ? h[2] : h[5]));
+                    raw.WriteByte(band ? h[0] : h[3]);
+                    raw.WriteByte(band ? h[1] : h[4]);
+                    raw.WriteByte(band ? h[2] : h[5]);
                 }
             }
             var idat = new MemoryStream();

@@ -416,7 +416,7 @@ El("airdate", e.AirDate.ToString("yyyy-MM-dd", inv)), El("link", e.Link),
             Dictionary<string, object> body;
             try
             {
-                body = JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(r.BodyText).ToDictionary(k => k.Key, k => (object)(k.Value.ValueKind == JsonValueKind.Number ? k.Value.GetInt64() : (object)k.Value.ToString()));
+                body = JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(r.BodyText).ToDictionary(k => k.Key, k => k.Value.ValueKind == JsonValueKind.Number ? k.Value.GetInt64() : (object)k.Value.ToString());
             }
             catch (Exception)
             {

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace TVShow.Tests
 {
-    /// <summary>J14: the calendar shows the month's days coloured by their episodes; a day lists its episodes; the month changes.</summary>
+    /// <summary>The calendar shows the month's days coloured by their episodes; a day lists its episodes; the month changes.</summary>
     public class CalendarTests
     {
         private static List<string> Listed(CalendarPage page)

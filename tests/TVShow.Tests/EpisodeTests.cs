@@ -6,7 +6,7 @@ using Xunit;
 
 namespace TVShow.Tests
 {
-    /// <summary>J10-J12: the episode page (details, seen, recap, pictures, comments), rating through the note picker, posting a comment.</summary>
+    /// <summary>The episode page (details, seen, recap, pictures, comments), rating through the note picker, posting a comment.</summary>
     public class EpisodeTests
     {
         private static EpisodePage Open(string list)

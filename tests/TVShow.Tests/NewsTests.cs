@@ -9,7 +9,7 @@ using Xunit;
 
 namespace TVShow.Tests
 {
-    /// <summary>J6: the main page's news (merged feeds, choice of feeds, an article); the feed formats, the merge and the dates they rest on.</summary>
+    /// <summary>The main page's news (merged feeds, choice of feeds, an article); the feed formats, the merge and the dates they rest on.</summary>
     public class NewsTests
     {
         private static void Do(string line)
@@ -49,7 +49,7 @@ namespace TVShow.Tests
             Assert.DoesNotContain(host, browser);
         }
 
-        /// <summary>J9: the show page's news item merges the show's tvguide and buddy TV feeds.</summary>
+        /// <summary>The show page's news item merges the show's tvguide and buddy TV feeds.</summary>
         [Fact]
         public void TheShowPageNewsMergesTheShowsFeedsAndOpensAnArticle()
         {

@@ -1,4 +1,3 @@
-using System;
 using System.Linq;
 using Dalvatia;
 using Microsoft.Phone.Shell;
@@ -7,7 +6,7 @@ using Xunit;
 
 namespace TVShow.Tests
 {
-    /// <summary>J5: organize the shows on MoveTVShow (drag, sort A-Z, shuffle, remove), reached from the main page's move menus.</summary>
+    /// <summary>Organize the shows on MoveTVShow (drag, sort A-Z, shuffle, remove), reached from the main page's move menus.</summary>
     public class OrganizeTests
     {
         private static MainViewModel LaunchWithThreeShows()

@@ -61,7 +61,7 @@ namespace TVShow.Tests
                 PhoneHost.Wait(TimeSpan.FromMilliseconds(100));
         }
 
-        /// <summary>Runs one shell command (DESIGN section 3) and the app until idle; returns what the command answered.</summary>
+        /// <summary>Runs one shell command and the app until idle; returns what the command answered.</summary>
         public static string Do(string line)
         {
             string answer = PhoneHost.Execute(line);

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace TVShow.Tests
 {
-    /// <summary>J2-J4: search and add a show; the main page's panels from episodes at known offsets; its menus.</summary>
+    /// <summary>Search and add a show; the main page's panels from episodes at known offsets; its menus.</summary>
     public class SearchTests
     {
         [Fact]
@@ -52,7 +52,7 @@ namespace TVShow.Tests
             Phone.Until(() => search.Status != AppResources.Searching);
             Assert.Equal(AppResources.SearchNoResult, search.Status);
 
-            // J24: leaving the app and coming back keeps the typed text.
+            // Leaving the app and coming back keeps the typed text.
             Phone.Do("leave");
             Phone.Do("return");
             Assert.Equal("zebra", ((SearchTvShow)PhoneHost.Page).SearchTextBox.Text);

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace TVShow.Tests
 {
-    /// <summary>J15 settings, J16 backup (mail, import page, cloud), J23 push notifications, through the settings page.</summary>
+    /// <summary>Settings, backup (mail, import page, cloud) and push notifications, through the settings page.</summary>
     public class SettingsTests
     {
         /// <summary>A show with its three oldest episodes seen, on the settings page.</summary>

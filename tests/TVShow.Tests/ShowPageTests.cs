@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.IsolatedStorage;
@@ -17,7 +16,7 @@ using Xunit;
 
 namespace TVShow.Tests
 {
-    /// <summary>J7 and J8: the show page of Harbor Lights (seasons 2 and 1, newest first; 2x06 airs today, 2x07 and 2x08 later).</summary>
+    /// <summary>The show page of Harbor Lights (seasons 2 and 1, newest first; 2x06 airs today, 2x07 and 2x08 later).</summary>
     public class ShowPageTests
     {
         private static TvShowPage Open(out Models.TVShow show)

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace TVShow.Tests
 {
-    /// <summary>J17-J19: Twitter, Facebook and Trakt accounts from the settings; tweets about a show; a show's message and an
+    /// <summary>Twitter, Facebook and Trakt accounts from the settings; tweets about a show; a show's message and an
     /// episode's comment shared.</summary>
     public class SocialTests
     {

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace TVShow.Tests
 {
-    /// <summary>J1: the app starts on its main page, saves on close and reads its data back on the next start.</summary>
+    /// <summary>The app starts on its main page, saves on close and reads its data back on the next start.</summary>
     public class StartTests
     {
         [Fact]

@@ -1,5 +1,4 @@
 using System;
-using System.Linq;
 using System.Reflection;
 using Microsoft.Phone.Shell;
 using TVShow.Models;
@@ -9,7 +8,7 @@ using Xunit;
 
 namespace TVShow.Tests
 {
-    /// <summary>J13 (full version): an episode's subtitles by language; the subtitle page plays one; a missing one says so.</summary>
+    /// <summary>Full version: an episode's subtitles by language; the subtitle page plays one; a missing one says so.</summary>
     public class SubtitleTests
     {
         [Fact]

@@ -1,18 +1,14 @@
 using System;
 using System.Globalization;
 using System.Linq;
-using System.Net;
-using System.Reflection.Emit;
 using System.Windows;
-using Microsoft.Phone.Marketplace;
 using Microsoft.Phone.Shell;
 using TVShow.Resources;
-using TVShow.ViewModels;
 using Xunit;
 
 namespace TVShow.Tests
 {
-    /// <summary>J20 the info page, J21 the trial (the store stand-in answers unpaid), J22 YouTube.</summary>
+    /// <summary>The info page, the trial (the store stand-in answers unpaid), YouTube.</summary>
     public class TrialTests
     {
         [Fact]
