@@ -100,11 +100,11 @@ namespace TVShow {
             ((TranslateTransform)this.TitleElem.RenderTransform).X = 550.0;
             ((TranslateTransform)this.TitleElem.RenderTransform).Y = -100.0;
             this.Pivot.Opacity = 0.0;
-            Storyboard storyboard2 = new Storyboard();
-            storyboard2.Completed += delegate(object senderr, EventArgs er) {
+            Storyboard storyboard = new Storyboard();
+            storyboard.Completed += delegate(object senderr, EventArgs er) {
                 this.StoryboardTo.Begin();
             };
-            storyboard2.Begin();
+            storyboard.Begin();
         }
 
         private void SetSeenIcon() {
@@ -151,28 +151,20 @@ namespace TVShow {
         }
 
         private void HyperlinkButton_Click(object sender, RoutedEventArgs e) {
-            int num2 = this.loading;
-            this.loading = num2 + 1;
-            if (num2 == 0) {
+            if (this.loading++ == 0) {
                 this.ProgressEpisode.IsIndeterminate = true;
             }
             string resume = ViewModelLocator.EpisodeStatic.Episode.Description;
             GoogleTranslate.Translate(resume, "en", Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName, delegate(string res) {
                 Deployment.Current.Dispatcher.BeginInvoke(delegate {
-                    EpisodePage _this = this;
-                    int num = _this.loading - 1;
-                    _this.loading = num;
-                    if (num == 0) {
+                    if (--this.loading == 0) {
                         this.ProgressEpisode.IsIndeterminate = false;
                     }
                     this.Resume.Text = res;
                 });
             }, delegate {
                 Deployment.Current.Dispatcher.BeginInvoke(delegate {
-                    int num;
-                    int num3 = this.loading;
-                    this.loading = num = num3 - 1;
-                    if (num == 0) {
+                    if (--this.loading == 0) {
                         this.ProgressEpisode.IsIndeterminate = false;
                     }
                     MessageBox.Show(AppResources.TranslateFailed);
@@ -181,28 +173,20 @@ namespace TVShow {
         }
 
         private void HyperlinkButton_Click_1(object sender, RoutedEventArgs e) {
-            int num2 = this.loading;
-            this.loading = num2 + 1;
-            if (num2 == 0) {
+            if (this.loading++ == 0) {
                 this.ProgressEpisode.IsIndeterminate = true;
             }
             string recap = ViewModelLocator.EpisodeStatic.Episode.Recap;
             GoogleTranslate.Translate(recap, "en", Thread.CurrentThread.CurrentUICulture.TwoLetterISOLanguageName, delegate(string res) {
                 Deployment.Current.Dispatcher.BeginInvoke(delegate {
-                    EpisodePage _this = this;
-                    int num = _this.loading - 1;
-                    _this.loading = num;
-                    if (num == 0) {
+                    if (--this.loading == 0) {
                         this.ProgressEpisode.IsIndeterminate = false;
                     }
                     this.Recap.Text = res;
                 });
             }, delegate {
                 Deployment.Current.Dispatcher.BeginInvoke(delegate {
-                    int num;
-                    int num3 = this.loading;
-                    this.loading = num = num3 - 1;
-                    if (num == 0) {
+                    if (--this.loading == 0) {
                         this.ProgressEpisode.IsIndeterminate = false;
                     }
                     MessageBox.Show(AppResources.TranslateFailed);
@@ -268,7 +252,7 @@ namespace TVShow {
                 this._notePickerPage = (e.Content as NotePickerPage);
                 int mark = ViewModelLocator.EpisodeStatic.Episode.MyRating;
                 if (mark >= 0) {
-                    this._notePickerPage.Value = new int?(mark);
+                    this._notePickerPage.Value = mark;
                 }
             }
         }
@@ -326,14 +310,12 @@ namespace TVShow {
             string message = this.FacebookMsg.Text;
             string fbpseudo = this.PseudoMsg.Text.Substring(0, Math.Min(20, this.PseudoMsg.Text.Length));
             try {
-                string postdata = string.Format("msg={0}&tv={1}&ep={2}&dev={3}&p={4}", new object[]
-                {
+                string postdata = string.Format("msg={0}&tv={1}&ep={2}&dev={3}&p={4}",
                     HttpUtility.UrlEncode(message),
                     episode.TvShow.Id,
                     episode.Season + "x" + episode.SeasonNum,
                     Utils.GetDeviceUniqueID(),
-                    HttpUtility.UrlEncode(fbpseudo)
-                });
+                    HttpUtility.UrlEncode(fbpseudo));
                 HttpWebRequest req = (HttpWebRequest)WebRequest.Create("http://www.tvcomments.example/tvshow/postmessage.php");
                 req.Method = "POST";
                 req.ContentType = "application/x-www-form-urlencoded";
@@ -382,12 +364,11 @@ namespace TVShow {
             }
             if (this.TwitterCheck.IsChecked.Value && ViewModelLocator.MainStatic.TwitterAccess != null) {
                 TwitterHelper twitter = new TwitterHelper(ViewModelLocator.MainStatic.TwitterAccess);
-                string status = string.Format("{0} #{1} S{2:00}E{3:00}", new object[] {
+                string status = string.Format("{0} #{1} S{2:00}E{3:00}",
                     message,
                     episode.TvShow.GetShortName(),
                     episode.Season,
-                    episode.SeasonNum
-                });
+                    episode.SeasonNum);
                 if (status.Length > 140) {
                     status = status.Substring(0, 140);
                 }
@@ -421,16 +402,16 @@ namespace TVShow {
         }
 
         private void TextBox_LostFocus(object sender, RoutedEventArgs e) {
-            SolidColorBrush siip = (sender as TextBox).Foreground as SolidColorBrush;
-            if (siip != null) {
-                siip.Color = Colors.White;
+            SolidColorBrush foreground = (sender as TextBox).Foreground as SolidColorBrush;
+            if (foreground != null) {
+                foreground.Color = Colors.White;
             }
         }
 
         private void TextBox_GotFocus(object sender, RoutedEventArgs e) {
-            SolidColorBrush siip = (sender as TextBox).Foreground as SolidColorBrush;
+            SolidColorBrush foreground = (sender as TextBox).Foreground as SolidColorBrush;
             if ((Color)Application.Current.Resources["PhoneBackgroundColor"] == Colors.Black) {
-                siip.Color = Colors.Black;
+                foreground.Color = Colors.Black;
             }
         }
 

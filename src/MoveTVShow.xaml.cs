@@ -60,15 +60,13 @@ namespace TVShow
 
         private void sortButton_Click(object sender, EventArgs e)
         {
-            TimeSpan span = new TimeSpan();
-            span = TimeSpan.FromSeconds(0.6);
+            TimeSpan span = TimeSpan.FromSeconds(0.6);
             List.AnimateRearrange(span, delegate() { ViewModelLocator.MainStatic.SortAZ(); });
         }
 
         private void shuffleButton_Click(object sender, EventArgs e)
         {
-            TimeSpan span = new TimeSpan();
-            span = TimeSpan.FromSeconds(0.6);
+            TimeSpan span = TimeSpan.FromSeconds(0.6);
             List.AnimateRearrange(span, delegate() { ViewModelLocator.MainStatic.Shuffle(); });
         }
     }

@@ -17,7 +17,6 @@ using System.Windows.Media.Animation;
 using System.Windows.Threading;
 using Dalvatia.Jump;
 using System.ComponentModel;
-using Dalvatia;
 
 namespace TVShow
 {
@@ -403,7 +402,7 @@ namespace TVShow
             ViewModelLocator.EpisodeStatic.Episode = item;
             item.DownloadData();
 
-            Jump.GetItemsInView().ToList().AnimateTiles(EnterMode.Exit, YDirection.TopToBottom, ZDirection.FrontToBack, TimeSpan.FromMilliseconds(300), (FrameworkElement)(object)container, null, false);
+            Jump.GetItemsInView().ToList().AnimateTiles(EnterMode.Exit, YDirection.TopToBottom, ZDirection.FrontToBack, TimeSpan.FromMilliseconds(300), (FrameworkElement)container, null, false);
             NavigationService.Navigate(new Uri("/EpisodePage.xaml", UriKind.Relative));
 
         }

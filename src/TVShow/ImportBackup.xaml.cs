@@ -39,13 +39,13 @@ namespace TVShow
                         var code = m.Groups["code"].Value;
                         if (ViewModels.ViewModelLocator.MainStatic.ImportBackup(code) == 0)
                         {
-                            var dlg3 = new Dalvatia.ToastPrompt { Title = "TVShow", Message = AppResources.BackupImportOk, TextOrientation = System.Windows.Controls.Orientation.Vertical, ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("ApplicationIcon.png", UriKind.RelativeOrAbsolute)) };
-                            dlg3.Show(false);
+                            var toast = new Dalvatia.ToastPrompt { Title = "TVShow", Message = AppResources.BackupImportOk, TextOrientation = System.Windows.Controls.Orientation.Vertical, ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("ApplicationIcon.png", UriKind.RelativeOrAbsolute)) };
+                            toast.Show(false);
                         }
                         else
                         {
-                            var dlg3 = new Dalvatia.ToastPrompt { Title = "TVShow", Message = AppResources.BackupCantImportData, TextOrientation = System.Windows.Controls.Orientation.Vertical, ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("ApplicationIcon.png", UriKind.RelativeOrAbsolute)) };
-                            dlg3.Show(false);
+                            var toast = new Dalvatia.ToastPrompt { Title = "TVShow", Message = AppResources.BackupCantImportData, TextOrientation = System.Windows.Controls.Orientation.Vertical, ImageSource = new System.Windows.Media.Imaging.BitmapImage(new Uri("ApplicationIcon.png", UriKind.RelativeOrAbsolute)) };
+                            toast.Show(false);
                         }
                     }
                 }

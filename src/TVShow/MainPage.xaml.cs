@@ -276,7 +276,7 @@ namespace TVShow
             TVShow.Models.TVShow t = (TVShow.Models.TVShow)e.Item;
             if (t.IsCreatingObject)
                 return;
-            var container = ((ItemsControl)((Dalvatia.NavigationList)sender)).ItemContainerGenerator.ContainerFromItem(e.Item) as FrameworkElement;
+            var container = ((Dalvatia.NavigationList)sender).ItemContainerGenerator.ContainerFromItem(e.Item) as FrameworkElement;
             ViewModelLocator.TVShowStatic.TVShow = t;
             TvShowPage.Anim = TvShowPage.NeedAnimation.FROMMAIN;
             ListMyTVShow.GetItemsInView().ToList().AnimateTiles(EnterMode.Show, YDirection.FORWARD, ZDirection.PULL, TimeSpan.FromMilliseconds(300), container);
@@ -287,7 +287,7 @@ namespace TVShow
         private void ListRSS_Navigation(object sender, NavigationListEventArgs e)
         {
             NewsPage.RSSItem = (RSSManager.RSSItem)e.Item;
-            DependencyObject d = ((ItemsControl)((NavigationList)ListRSS)).ItemContainerGenerator.ContainerFromItem(e.Item);
+            DependencyObject d = ListRSS.ItemContainerGenerator.ContainerFromItem(e.Item);
             ((FrameworkElement)d).RenderTransform = new TranslateTransform();
             FrameworkElement f = (FrameworkElement)d;
             Canvas.SetZIndex(f, this.lastZindex++);
@@ -318,7 +318,7 @@ namespace TVShow
             var ep = e.Item as TVShow.Models.Episode;
             ViewModelLocator.EpisodeStatic.Episode = ep;
             ep.DownloadData();
-            var container = ((ItemsControl)((NavigationList)sender)).ItemContainerGenerator.ContainerFromItem(e.Item) as FrameworkElement;
+            var container = ((NavigationList)sender).ItemContainerGenerator.ContainerFromItem(e.Item) as FrameworkElement;
             (sender as NavigationList).GetItemsInView().ToList().AnimateTiles(EnterMode.Show, YDirection.FORWARD, ZDirection.PULL, TimeSpan.FromMilliseconds(300), container, null, false);
             this.NavigationService.Navigate(new Uri("/EpisodePage.xaml", UriKind.Relative));
         }

@@ -91,14 +91,14 @@ namespace TVShow
                 Duration = TimeSpan.FromMilliseconds(400),
                 EasingFunction = new BackEase { EasingMode = EasingMode.EaseIn, Amplitude=0.2 }
             };
-            Storyboard.SetTargetProperty(slideX, new PropertyPath(string.Format("(UIElement.RenderTransform).(TranslateTransform.X)")));
+            Storyboard.SetTargetProperty(slideX, new PropertyPath("(UIElement.RenderTransform).(TranslateTransform.X)"));
             storyBoard.Children.Add(slideX);
             DoubleAnimation slideY = new DoubleAnimation
             {
                 To = 100,
                 Duration = TimeSpan.FromMilliseconds(400)
             };
-            Storyboard.SetTargetProperty(slideY, new PropertyPath(string.Format("(UIElement.RenderTransform).(TranslateTransform.Y)")));
+            Storyboard.SetTargetProperty(slideY, new PropertyPath("(UIElement.RenderTransform).(TranslateTransform.Y)"));
             storyBoard.Children.Add(slideY);
 
             Storyboard.SetTarget(storyBoard, container);

@@ -17,27 +17,16 @@ using TVShow.Resources;
 using TVShow.ViewModels;
 using System.Windows.Media.Imaging;
 using System.Windows.Media.Animation;
-using System.Collections.Generic;
 using System.IO;	
-using System.Net;	
 using System.Text;
-using System.Windows;
-using System.Windows.Controls;
-using System.Windows.Media.Imaging;
 using System.Xml.Serialization;
 using System.Linq;
 using System.Windows.Navigation;
 using Microsoft.Advertising.Mobile.UI;
 using Microsoft.Phone.Tasks;
 using System.Security.Cryptography;
-using System.Net;
 using System.Net.NetworkInformation;
-using System.Text;
 using System.Security.Cryptography.X509Certificates;
-using System.IO;
-using System.Security.Cryptography;
-using System.Windows;
-using System.Windows.Controls;
 
 namespace TVShow
 {

@@ -15,15 +15,10 @@ namespace Dalvatia.Jump
 {   
     public partial class JumpList : ItemsControl
     {
-        private event JumpSelectionChangedEventHandler _selectedItemChanged;
         /// <summary>
         /// Event raised when selection state has changed.
         /// </summary>
-        public event JumpSelectionChangedEventHandler SelectedItemChanged
-        {
-            add { JumpSelectionChangedEventHandler _handler = _selectedItemChanged; JumpSelectionChangedEventHandler _prev; do { _prev = _handler; JumpSelectionChangedEventHandler _next = (JumpSelectionChangedEventHandler)Delegate.Combine(_prev, value); _handler = System.Threading.Interlocked.CompareExchange<JumpSelectionChangedEventHandler>(ref _selectedItemChanged, _next, _prev); } while (_handler != _prev); }
-            remove { JumpSelectionChangedEventHandler _handler = _selectedItemChanged; JumpSelectionChangedEventHandler _prev; do { _prev = _handler; JumpSelectionChangedEventHandler _next = (JumpSelectionChangedEventHandler)Delegate.Remove(_prev, value); _handler = System.Threading.Interlocked.CompareExchange<JumpSelectionChangedEventHandler>(ref _selectedItemChanged, _next, _prev); } while (_handler != _prev); }
-        }
+        public event JumpSelectionChangedEventHandler SelectedItemChanged;
 
         /// <summary>
         /// The grid for displaying the letters.
@@ -81,9 +76,9 @@ namespace Dalvatia.Jump
                 gridLetter.AssociatedListbox = this;
                 gridLetter.Show();
             }
-            else if (_selectedItemChanged != null)
+            else if (SelectedItemChanged != null)
             {
-                _selectedItemChanged(this, new JumpSelectEventArgs()
+                SelectedItemChanged(this, new JumpSelectEventArgs()
                 {
                     SelectedItem = jumpItem.RefData,
                     Container = this.ItemContainerGenerator.ContainerFromItem(jumpItem)

@@ -3,7 +3,6 @@ using System.Windows.Controls;
 using System.Windows.Media.Animation;
 using System.Net.NetworkInformation;
 using System.Runtime.Serialization;
-using System.Net.NetworkInformation;
 
 namespace TVShow.Models
 {

@@ -89,7 +89,7 @@ namespace TVShow
         {
             this.ProgressBar.IsIndeterminate = true;
             this.ProgressBar.Visibility = System.Windows.Visibility.Visible;
-            if (e.Uri.AbsoluteUri.CompareTo("https://api.twitter.com/oauth/authorize") == 0)
+            if (e.Uri.AbsoluteUri.CompareTo(TwitterSettings.AuthorizeUri) == 0)
             {
                 this.ProgressBar.IsIndeterminate = true;
                 this.ProgressBar.Visibility = System.Windows.Visibility.Visible;
