@@ -88,10 +88,10 @@ namespace TVShow.ViewModels
             else
                 traktShow = episode.TvShow.Title.ToLower().Replace(' ', '-');
 
-            string traksUri = string.Format("http://api.trakt.tv/show/episode/shouts.json/YOUR_TRAKT_API_KEY/{0}/{1}/{2}",
+            string traktUri = string.Format("http://api.trakt.tv/show/episode/shouts.json/YOUR_TRAKT_API_KEY/{0}/{1}/{2}",
                 traktShow, episode.Season, episode.SeasonNum);
 
-            var wcTrakt = WebRequest.Create(traksUri) as System.Net.HttpWebRequest;
+            var wcTrakt = WebRequest.Create(traktUri) as System.Net.HttpWebRequest;
             wcTrakt.BeginGetResponse((iar) =>
             {
                 try

@@ -656,17 +656,17 @@ namespace TVShow.ViewModels
             {
                 Version = 2;
                 UseTVShowBackgroundForHome = AutoBackground = true;
-                foreach (var TVShow in MyTVShows)
+                foreach (var tv in MyTVShows)
                 {
-                    TVShow.Episodes = TVShow.Episodes.Where(e => e.EpisodeNbr != 0).OrderByDescending(e => e.SeasonNum + e.Season * 1000).ToList();
+                    tv.Episodes = tv.Episodes.Where(e => e.EpisodeNbr != 0).OrderByDescending(e => e.SeasonNum + e.Season * 1000).ToList();
                 }
             }
 
-            foreach (var TVShow in MyTVShows)
+            foreach (var tv in MyTVShows)
             {
-                foreach (var episode in TVShow.Episodes)
+                foreach (var episode in tv.Episodes)
                 {
-                    episode.TvShow = TVShow;
+                    episode.TvShow = tv;
                 }
             }
             ExNotification = LiveTile || Toast;
@@ -785,28 +785,25 @@ namespace TVShow.ViewModels
                 return;
             if (NeedNotification && Notif.Instance.myChannel != null && Notif.Instance.myChannel.ChannelUri != null)
             {
-                var mynow = DateTime.Now;
-
                 var unseennbr = MyTVShows.Sum(m => m.UnSeenNbr);
                 var deviceId = Utils.GetDeviceUniqueID();
-                var refday2 = DateTime.Now.Date;
-                var episodes2 = MyTVShows.SelectMany(
+                var refday = DateTime.Now.Date;
+                var episodes = MyTVShows.SelectMany(
                     tv => tv.Episodes,
-                    (tv, epi) => new { tv, epi }).Where(a => a.epi.DiffusionComputed.Date == refday2).Select(a => a.tv);
+                    (tv, epi) => new { tv, epi }).Where(a => a.epi.DiffusionComputed.Date == refday).Select(a => a.tv);
                 var nexts = "";
                 var nextIds = "";
-                if (!episodes2.Any())
+                if (!episodes.Any())
                 {
                     nexts = "";
                     nextIds = "";
                 }
                 else
                 {
-                    nexts = episodes2.Take(3).Select(e => e.Title).Aggregate((current, next) => current + "|" + next);
+                    nexts = episodes.Take(3).Select(e => e.Title).Aggregate((current, next) => current + "|" + next);
                     
-                    episodes2.Select(e => e.Title).Aggregate((current, next) => current + "|" + next);
                  
-                    var nextTvsArray = episodes2.Select(e => e.Id).ToArray();
+                    var nextTvsArray = episodes.Select(e => e.Id).ToArray();
                     nextIds = nextTvsArray.Aggregate((current, next) => current + "|" + next);
                 }
 
@@ -875,8 +872,8 @@ namespace TVShow.ViewModels
            
             if (tvshows == null || !tvshows.Any())
                 return;
-            var urlfmt = string.Format("http://www.showtracker.example/tvshow/getdiffusions.php?t={0}&v={1}", tvshows.Select(t => t.Id).Aggregate((res, cur) => res + "|" + cur), "23");
-            var wc = (HttpWebRequest)WebRequest.Create(urlfmt);
+            var url = string.Format("http://www.showtracker.example/tvshow/getdiffusions.php?t={0}&v={1}", tvshows.Select(t => t.Id).Aggregate((res, cur) => res + "|" + cur), "23");
+            var wc = (HttpWebRequest)WebRequest.Create(url);
             wc.BeginGetResponse(
                 iar =>
                 {
@@ -1162,12 +1159,9 @@ namespace TVShow.ViewModels
         /// </summary>
         internal IEnumerable<TVShow.Models.Episode> EpisodeOfTheDay(DateTime dateTime)
         {
-            var refday = dateTime;
-            var episodes =  MyTVShows.SelectMany(
+            return MyTVShows.SelectMany(
                     tv => tv.Episodes,
-                    (tv, epi) => new { tv, epi }).Where(a => a.epi.DiffusionComputed.Date == refday).Select(a => a.epi);
-                
-                return episodes;
+                    (tv, epi) => new { tv, epi }).Where(a => a.epi.DiffusionComputed.Date == dateTime).Select(a => a.epi);
         }
 
         private bool SameMonth(DateTime d, int month, int year)
@@ -1177,7 +1171,7 @@ namespace TVShow.ViewModels
 
         internal Dictionary<int, List<TVShow.Models.Episode>> EpisodeOfTheMonth(int month, int year)
         {
-                var result = MyTVShows.SelectMany(
+                return MyTVShows.SelectMany(
                     tv => tv.Episodes,
                     (tv, epi) => new { tv, epi }).Where(a => SameMonth(a.epi.DiffusionComputed, month, year)).GroupBy(
                         a => a.epi.DiffusionComputed.Day,
@@ -1188,7 +1182,6 @@ namespace TVShow.ViewModels
                              Val = episodes.ToList()
                          }).ToDictionary(m => m.Key,
                                          m => m.Val);
-                return result;
         }
 
 
@@ -1273,7 +1266,7 @@ namespace TVShow.ViewModels
 
         private static TVShow.Models.TVShow BackupAddNewTVShow(string id, string diffusion)
         {
-            var newtv = TVShow.Models.TVShow.FromId(id, "",
+            return TVShow.Models.TVShow.FromId(id, "",
                                           res =>
                                           {
                                               res.Update(() =>
@@ -1288,7 +1281,6 @@ namespace TVShow.ViewModels
                                               });
 
                                           });
-            return newtv;
         }
 
         internal int SetCode(string code)
@@ -1306,11 +1298,11 @@ namespace TVShow.ViewModels
         }
 
 
-        internal void BackgroundChanged(TVShow.Models.TVShow tVShow)
+        internal void BackgroundChanged(TVShow.Models.TVShow tvshow)
         {
             if (lastTodayEpi != null)
             {
-                if (lastTodayEpi.TvShow == tVShow)
+                if (lastTodayEpi.TvShow == tvshow)
                 {
                     this.RaisePropertyChanged("Background");
                 }
