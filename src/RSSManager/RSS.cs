@@ -16,8 +16,8 @@ namespace RSSManager
         static XNamespace mrssNamespace = "http://search.yahoo.com/mrss/";
         static XNamespace atomNamespace = "http://www.w3.org/2005/Atom";
         static XNamespace rdfNamespace = "http://www.w3.org/1999/02/22-rdf-syntax-ns#";
-        static XNamespace pulsNamespace = "http://purl.org/rss/1.0/";
-        static XNamespace pulsContentNamespace = "http://purl.org/rss/1.0/modules/content/";
+        static XNamespace purlNamespace = "http://purl.org/rss/1.0/";
+        static XNamespace purlContentNamespace = "http://purl.org/rss/1.0/modules/content/";
 
         public RSS()
         {
@@ -140,7 +140,7 @@ namespace RSSManager
                     RSSItem item = new RSSItem
                     {
                         Parent = this,
-                        Title = System.Net.HttpUtility.HtmlDecode(entry.Element(atomNamespace + "title").Value).ToString()
+                        Title = System.Net.HttpUtility.HtmlDecode(entry.Element(atomNamespace + "title").Value)
                     };
 
                     item.Link = entry.Elements(atomNamespace + "link").Where(el => ((string)el.Attribute("type") ?? "text/html") == "text/html").Select(el => el.Attribute("href").Value).FirstOrDefault();
@@ -188,7 +188,7 @@ namespace RSSManager
                     {
                         Parent = this,
                         Title = System.Net.HttpUtility.HtmlDecode((string)entry.Element("title") ?? ""),
-                        Link = entry.Element("link").Value.ToString()
+                        Link = entry.Element("link").Value
                     };
 
                     var pubdateElement = entry.Element("pubDate");
@@ -203,7 +203,7 @@ namespace RSSManager
                         }
                     }
 
-                    var descElements = new XName[] { pulsContentNamespace + "encoded", "description" };
+                    var descElements = new XName[] { purlContentNamespace + "encoded", "description" };
                     foreach (var el in descElements)
                     {
                         var content = entry.Element(el);
@@ -219,18 +219,18 @@ namespace RSSManager
             }
             else if (rss.Name == rdfNamespace + "RDF")
             {
-                var items = from seg in rss.Descendants(pulsNamespace + "item") select seg;
+                var items = from seg in rss.Descendants(purlNamespace + "item") select seg;
 
                 foreach (var entry in items)
                 {
                     RSSItem item = new RSSItem
                     {
                         Parent = this,
-                        Title = System.Net.HttpUtility.HtmlDecode(entry.Element(pulsNamespace + "title").Value).ToString(),
-                        Link = entry.Element(pulsNamespace + "link").Value.ToString()
+                        Title = System.Net.HttpUtility.HtmlDecode(entry.Element(purlNamespace + "title").Value),
+                        Link = entry.Element(purlNamespace + "link").Value
                     };
 
-                    var dateElement = entry.Element(pulsNamespace + "pubDate");
+                    var dateElement = entry.Element(purlNamespace + "pubDate");
                     if (dateElement != null)
                     {
                         DateTime date;
@@ -239,7 +239,7 @@ namespace RSSManager
                         item.Date = date;
                     }
 
-                    var descElements = new XName[] { pulsNamespace + "description", pulsContentNamespace + "encoded" };
+                    var descElements = new XName[] { purlNamespace + "description", purlContentNamespace + "encoded" };
                     foreach (var el in descElements)
                     {
                         var content = entry.Element(el);

@@ -29,13 +29,12 @@ namespace RSSManager {
           return null;
         }
 
-        var value = RSSs
+        return RSSs
                     .Where(rss => registered.Contains(rss.Id))
                     .Aggregate(Enumerable.Empty<RSSItem>(), (accu, elem) => accu.Concat(elem.Items))
                     .OrderByDescending(r => r.Date)
                     .Take(20)
                     .ToList();
-        return value;
 
       }
     }

@@ -337,10 +337,8 @@ namespace TVShow.Models
                 if (Subtitles == null)
                     return null;
 
-                var sgs = Subtitles.GroupBy(sub => sub.Lang)
+                return Subtitles.GroupBy(sub => sub.Lang)
                      .Select(gsub => new Group<Subtitle>(gsub.Key, gsub)).ToList();
-
-                return sgs;
             }
         }
 
