@@ -5,7 +5,6 @@ using Dalvatia;
 using GalaSoft.MvvmLight.Messaging;
 using System.IO;
 using TVShow.ViewModels;
-using Microsoft.Phone.Net.NetworkInformation;
 using System.Windows.Media;
 using System.Windows.Controls.Primitives;
 using System.Linq;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Windows.Controls;
+using System.Windows.Input;
 using Microsoft.Phone.Controls;
 
 namespace TVShow

@@ -1,6 +1,7 @@
 // Stand-in of Silverlight for Windows Phone: the application, its host and message boxes (System.Windows).
 using System;
 using System.Collections.Generic;
+using System.Windows.Interop;
 using System.Windows.Threading;
 
 namespace System.Windows
@@ -10,17 +11,6 @@ namespace System.Windows
         public ApplicationUnhandledExceptionEventArgs(Exception ex) { ExceptionObject = ex; }
         public Exception ExceptionObject { get; private set; }
         public bool Handled { get; set; }
-    }
-
-    public class Settings
-    {
-        public bool EnableFrameRateCounter { get; set; }
-    }
-
-    public class SilverlightHost
-    {
-        private readonly Settings settings = new Settings();
-        public Settings Settings { get { return settings; } }
     }
 
     public partial class Application
@@ -75,5 +65,19 @@ namespace System.Windows
                 + (button == MessageBoxButton.OKCancel ? " [OK/Cancel] -> " + (ok ? "OK" : "Cancel") : " [OK]"));
             return ok ? MessageBoxResult.OK : MessageBoxResult.Cancel;
         }
+    }
+}
+
+namespace System.Windows.Interop
+{
+    public class Settings
+    {
+        public bool EnableFrameRateCounter { get; set; }
+    }
+
+    public class SilverlightHost
+    {
+        private readonly Settings settings = new Settings();
+        public Settings Settings { get { return settings; } }
     }
 }

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Controls.Primitives;
+using System.Windows.Input;
 using System.Windows.Media;
 
 namespace System.Windows.Controls
@@ -44,7 +45,6 @@ namespace System.Windows.Controls
         public static void SetRowSpan(FrameworkElement element, int value) { element.Set(value, "Grid.RowSpan"); }
         public static void SetColumnSpan(FrameworkElement element, int value) { element.Set(value, "Grid.ColumnSpan"); }
         public static void SetRow(FrameworkElement element, int value) { element.Set(value, "Grid.Row"); }
-        public static void SetColumn(FrameworkElement element, int value) { element.Set(value, "Grid.Column"); }
     }
 
     public class StackPanel : Panel { }
@@ -82,21 +82,13 @@ namespace System.Windows.Controls
             FocusManager.Focused = this;
             return true;
         }
-        public virtual void OnApplyTemplate() { }
-        protected DependencyObject GetTemplateChild(string childName) { return null; }
     }
 
-    public static class FocusManager
-    {
-        internal static object Focused;
-
-        public static object GetFocusedElement() { return Focused; }
-    }
+    public class ControlTemplate : FrameworkTemplate { }
 
     public class ContentControl : Control
     {
         public object Content { get { return Get<object>(); } set { Set(value); } }
-        public DataTemplate ContentTemplate { get { return Get<DataTemplate>(); } set { Set(value); } }
 
         internal override List<UIElement> VisualChildren()
         {
@@ -123,7 +115,6 @@ namespace System.Windows.Controls
     public class Border : FrameworkElement
     {
         public UIElement Child { get { return Get<UIElement>(); } set { Set(value); } }
-        public Brush Background { get { return Get<Brush>(); } set { Set(value); } }
 
         internal override List<UIElement> VisualChildren()
         {
@@ -138,7 +129,6 @@ namespace System.Windows.Controls
     {
         public string Text { get { return Get(""); } set { Set(value ?? ""); } }
         public double FontSize { get { return Get(20.0); } set { Set(value); } }
-        public Brush Foreground { get { return Get<Brush>(); } set { Set(value); } }
         public TextWrapping TextWrapping { get { return Get(TextWrapping.NoWrap); } set { Set(value); } }
     }
 
@@ -157,7 +147,6 @@ namespace System.Windows.Controls
                     TextChanged(this, new TextChangedEventArgs());
             }
         }
-        public int MaxLength { get { return Get(0); } set { Set(value); } }
         public int SelectionStart { get { return Get(0); } set { Set(value); } }
         public event TextChangedEventHandler TextChanged;
     }
@@ -171,14 +160,12 @@ namespace System.Windows.Controls
     public class Image : FrameworkElement
     {
         public ImageSource Source { get { return Get<ImageSource>(); } set { Set(value); } }
-        public Stretch Stretch { get { return Get(Stretch.Uniform); } set { Set(value); } }
     }
 
     public class Button : ButtonBase { }
 
     public class HyperlinkButton : ButtonBase
     {
-        public Uri NavigateUri { get { return Get<Uri>(); } set { Set(value); } }
     }
 
     public class CheckBox : ToggleButton { }
@@ -238,7 +225,6 @@ namespace System.Windows.Controls
 
     public class ListBoxItem : ContentControl
     {
-        public bool IsSelected { get { return Get(false); } set { Set(value); } }
     }
 
     public class ListBox : Selector
@@ -318,7 +304,6 @@ namespace System.Windows.Controls.Primitives
 
     public class RangeBase : Control
     {
-        public double Minimum { get { return Get(0.0); } set { Set(value); } }
         public double Maximum { get { return Get(1.0); } set { Set(value); } }
         public double Value
         {
@@ -421,7 +406,6 @@ namespace System.Windows
 
     public partial class FrameworkTemplate : DependencyObject { }
     public class DataTemplate : FrameworkTemplate { }
-    public class ControlTemplate : FrameworkTemplate { }
 
     public class Style : DependencyObject { }
 

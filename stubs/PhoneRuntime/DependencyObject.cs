@@ -54,10 +54,6 @@ namespace System.Windows
             return dp;
         }
 
-        public static DependencyProperty RegisterAttached(string name, Type propertyType, Type ownerType, PropertyMetadata defaultMetadata)
-        {
-            return Register(name, propertyType, ownerType, defaultMetadata);
-        }
 
         internal object DefaultValue
         {
@@ -82,11 +78,6 @@ namespace System.Windows
             get { return Dispatcher.Main; }
         }
 
-        public bool CheckAccess()
-        {
-            return Dispatcher.CheckAccess();
-        }
-
         public object GetValue(DependencyProperty dp)
         {
             object value;
@@ -103,12 +94,6 @@ namespace System.Windows
                     dp.Metadata.PropertyChangedCallback(this, new DependencyPropertyChangedEventArgs(dp, old, value));
                 OnValueChanged(dp.Name);
             }
-        }
-
-        public void ClearValue(DependencyProperty dp)
-        {
-            values.Remove(dp.Name);
-            OnValueChanged(dp.Name);
         }
 
         /// <summary>Reads a stand-in control's property kept by name.</summary>

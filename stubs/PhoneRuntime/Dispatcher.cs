@@ -27,11 +27,6 @@ namespace System.Windows.Threading
             }
         }
 
-        public void BeginInvoke(Delegate d, params object[] args)
-        {
-            BeginInvoke(() => d.DynamicInvoke(args));
-        }
-
         /// <summary>Makes the calling thread the UI thread; work started on it that reports through its synchronization context
         /// (WebClient's events) comes back to it, as on the phone.</summary>
         public static void Attach()

@@ -9,11 +9,8 @@ using System.Windows.Media.Animation;
 namespace System.Windows
 {
     public enum Visibility { Visible, Collapsed }
-    public enum HorizontalAlignment { Left, Center, Right, Stretch }
     public enum VerticalAlignment { Top, Center, Bottom, Stretch }
     public enum TextWrapping { NoWrap, Wrap }
-    public enum TextAlignment { Center, Left, Right, Justify }
-    public enum FontWeight { Normal, Bold }
 
     public struct Thickness
     {
@@ -37,7 +34,6 @@ namespace System.Windows
 
     public struct Size
     {
-        public Size(double width, double height) { Width = width; Height = height; }
         public double Width { get; set; }
         public double Height { get; set; }
     }
@@ -53,7 +49,6 @@ namespace System.Windows
 
     public class SizeChangedEventArgs : RoutedEventArgs
     {
-        public Size NewSize { get; set; }
         public Size PreviousSize { get; set; }
     }
 
@@ -71,8 +66,6 @@ namespace System.Windows
         public Visibility Visibility { get { return Get(Visibility.Visible); } set { Set(value); } }
         public double Opacity { get { return Get(1.0); } set { Set(value); } }
         public Transform RenderTransform { get { return Get<Transform>(); } set { Set(value); } }
-        public Projection Projection { get { return Get<Projection>(); } set { Set(value); } }
-        public bool IsHitTestVisible { get { return Get(true); } set { Set(value); } }
 
         public event MouseButtonEventHandler MouseLeftButtonDown;
         public event MouseButtonEventHandler MouseLeftButtonUp;
@@ -113,7 +106,6 @@ namespace System.Windows
         public double ActualWidth { get { return double.IsNaN(Width) ? 480 : Width; } }
         public double ActualHeight { get { return double.IsNaN(Height) ? 800 : Height; } }
         public Thickness Margin { get { return Get<Thickness>(); } set { Set(value); } }
-        public HorizontalAlignment HorizontalAlignment { get { return Get(HorizontalAlignment.Stretch); } set { Set(value); } }
         public VerticalAlignment VerticalAlignment { get { return Get(VerticalAlignment.Stretch); } set { Set(value); } }
         public Style Style { get { return Get<Style>(); } set { Set(value); } }
         public DependencyObject Parent { get; internal set; }

@@ -7,7 +7,6 @@ using StbImageWriteSharp;
 
 namespace System.Windows.Media.Imaging
 {
-    public enum BitmapCreateOptions { None, DelayCreation, IgnoreImageCache, BackgroundCreation }
 
     public class BitmapSource : ImageSource
     {
@@ -36,7 +35,6 @@ namespace System.Windows.Media.Imaging
         public BitmapImage() { }
         public BitmapImage(Uri uriSource) { UriSource = uriSource; }
         public Uri UriSource { get; set; }
-        public BitmapCreateOptions CreateOptions { get; set; }
     }
 
     public class WriteableBitmap : BitmapSource
@@ -49,7 +47,6 @@ namespace System.Windows.Media.Imaging
         }
 
         public int[] Pixels { get { return Argb; } }
-        public void Invalidate() { }
     }
 
     public static class Extensions

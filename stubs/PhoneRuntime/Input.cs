@@ -49,4 +49,11 @@ namespace System.Windows.Input
         public ManipulationDelta TotalManipulation { get; set; }
         public UIElement ManipulationContainer { get; set; }
     }
+
+    public static class FocusManager
+    {
+        internal static object Focused;
+
+        public static object GetFocusedElement() { return Focused; }
+    }
 }

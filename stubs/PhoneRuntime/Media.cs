@@ -30,14 +30,10 @@ namespace System.Windows.Media
         public static Color Transparent { get { return Color.FromArgb(0, 255, 255, 255); } }
     }
 
-    public class Brush : DependencyObject
-    {
-        public double Opacity { get { return Get(1.0); } set { Set(value); } }
-    }
+    public class Brush : DependencyObject { }
 
     public class SolidColorBrush : Brush
     {
-        public SolidColorBrush() { }
         public SolidColorBrush(Color color) { Color = color; }
         public Color Color { get { return Get<Color>(); } set { Set(value); } }
     }
@@ -83,15 +79,6 @@ namespace System.Windows.Media
         public double X { get { return Get<double>(); } set { Set(value); } }
         public double Y { get { return Get<double>(); } set { Set(value); } }
     }
-
-    public class Projection : DependencyObject { }
-
-    public class PlaneProjection : Projection
-    {
-        public double RotationX { get { return Get<double>(); } set { Set(value); } }
-        public double RotationY { get { return Get<double>(); } set { Set(value); } }
-        public double GlobalOffsetZ { get { return Get<double>(); } set { Set(value); } }
-    }
 }
 
 namespace System.Windows.Media.Animation
@@ -129,7 +116,6 @@ namespace System.Windows.Media.Animation
 
     public class DoubleAnimation : Timeline
     {
-        public double? From { get; set; }
         public double? To { get; set; }
         public EasingFunctionBase EasingFunction { get; set; }
     }

@@ -253,7 +253,6 @@ namespace Microsoft.Phone.Controls
         private static readonly HttpClient client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false, UseCookies = false });
 
         public Uri Source { get { return Get<Uri>(); } set { Set(value); } }
-        public bool IsScriptEnabled { get { return Get(false); } set { Set(value); } }
         public event EventHandler<NavigatingEventArgs> Navigating;
         public event EventHandler<NavigationEventArgs> Navigated;
 

@@ -1,7 +1,6 @@
 // The phone's own side (no Windows Phone API): starts the app, lifecycle, back key, the person's taps and typing,
 // the screen as text, and the answers to message boxes and choosers. Used by stubs/PhoneShell and by tests.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -729,7 +728,7 @@ namespace Microsoft.Phone.Shell
         private static List<object> Items(ItemsControl itemsControl)
         {
             var items = new List<object>();
-            foreach (var item in (IEnumerable)itemsControl.ItemsSource ?? itemsControl.Items)
+            foreach (var item in itemsControl.ItemsSource ?? itemsControl.Items)
                 items.Add(item);
             return items;
         }

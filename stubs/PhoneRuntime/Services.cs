@@ -1,5 +1,5 @@
 // Stand-in of the Windows Phone SDK's device and OS services: launchers and choosers, store licence,
-// device id, push notifications and network state (Microsoft.Phone.Tasks, .Marketplace, .Info, .Notification, .Net.NetworkInformation).
+// device id and push notifications (Microsoft.Phone.Tasks, .Marketplace, .Info, .Notification).
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -45,9 +45,6 @@ namespace Microsoft.Phone.Tasks
 
     public class PhotoChooserTask
     {
-        public int PixelWidth { get; set; }
-        public int PixelHeight { get; set; }
-        public bool ShowCamera { get; set; }
         public event EventHandler<PhotoResult> Completed;
 
         /// <summary>Returns the photo the host set (photo PATH) through Completed, or Cancel when none.</summary>
@@ -210,14 +207,6 @@ namespace Microsoft.Phone.Notification
         public void Dispose() { }
         public void BindToShellTile(Collection<Uri> baseUri) { IsShellTileBound = true; }
         public void BindToShellToast() { IsShellToastBound = true; }
-    }
-}
-
-namespace Microsoft.Phone.Net.NetworkInformation
-{
-    public static class DeviceNetworkInformation
-    {
-        public static bool IsNetworkAvailable { get { return true; } }
     }
 }
 

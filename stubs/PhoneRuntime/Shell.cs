@@ -84,7 +84,6 @@ namespace Microsoft.Phone.Shell
 
     public static class SystemTray
     {
-        public static bool IsVisible { get; set; }
         public static void SetIsVisible(DependencyObject element, bool value) { }
     }
 }

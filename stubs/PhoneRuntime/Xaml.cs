@@ -185,11 +185,6 @@ namespace System.Windows.Controls
             return ItemsSource != null ? ItemsSource.Cast<object>().ToList() : Items.ToList();
         }
 
-        internal List<FrameworkElement> Containers()
-        {
-            return containers.Select(c => c.Value).ToList();
-        }
-
         internal override List<UIElement> VisualChildren()
         {
             var list = base.VisualChildren();
