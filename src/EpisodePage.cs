@@ -203,12 +203,12 @@ namespace TVShow {
                 this._frame = Application.Current.RootVisual as PhoneApplicationFrame;
                 if (this._frame != null) {
                     this._frameContentWhenOpened = this._frame.Content;
-                    UIElement uIElement = this._frameContentWhenOpened as UIElement;
-                    if (uIElement != null) {
-                        this._savedNavigationInTransition = TransitionService.GetNavigationInTransition(uIElement);
-                        TransitionService.SetNavigationInTransition(uIElement, null);
-                        this._savedNavigationOutTransition = TransitionService.GetNavigationOutTransition(uIElement);
-                        TransitionService.SetNavigationOutTransition(uIElement, null);
+                    UIElement openedContent = this._frameContentWhenOpened as UIElement;
+                    if (openedContent != null) {
+                        this._savedNavigationInTransition = TransitionService.GetNavigationInTransition(openedContent);
+                        TransitionService.SetNavigationInTransition(openedContent, null);
+                        this._savedNavigationOutTransition = TransitionService.GetNavigationOutTransition(openedContent);
+                        TransitionService.SetNavigationOutTransition(openedContent, null);
                     }
                     this._frame.Navigated += new NavigatedEventHandler(this.HandleFrameNavigated);
                     this._frame.NavigationStopped += new NavigationStoppedEventHandler(this.HandleFrameNavigationStoppedOrFailed);
@@ -223,11 +223,11 @@ namespace TVShow {
                 this._frame.Navigated -= new NavigatedEventHandler(this.HandleFrameNavigated);
                 this._frame.NavigationStopped -= new NavigationStoppedEventHandler(this.HandleFrameNavigationStoppedOrFailed);
                 this._frame.NavigationFailed -= new NavigationFailedEventHandler(this.HandleFrameNavigationStoppedOrFailed);
-                UIElement uIElement = this._frameContentWhenOpened as UIElement;
-                if (uIElement != null) {
-                    TransitionService.SetNavigationInTransition(uIElement, this._savedNavigationInTransition);
+                UIElement openedContent = this._frameContentWhenOpened as UIElement;
+                if (openedContent != null) {
+                    TransitionService.SetNavigationInTransition(openedContent, this._savedNavigationInTransition);
                     this._savedNavigationInTransition = null;
-                    TransitionService.SetNavigationOutTransition(uIElement, this._savedNavigationOutTransition);
+                    TransitionService.SetNavigationOutTransition(openedContent, this._savedNavigationOutTransition);
                     this._savedNavigationOutTransition = null;
                 }
                 this._frame = null;
